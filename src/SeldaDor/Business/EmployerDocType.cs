@@ -1,0 +1,15 @@
+using System.Windows.Forms;
+using FirebirdSql.Data.FirebirdClient;
+
+namespace SeldaDor.Business
+{
+    /// <summary>
+    /// The numeric values are explicit, so any stored or transmitted value keeps its meaning if
+    /// members are reordered.
+    /// </summary>
+    public enum EmployerDocType
+    {
+        CNPJ=1,
+        CPF=2
+    };
+}
