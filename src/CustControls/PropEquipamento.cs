@@ -1,5 +1,5 @@
 using System.Drawing;
-using BrileDex___Gerenciador.Properties;
+using SeldaDor.Properties;
 
 namespace CustControls
 {

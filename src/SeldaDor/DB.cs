@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Data.Common;
 using FirebirdSql.Data.FirebirdClient;
-using CidConfig;
+using static SeldaDor.CidConfig;
 
 namespace SeldaDor
 {

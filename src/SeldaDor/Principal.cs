@@ -7,12 +7,10 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Briledex.RepCid;
+using static Briledex.RepCid;
 using System.Media;
 using System.Net.Sockets;
 using System.Diagnostics;
-using FlexCel.Core;
-using CidConfig;
 using GerenciadorOrientado.Business;
 
 namespace SeldaDor
@@ -107,7 +105,7 @@ namespace SeldaDor
         private ToolStripMenuItem mnuColetaAuto;
         private bool m_ResetPasswd = false;
         private ToolStripMenuItem mnuSLog;        
-        private PathsHelper.UpgradeResult m_UpgradeResult = PathsHelper.UpgradeResult.NoUpgrade;
+        private PathsHelper.UpgradeResult m_UpgradeResult = PathsHelper.UpgradeResult.NotUpgraded;
         private ToolStripSeparator toolStripSeparator8;
         private ToolStripMenuItem mnuTxtConfig;
         private ToolStripMenuItem mnuAfd;

@@ -2,9 +2,7 @@ using System;
 using System.Text;
 using System.Data;
 using System.Windows.Forms;
-using FlexCel.Core;
 using FirebirdSql.Data.FirebirdClient;
-using CidConfig;
 using System.IO;
 using System.Diagnostics;
 

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Controlid;
+using Briledex;
 using GerenciadorOrientado.Business;
 using SeldaDor.Business;
 using Timer = System.Windows.Forms.Timer;
@@ -161,7 +161,7 @@ namespace SeldaDor
 				else nomeUser = "Sim";
 				
 				String strNome = user["NOME"].ToString();
-				String privStr = ControlidUtil.privilegioStr(Convert.ToInt32(user["PRIVILEGIO"]));
+				String privStr = BriledexUtil.privilegioStr(Convert.ToInt32(user["PRIVILEGIO"]));
 				dgvUsers.Rows.Add(false,Convert.ToInt32(user["ID"]),Convert.ToInt64(user["PIS"]),strNome,nomeUser, privStr, user["DEPARTAMENTO"].ToString(), user["NDIGITAIS"].ToString(), user["MATRICULA"].ToString());
 			}
 			dgvUsers.ReadOnly = false;

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using GerenciadorOrientado.Business;
-using BrileDex___Gerenciador;
+using SeldaDor;
 
 namespace GerenciadorOrientado.Business
 {
