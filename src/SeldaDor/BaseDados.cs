@@ -674,6 +674,9 @@ namespace SeldaDor
                 // EQUIPAMENTOS.NOME.
                 dbcs.Charset    = "NONE";
                 dbcs.ServerType = m_ServerType;
+                // On Linux the Firebird 3 client library (libfbclient2) also serves the embedded engine.
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    dbcs.ClientLibrary = "libfbclient.so.2";
 
                 if (m_Server != null)
                 {
@@ -956,8 +959,14 @@ namespace SeldaDor
                     // through ActionLog.
                     Manager managerCreate = new Manager();
                     ActionLog.ErrorReporting = false;
-                    managerCreate.Create("admin", "admin", Manager.Privileges.Admin);
-                    ActionLog.ErrorReporting = true;
+                    try
+                    {
+                        managerCreate.Create("admin", "admin", Manager.Privileges.Admin);
+                    }
+                    finally
+                    {
+                        ActionLog.ErrorReporting = true;
+                    }
 
                 }
                 catch { }
@@ -1159,7 +1168,7 @@ namespace SeldaDor
 
                 foreach (FbParameter param in parms)
                 {
-                    cmd.Parameters.Add(param);
+                    cmd.Parameters.Add((FbParameter)((ICloneable)param).Clone());
                 }
                 cmd.ExecuteNonQuery();
                 cmd.Dispose();
@@ -1251,7 +1260,7 @@ namespace SeldaDor
 
                     foreach (FbParameter param in parms)
                     {
-                        cmd.Parameters.Add(param);
+                        cmd.Parameters.Add((FbParameter)((ICloneable)param).Clone());
                     }
 
                     FbDataAdapter adapter = new FbDataAdapter(cmd);

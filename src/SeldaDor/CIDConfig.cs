@@ -26,7 +26,7 @@ namespace SeldaDor
                 {
                     s_Global = new CidConfig();
                     s_Global.LoadDefaults();
-                    s_Global.LoadConfig(PathsHelper.GetEditableFilePath("gerenciador.conf"));
+                    s_Global.LoadConfig(PathsHelper.GetOrCreateEditableFilePath("gerenciador.conf"));
                 }
 
                 return s_Global;

@@ -145,6 +145,7 @@ namespace SeldaDor
 			{
 				if (m_ChangesMade)
 				{
+					ActionLog.LogBaseDadosAlterada(Principal.Manager.Username, default_db, radLocalDB.Checked, txtServerRemote.Text, default_db_filename);
 					MessageBox.Show("Alterações realizadas com sucesso, por favor reinicie o programa, que será fechado agora!", 
 						"Sucesso", MessageBoxButtons.OK, MessageBoxIcon.Information);
 					// This must be set before Application.Exit, because Exit raises FormClosing

@@ -1,7 +1,6 @@
 namespace SeldaDor
 {
     public delegate void DropDownClicked();
-    public delegate void DriveDetectorEventHandler(object sender, DriveDetectorEventArgs e);
     /// <summary>
     /// Receives the posted item together with the result string returned for it.
     /// </summary>

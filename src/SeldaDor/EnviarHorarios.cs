@@ -62,7 +62,7 @@ namespace SeldaDor
             // NOME becomes the key, so terminal names must be unique; duplicates make this
             // assignment throw.
             eqlist.PrimaryKey = new[] {eqlist.Columns["NOME"]};
-            foreach (int i in List.CheckedIndices)
+            foreach (int i in new ArrayList(List.CheckedIndices))
             {
                 DataRow eqInfo = eqlist.Rows.Find(List.Items[i].ToString());
 

@@ -173,7 +173,7 @@ namespace SeldaDor
 								// The offset is in whole hours, with the fraction dropped toward
 								// zero: -3.5 becomes -3.
 								ret = conexao.GravarDataHora671(dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second,
-									(int)(DateTime.Now.Subtract(DateTime.UtcNow).TotalHours), // UTC offset in hours
+									TimeZoneInfo.Local.GetUtcOffset(dt).Hours, // UTC offset in hours
 									out ok);
 							}
 							else

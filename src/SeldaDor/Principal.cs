@@ -42,6 +42,7 @@ namespace SeldaDor
         private System.Windows.Forms.ImageList imageList1;
         public static bool MAPPING = false;
         public static Manager Manager { get { return m_Manager; } }
+        public static zkemkeeper.CZKEM cid = new zkemkeeper.CZKEM();
         private System.Windows.Forms.Timer timer1;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.ContextMenuStrip cstrip1;
@@ -145,6 +146,7 @@ namespace SeldaDor
                         sentinelaBobina = null;
                     }
                 }
+                ChangeExit();
             }
         }
 
@@ -644,6 +646,7 @@ namespace SeldaDor
 
         private void Equip1_DoubleClick(object sender, EventArgs e)
         {
+            if (Equip1.SelectedItems.Count == 0) return;
             EquipProp eq = new EquipProp(Equip1.SelectedItems[0].Text);
             eq.ShowDialog(this);
             eq.Dispose();
@@ -656,7 +659,7 @@ namespace SeldaDor
         /// </summary>
         private void cstrip1_Opening(object sender, CancelEventArgs e)
         {
-            mnuDevDownload.Enabled = m_Manager.AllowTransferAppointments;
+            mnuDevDownload.Enabled = m_Manager.AllowAppointmentsDownload;
             mnuDevConfig.Enabled = m_Manager.AllowManageDevice;
 
             if (Equip1.SelectedItems.Count == 0)
@@ -703,11 +706,16 @@ namespace SeldaDor
 
         private void toolStripButton1_Click_1(object sender, System.EventArgs e)
         {
+            if (!m_Manager.AllowTransferUsers) return;
+
+            if (!BaseDados.HandleEnterCriticalSection()) return;
+
             if (m_ColetaAutoNew.IsEnabled) frmStopColetaAuto.EnsureStopped(this);
 
             frmUploadUsers fup = new frmUploadUsers();
             fup.ShowDialog(this);
             fup.Dispose();
+            BaseDados.LeaveCriticalSection();
             m_ColetaAutoNew.Start();
         }
 
@@ -892,8 +900,34 @@ namespace SeldaDor
             {
                 MessageBox.Show("Para utilizar essa função, é necessário que o seu relógio possua a função de bloqueio de horários.", "Lembrete", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
+            else
+            {
+                EnviarHorarios eh = new EnviarHorarios(true);
+                eh.ShowDialog(this);
+                eh.Dispose();
+            }
 
             BaseDados.LeaveCriticalSection();
+        }
+
+        private void tabeçasDeHorárioToolStripMenuItem_Click(object sender, System.EventArgs e)
+        {
+            if (!m_Manager.AllowManageTimeTables) return;
+
+            if (!BaseDados.HandleEnterCriticalSection()) return;
+
+            EnviarHorarios eh = new EnviarHorarios(false);
+            eh.ShowDialog(this);
+            eh.Dispose();
+
+            BaseDados.LeaveCriticalSection();
+        }
+
+        private void mnuSLog_Click(object sender, EventArgs e)
+        {
+            frmSLog fsl = new frmSLog();
+            fsl.ShowDialog(this);
+            fsl.Dispose();
         }
 
         private void mnuOpcoesAvancadas_Click(object sender, EventArgs e)
@@ -1454,6 +1488,7 @@ namespace SeldaDor
 
         private void tbtnExport_Click(object sender, EventArgs e)
         {
+            if (!m_Manager.AllowAppointmentsReport) return;
             mnuTXTExport_Click(null, null);
         }
 
@@ -1721,7 +1756,9 @@ namespace SeldaDor
             GerenciadorOrientado.Business.Equipamento deqp = GerenciadorOrientado.Business.Equipamento.GetByCod((int)params2[0]);
             // Models 27 and 28 take the isFacial path of ObterCompletoAFD.
             bool isFacial = deqp.Model == 27 || deqp.Model == 28;
-            m_frmProgress.CurStep = deqp.Name;
+            // This runs on the worker thread, so the progress form is updated on the UI thread,
+            // which keeps pumping messages while it waits.
+            m_frmProgress.Invoke(new MethodInvoker(delegate { m_frmProgress.CurStep = deqp.Name; }));
 
             if (deqp.Connect(true, out er))
             {
@@ -1757,6 +1794,7 @@ namespace SeldaDor
                         }
                     }
                 }
+                deqp.Disconnect();
             }
         }
 
@@ -2323,6 +2361,7 @@ namespace SeldaDor
             this.mnuTxtEquip.Size = new System.Drawing.Size(200, 22);
             this.mnuTxtEquip.Text = "Baixar de equipamentos";
             this.mnuTxtEquip.Click += new System.EventHandler(this.mnuTxtEquip_Click);
+            this.mnuTxtEquip.EnabledChanged += new System.EventHandler(this.coletaAutomaticaToolStripMenuItem_EnabledChanged);
             // 
             // mnuTxtUsb
             // 
@@ -2331,6 +2370,7 @@ namespace SeldaDor
             this.mnuTxtUsb.Size = new System.Drawing.Size(200, 22);
             this.mnuTxtUsb.Text = "Carregar AFD...";
             this.mnuTxtUsb.Click += new System.EventHandler(this.mnuTxtUsb_Click);
+            this.mnuTxtUsb.EnabledChanged += new System.EventHandler(this.baixarDeUSBToolStripMenuItem_EnabledChanged);
             // 
             // toolStripSeparator8
             // 
@@ -2494,6 +2534,7 @@ namespace SeldaDor
             this.tabeçasDeHorárioToolStripMenuItem.Name = "tabeçasDeHorárioToolStripMenuItem";
             this.tabeçasDeHorárioToolStripMenuItem.Size = new System.Drawing.Size(186, 22);
             this.tabeçasDeHorárioToolStripMenuItem.Text = "&Definir horários...";
+            this.tabeçasDeHorárioToolStripMenuItem.Click += new System.EventHandler(this.tabeçasDeHorárioToolStripMenuItem_Click);
             // 
             // usuáriosComHorárioToolStripMenuItem
             // 
@@ -2510,6 +2551,7 @@ namespace SeldaDor
             this.mnuSLog.Size = new System.Drawing.Size(249, 22);
             this.mnuSLog.Text = "Logs de Sistema...";
             this.mnuSLog.Visible = false;
+            this.mnuSLog.Click += new System.EventHandler(this.mnuSLog_Click);
             // 
             // toolStripMenuItem3
             // 
@@ -2974,6 +3016,7 @@ namespace SeldaDor
             this.mnuNotifyProgress,
             this.mnuNotifySep,
             this.mnuNotifyExit});
+            this.ctmMnuNotifyIcon.Popup += new System.EventHandler(this.cxMnuNotifyIcon_Popup);
             // 
             // mnuNotifyOpen
             // 

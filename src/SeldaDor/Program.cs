@@ -174,28 +174,12 @@ namespace SeldaDor
                             if (f.DialogResult == System.Windows.Forms.DialogResult.OK)
                                 s = f.UnlockCode.Trim();
 
-                            bool ok = false;
-
-                            if (s.Length == UNLOCK_NCHARS)
-                            {
-                                ok = true;
-                                r = new Random(num ^ UNLOCK_MAGIC);
-                                char[] chars = new char[UNLOCK_NCHARS];
-
-                                for (int i = 0; i < UNLOCK_NCHARS; i++)
-                                {
-                                    chars[i] = UNLOCK_ALPHABET[r.Next(UNLOCK_ALPHABET.Length)];
-                                    if (s[i] != chars[i])
-                                    {
-                                        ok = false;
-                                        break;
-                                    }
-                                }
-                            }
+                            bool ok = CheckUnlockCode(num, s);
 
                             if (ok)
                             {
                                 resetPasswd = true;
+                                wdt = false;
                                 break;
                             }
                             else
@@ -451,6 +435,33 @@ namespace SeldaDor
             {
                 m.ReleaseMutex();
             }
+        }
+
+        /// <summary>
+        /// Confere o código de desbloqueio digitado para o número de desafio num (-passwd).
+        /// </summary>
+        internal static bool CheckUnlockCode(int num, string s)
+        {
+            bool ok = false;
+
+            if (s.Length == UNLOCK_NCHARS)
+            {
+                ok = true;
+                Random r = new Random(num ^ UNLOCK_MAGIC);
+                char[] chars = new char[UNLOCK_NCHARS];
+
+                for (int i = 0; i < UNLOCK_NCHARS; i++)
+                {
+                    chars[i] = UNLOCK_ALPHABET[r.Next(UNLOCK_ALPHABET.Length)];
+                    if (s[i] != chars[i])
+                    {
+                        ok = false;
+                        break;
+                    }
+                }
+            }
+
+            return ok;
         }
 
         private static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)

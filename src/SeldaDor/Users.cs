@@ -789,11 +789,10 @@ namespace SeldaDor
 							MessageBox.Show("Falha ao excluir usuário dos equipamentos.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
 							// Abort stops the whole removal. Users earlier in the selection stay
 							// deleted, and this user and the later ones are kept.
+							BaseDados.LeaveCriticalSection();
 							AtualizaUsers();
 							return;
 						}
-
-						BaseDados.LeaveCriticalSection();
 					}
 
 					// Dependent rows are deleted before the USUARIOS row.
@@ -804,6 +803,8 @@ namespace SeldaDor
 						
 					ActionLog.LogUsuarioApagado(Principal.Manager.Username, oldid, dgvr.Cells["NOME"].Value.ToString());
 				}
+				if (bPurgeEquipment)
+					BaseDados.LeaveCriticalSection();
 
 				if (erro_exclusao) {
 					MessageBox.Show(String.Format("Não foi possível excluir o{0} usuário{0} de todos os equipamentos. Não se esqueça de excluí-lo{0} do equipamento pelo menu 'Gerenciamento > Usuários > Equipamento->PC'.", dgv1.SelectedRows.Count > 1 ? "s" : ""), "Erro", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -954,7 +955,7 @@ namespace SeldaDor
             // The DataRow's RFID is overwritten with the converted display form.
             if (dr["RFID"] != DBNull.Value && !string.IsNullOrWhiteSpace(dr["RFID"].ToString()))
             {
-                dr["RFID"] = BriledexUtil.ConvertRfidToUser(Convert.ToUInt32(dr["RFID"]));
+                dr["RFID"] = BriledexUtil.ConvertRfidToUser(Convert.ToUInt64(dr["RFID"]));
             }
                 
             // A NULL privilege is shown as privilege 0.
@@ -1048,7 +1049,7 @@ namespace SeldaDor
 							// shown in the grid, so the import's RFID column can read it back as a
 							// number.
 							if(dr["RFID"] != DBNull.Value && !string.IsNullOrWhiteSpace(dr["RFID"].ToString()))
-								dr["RFID"] =  Convert.ToInt32(dr["RFID"]);
+								dr["RFID"] =  Convert.ToInt64(dr["RFID"]);
 							foreach (DataColumn dc in dt.Columns)
 								sw.Write(dr[dc.ColumnName].ToString() + delim);
 							// Templates follow the named columns without headers. This is the
@@ -1075,7 +1076,7 @@ namespace SeldaDor
 						foreach (DataRow dr in dt.Rows)
 						{
 							if(dr["RFID"] != DBNull.Value && !string.IsNullOrWhiteSpace(dr["RFID"].ToString()))
-								dr["RFID"] =  Convert.ToInt32(dr["RFID"]);
+								dr["RFID"] =  Convert.ToInt64(dr["RFID"]);
 							iCol = 1;
 							foreach (DataColumn dc in dt.Columns)
 							{
@@ -1179,6 +1180,9 @@ namespace SeldaDor
 								case "CARTAO":
 								case "CODIGO":
 								case "DEPARTAMENTOID":
+									break;
+								case "PRIV":
+									colunas[i] = "PRIVILEGIO";
 									break;
 								case "PIS":
 									if(pisIndex >= 0)
@@ -1623,10 +1627,10 @@ namespace SeldaDor
 						foreach (DataRow dr in dt.Rows) {
 							// Only positive stored RFID values are exported. A value that fails
 							// conversion drops that card only.
-							if (dr["RFID"] != DBNull.Value && !string.IsNullOrWhiteSpace(dr["RFID"].ToString()) && Convert.ToInt32(dr["RFID"].ToString().Trim()) > 0) {
+							if (dr["RFID"] != DBNull.Value && !string.IsNullOrWhiteSpace(dr["RFID"].ToString()) && Convert.ToInt64(dr["RFID"].ToString().Trim()) > 0) {
 								try {
 									// Write it as a 64 bits number built from two 32 bits numbers
-									string[] numbers = BriledexUtil.ConvertRfidToUser(Convert.ToUInt32(Convert.ToInt32(dr["RFID"].ToString().Trim()))).Split(',');
+									string[] numbers = BriledexUtil.ConvertRfidToUser(Convert.ToUInt64(dr["RFID"].ToString().Trim())).Split(',');
 									// The converted RFID text holds two numbers separated by a
 									// comma. "3,5" becomes 3 × 4294967296 + 5 = 12884901893.
 									long cardAsNumber = Convert.ToInt64(numbers[0]) * (4294967296) /* (0xFFFFFFFF+1) */ + Convert.ToInt64(numbers[1]);

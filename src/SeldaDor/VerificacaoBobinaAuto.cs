@@ -9,7 +9,6 @@ namespace SeldaDor
 
         public VerificacaoBobinaAuto()
         {
-            Principal.ChangeExit();
             msgTimer = new Timer();
             // The setting is in minutes; 60000 converts to milliseconds, e.g. 5 gives 300000. A
             // value of 0 makes the Interval setter throw.
@@ -114,7 +113,6 @@ namespace SeldaDor
 
         public void Destroy()
         {
-            Principal.ChangeExit();
             if (msgTimer != null)
             {
                 try

@@ -118,7 +118,7 @@ namespace SeldaDor
 
             DataTable dtmax = BaseDados.ExecuteDataTable("SELECT COUNT(1) FROM COLETAS");
             // A blank row is inserted so the UPDATE below has a target.
-            if ((int)dtmax.Rows[0][0] == 0)//talvez seja o primeiro registro, insere ele em branco
+            if (Convert.ToInt32(dtmax.Rows[0][0]) == 0)//talvez seja o primeiro registro, insere ele em branco
             {
                 BaseDados.ExecuteNonQuery("INSERT INTO COLETAS (ARQUIVO,DATA,FORMATO,APPEND,TEMPO_COLETA_AUTO) VALUES ('','" + string.Format("{0:MM-dd-yyyy}", DateTime.Now) + "','',1,0)");
             }

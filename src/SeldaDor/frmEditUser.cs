@@ -251,7 +251,7 @@ namespace SeldaDor
         private bool ConfirmCancel()
         {
             bool modified = true;
-            long pis;
+            long pis = 0;
             if (txtPis.Text.Length > 0)
             {
                 if (!Int64.TryParse(txtPis.Text, out pis) || pis < 0)
@@ -265,10 +265,11 @@ namespace SeldaDor
             }
             else
             {
-                mat = this.User.PIS;
+                // Unchecked, Salvar stores the PIS as matricula; a new user has none (-1) yet.
+                mat = this.User.Matricula == -1 ? -1 : pis;
             }
-            int codigo;
-            if (Int32.TryParse(txtCodigo.Text, out codigo))
+            int codigo = 0;
+            if (txtCodigo.Text.Length > 0 && !Int32.TryParse(txtCodigo.Text, out codigo))
                 modified = false;
             if (txtAcSenha.Text != txtAcConfSenha.Text)
                 modified = false;
@@ -306,7 +307,7 @@ namespace SeldaDor
                 m_User.Privilegio == priv &&
                 m_User.Departamento == codigoDepto &&
                 m_User.Nome == txtNome.Text &&
-                m_User.PIS.ToString() == txtPis.Text &&
+                m_User.PIS == pis &&
                 m_User.Barras == txtAcCartao.Text &&
                 m_User.Rfid == parsedRfid &&
                 m_User.RG == txtPesRg.Text &&
@@ -314,7 +315,7 @@ namespace SeldaDor
                 m_User.Birth == birth &&
                 m_User.Telefone == txtContTel.Text &&
                 m_User.Email == txtContEmail.Text &&
-                m_User.Codigo.ToString() == txtCodigo.Text)
+                m_User.Codigo == codigo)
             {
                 return true;
             }
@@ -760,8 +761,8 @@ namespace SeldaDor
 
         private void btnBindDevs_Click(object sender, EventArgs e)
         {
-            // A negative PIN marks an unsaved record, which is saved before binding devices.
-            if (m_User.PIN < 0)
+            // A PIN with no stored row marks an unsaved record, which is saved before binding devices.
+            if (Usuario.GetByCod(m_User.PIN) == null)
             {
                 if (MessageBox.Show("Para cadastrar a digital é preciso que os dados do novo usuário sejam gravados. Deseja continuar e criar um usuário com os dados inseridos?",
                     "Salvar usuário?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
@@ -1824,6 +1825,9 @@ namespace SeldaDor
             this.Name = "frmEditUser";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Adicionar usuário";
+            this.KeyPreview = true;
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmEditUser_KeyDown);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmEditUser_FormClosing);
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pctInvalidPis)).EndInit();

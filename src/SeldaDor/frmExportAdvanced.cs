@@ -10,7 +10,6 @@ namespace SeldaDor
 {
     public partial class frmExportAdvanced : Form
     {
-        private string m_Filter;
         private string m_Filter_ApontamentosEquipamento;
         private string m_Filter_UsuarioDepartamento;
         /// <summary>
@@ -292,10 +291,6 @@ namespace SeldaDor
                 new FbParameter("dt_fim", FbDbType.TimeStamp) { Value = new DateTime(data2.Value.AddDays(1).Year, data2.Value.AddDays(1).Month, data2.Value.AddDays(1).Day) }
             };
             }
-            if (!string.IsNullOrWhiteSpace(this.m_Filter_ApontamentosEquipamento))
-            {
-                sql += " AND " + this.m_Filter_ApontamentosEquipamento;
-            }
             if (!string.IsNullOrWhiteSpace(this.m_Filter_UsuarioDepartamento))
             {
                 sql += " AND " + this.m_Filter_UsuarioDepartamento;
@@ -313,10 +308,11 @@ namespace SeldaDor
             }
             catch
             {
-                if (this.m_Filter != null && this.m_Filter != "")
+                if (!string.IsNullOrWhiteSpace(this.m_Filter_ApontamentosEquipamento) || !string.IsNullOrWhiteSpace(this.m_Filter_UsuarioDepartamento))
                 {
                     MessageBox.Show("Não foi possível obter a lista de marcações com os filtros escolhidos. Os filtros serão desabilitados.", "Filtros inválidos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    this.m_Filter = "";
+                    this.m_Filter_ApontamentosEquipamento = this.m_Filter_UsuarioDepartamento = "";
+                    lblFilters.Visible = false;
                     AtualizaLog();
                 }
                 else
@@ -382,12 +378,13 @@ namespace SeldaDor
             }
             if (clmDep)
             {
-                sql += ",u.DEPARTAMENTOID AS DEPARTAMENTO,d.NOME AS NOMEDEP";
+                sql += ",u.DEPARTAMENTOID,d.NOME AS NOMEDEP";
             }
             sql += " FROM APONTAMENTOS a LEFT JOIN USUARIOS u ON " +
-                               "(a.TIMEZONE IS NULL AND CAST(a.CAMPO_1 AS BIGINT)=CAST(u.PIS AS BIGINT) ) OR " +
-                               "(a.TIMEZONE IS NOT NULL AND CAST(a.CAMPO_1 AS BIGINT)=CAST(u.CPF AS BIGINT) ) ";
-            if (clmDep)
+                               "(a.TIMEZONE IS NULL AND IIF(a.TIPO_REG=3,CAST(a.CAMPO_1 AS BIGINT),0)=CAST(u.PIS AS BIGINT) ) OR " +
+                               "(a.TIMEZONE IS NOT NULL AND IIF(a.TIPO_REG=3,CAST(a.CAMPO_1 AS BIGINT),0)=CAST(u.CPF AS BIGINT) ) ";
+            // The department filter (d.NOME) needs the join too.
+            if (clmDep || !string.IsNullOrWhiteSpace(this.m_Filter_UsuarioDepartamento))
             {
                 sql += "LEFT JOIN DEPARTAMENTOS d ON u.DEPARTAMENTOID=d.CODDEP ";
             }
@@ -396,9 +393,13 @@ namespace SeldaDor
             {
                 sql += " AND a.GERADO_ARQUIVO=0";
             }
-            if (this.m_Filter != null && this.m_Filter != "")
+            if (!string.IsNullOrWhiteSpace(this.m_Filter_ApontamentosEquipamento))
             {
-                sql += " AND " + this.m_Filter;
+                sql += " AND " + this.m_Filter_ApontamentosEquipamento;
+            }
+            if (!string.IsNullOrWhiteSpace(this.m_Filter_UsuarioDepartamento))
+            {
+                sql += " AND " + this.m_Filter_UsuarioDepartamento;
             }
             FbParameter[] pr = null;
             if (chkRestrictDate.Checked)

@@ -360,11 +360,12 @@ namespace SeldaDor
               }
               // v4 files raise every value below 27 to 27.
               if (rpNum < 27 && v4) rpNum = 27;
-              if (MessageBox.Show(string.Format("Esse arquivo foi gerado por um equipamento ainda não cadastrado no Gerenciador."
+              // The question is asked on the UI thread; this method runs on the worker thread.
+              if ((DialogResult)this.Invoke(new Func<DialogResult>(() => MessageBox.Show(this, string.Format("Esse arquivo foi gerado por um equipamento ainda não cadastrado no Gerenciador."
                 + "\r\n\r\nDoc. do empregador: {0} {1}\r\nCEI: {2}\r\nRazão social: {3}\r\nNúmero de série: {4}"
                 + "\r\n\r\nDeseja cadastrar esse equipamento agora?",
                 docEmp, docEmpNum, cei, razaoSocial, usbNum), "Equipamento novo", MessageBoxButtons.YesNo,
-                MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
+                MessageBoxIcon.Question))) == System.Windows.Forms.DialogResult.Yes)
               {
                 // Each failed insert is retried under the next name, with j appended after a
                 // space. The catch swallows every error, so j reaching 100 is the only failure
@@ -377,7 +378,7 @@ namespace SeldaDor
                     BaseDados.ExecuteNonQuery(string.Format("INSERT INTO EQUIPAMENTOS(NOME,MODELNO,COMUNICACAO,IP,BAUDRATE,PORTACOM,CHAVECOM,PORTA_TCP,EQUIP_RS485,SERIALNUM)"
                       + "VALUES('Novo REP{0}',{1},'TCP/IP','255.255.255.255',115200,1,0,1818,1,'{2}')",
                       j>0? " " + j.ToString() : "", rpNum, BaseDados.FormatStringForSql(usbNum)));
-                    MessageBox.Show(string.Format("Equipamento criado como 'Novo E{0}'.", j > 0 ? " " + j.ToString() : ""), "Equipamento criado", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    this.Invoke(new Action(() => MessageBox.Show(this, string.Format("Equipamento criado como 'Novo REP{0}'.", j > 0 ? " " + j.ToString() : ""), "Equipamento criado", MessageBoxButtons.OK, MessageBoxIcon.Information)));
                     break;
                   }
                   catch
@@ -525,7 +526,7 @@ namespace SeldaDor
                   continue;
                 }
 
-                // A non-digit at offset 9 yields a value outside 2..6 and falls to the default
+                // A non-digit at offset 9 yields a value outside 2..7 and falls to the default
                 // branch, which logs the line but still stores it.
                 tipo = line[9] - '0';
                 switch (tipo)
@@ -636,6 +637,10 @@ namespace SeldaDor
                     }
                     else
                       campo1 = line.Substring(34, 2);
+                    break;
+                  case 7:
+                    // Counted for the trailer check and stored without fields.
+                    cntTipo7++;
                     break;
                   default:
                     ++errorCount;
@@ -1047,7 +1052,7 @@ namespace SeldaDor
         txtFileName.Text = "";
         return;
       }
-      // The path is filled in only when the drive root holds exactly one *_attlog.dat file; with
+      // The path is filled in only when the drive root holds exactly one AFD (*.txt) file; with
       // none or several, the user must browse. Any error while reading the drive leaves the path
       // empty.
       if (txtFileName.Text == "")
@@ -1056,7 +1061,7 @@ namespace SeldaDor
         try
         {
           DirectoryInfo info = new DirectoryInfo(cmbDrive.SelectedItem.ToString());
-          FileInfo[] files = info.GetFiles("*_attlog.dat", SearchOption.TopDirectoryOnly);
+          FileInfo[] files = info.GetFiles("*.txt", SearchOption.TopDirectoryOnly);
           if (files.Length == 1)
             txtFileName.Text = files[0].FullName;
         }

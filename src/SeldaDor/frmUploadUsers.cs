@@ -485,7 +485,9 @@ namespace SeldaDor
 						}
 						catch (Exception ex)
 						{
+							uud.Mutex.WaitOne();
 							uud.ErrorLog.Add(String.Format("Equipamento {0}: Erro {1}", dev.Name, ex.Message));
+							uud.Mutex.ReleaseMutex();
 						}
 					}
 					dev.Disconnect();
@@ -498,7 +500,6 @@ namespace SeldaDor
 					uud.Mutex.ReleaseMutex();
 				}
 			}
-			uud.Retval = 0;
 			uud.Result = "Concluído";
 			Invoke(new UserUploaderFinishedDeleg(UserUploaderFinished));
 		}

@@ -109,7 +109,7 @@ namespace GerenciadorOrientado.Business
 				int olddep = tmp.ID;
 				tmp.ID=-1;
 				ListarDepartamentos.Salvar(tmp);
-				int id = (int)BaseDados.ExecuteDataTable("select max(id) from departamentos where nome='" + SqlText(tmp.Nome) + "'").Rows[0][0];
+				int id = (int)BaseDados.ExecuteDataTable("select max(coddep) from departamentos where nome='" + SqlText(tmp.Nome) + "'").Rows[0][0];
 				BaseDados.ExecuteNonQuery("update departamentos set coddep=" + olddep.ToString() + " where coddep=" + id.ToString());
 			}
 			catch {}

@@ -257,7 +257,7 @@ namespace GerenciadorOrientado.Business
       {
         BaseDados.ExecuteNonQuery(sql);
         // escreve log
-        ActionLog.LogUsuarioCriado(SeldaDor.Principal.Manager.Username, m_PIN, m_Nome);
+        ActionLog.LogUsuarioApagado(SeldaDor.Principal.Manager.Username, m_PIN, m_Nome);
       }
       catch
       {
@@ -539,7 +539,7 @@ namespace GerenciadorOrientado.Business
 
     private static DataTable GetFromIdSecullum(string id)
     {
-        return BaseDados.ExecuteDataTable("SELECT ID,MATRICULA,NOME,PIS,CARTAO,SENHA,PRIVILEGIO,DEPARTAMENTOID,RG,CPF,BIRTH,TELEFONE,EMAIL,RFID,CODIGO,IDSECULLUM,FOTOFEEDBACK FROM USUARIOS WHERE IDSECULLUM='" + BaseDados.FormatStringForSql(id) + "'");
+        return BaseDados.ExecuteDataTable("SELECT ID,MATRICULA,NOME,PIS,CARTAO,SENHA,PRIVILEGIO,DEPARTAMENTOID,RG,CPF,BIRTH,TELEFONE,EMAIL,RFID,CODIGO,IDSECULLUM,FOTOTIMESTAMP,FOTOFEEDBACK FROM USUARIOS WHERE IDSECULLUM='" + BaseDados.FormatStringForSql(id) + "'");
     }
 
     private static DataTable GetPhotoFromDAL(int codUsr)

@@ -1,0 +1,197 @@
+// Issue 12: the automatic collection (ColetaAutoNew, frmStopColetaAuto, gaps.md §K).
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Windows.Forms;
+using FirebirdSql.Data.FirebirdClient;
+using SeldaDor;
+using Xunit;
+
+[Collection(TestDb.Collection)]
+public class ColetaTests : IClassFixture<TestDb>, IDisposable
+{
+    readonly string m_Temp;
+    readonly string m_Devices;
+    readonly string m_Saida;
+    static readonly DateTime Ontem = DateTime.Today.AddDays(-1);
+
+    public ColetaTests(TestDb db)
+    {
+        m_Temp = Path.Combine(Path.GetTempPath(), "hj_coleta_" + Guid.NewGuid().ToString("N"));
+        m_Devices = Path.Combine(m_Temp, "devices");
+        m_Saida = Path.Combine(m_Temp, "saida");
+        Directory.CreateDirectory(m_Devices);
+        Directory.CreateDirectory(m_Saida);
+        Environment.SetEnvironmentVariable("BRILEDEX_DEVICES", m_Devices);
+        Principal.Manager.Login("admin", "admin", true);
+
+        CidConfig.Global.TrySetNodeValue("apontamentos.coleta_auto.pasta", m_Saida);
+        CidConfig.Global.TrySetNodeValue("apontamentos.coleta_auto.nome_arquivo", "AFD_<e>_<dd><MM><yyyy>.txt");
+        CidConfig.Global.TrySetNodeValue("apontamentos.coleta_auto.tipo", "AFD");
+        for (int i = 0; i < 32; i++)
+            CidConfig.Global.TrySetNodeValue("apontamentos.coleta_auto[" + i + "].habilitado", false);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("BRILEDEX_DEVICES", null);
+        try { Directory.Delete(m_Temp, true); } catch { }
+    }
+
+    static void Exec(string sql, params object[] values)
+    {
+        BaseDados.ExecuteNonQuery(sql, values.Select((v, i) => new FbParameter("p" + i, v)).ToArray());
+    }
+
+    static int Count(string sql, params object[] values)
+    {
+        return Convert.ToInt32(BaseDados.ExecuteDataTable(sql, values.Select((v, i) => new FbParameter("p" + i, v)).ToArray()).Rows[0][0]);
+    }
+
+    /// <summary> A device row and its simulated clock holding two punches of yesterday. </summary>
+    int Relogio(string nome, string ip, string serial)
+    {
+        Exec("INSERT INTO EQUIPAMENTOS(NOME,MODELNO,COMUNICACAO,IP,BAUDRATE,PORTACOM,CHAVECOM,PORTA_TCP,EQUIP_RS485,SERIALNUM) VALUES(?,21,'TCP/IP',?,115200,1,0,1818,1,?)", nome, ip, serial);
+        string pasta = Path.Combine(m_Devices, ip);
+        Directory.CreateDirectory(pasta);
+        File.WriteAllText(Path.Combine(pasta, "equipamento.conf"), "serial=" + serial + "\r\nmodelo=REP iDX\r\n");
+        File.WriteAllText(Path.Combine(pasta, "afd.txt"),
+            "0000000013" + Ontem.ToString("ddMMyyyy") + "0800" + "011111111111\r\n" +
+            "0000000023" + Ontem.ToString("ddMMyyyy") + "1700" + "011111111111\r\n");
+        return Count("SELECT CODIGO FROM EQUIPAMENTOS WHERE NOME=?", nome);
+    }
+
+    static void Agenda(int n, string dias, string tempos, string equipamentos)
+    {
+        string p = "apontamentos.coleta_auto[" + n + "]";
+        CidConfig.Global.TrySetNodeValue(p + ".habilitado", true);
+        CidConfig.Global.TrySetNodeValue(p + ".dias", dias);
+        CidConfig.Global.TrySetNodeValue(p + ".tempos", tempos);
+        CidConfig.Global.TrySetNodeValue(p + ".equipamentos", equipamentos);
+    }
+
+    static bool Espera(Func<bool> condicao, int segundos)
+    {
+        DateTime limite = DateTime.Now.AddSeconds(segundos);
+        while (!condicao())
+        {
+            if (DateTime.Now > limite)
+                return false;
+            Thread.Sleep(100);
+        }
+        return true;
+    }
+
+    [Fact]
+    public void ScheduleDueNowDownloadsTheClockAndWritesTheFileOfTheTemplate()
+    {
+        int cod = Relogio("Portaria", "127.0.0.31", "00014000210000031");
+        Agenda(0, "xxxxxxx", "1", cod.ToString());
+        string arquivo = Path.Combine(m_Saida, "AFD_Portaria_" + DateTime.Now.ToString("ddMMyyyy") + ".txt");
+
+        ColetaAutoNew coleta = new ColetaAutoNew();
+        int iniciadas = 0;
+        coleta.ColetaStarted += (s, e) => Interlocked.Increment(ref iniciadas);
+        try
+        {
+            coleta.Start();
+            Assert.True(coleta.IsEnabled);
+            Assert.True(Espera(() => File.Exists(arquivo) && !coleta.IsRunning, 20));
+        }
+        finally
+        {
+            coleta.Dispose();
+        }
+
+        Assert.True(iniciadas >= 1);
+        Assert.Equal(2, Count("SELECT COUNT(1) FROM APONTAMENTOS WHERE EQUIPAMENTO=? AND TIPO_REG=3", cod));
+        string[] linhas = File.ReadAllLines(arquivo);
+        Assert.Contains(linhas, l => l.StartsWith("0000000013" + Ontem.ToString("ddMMyyyy") + "0800011111111111"));
+        Assert.Contains(linhas, l => l.StartsWith("0000000023" + Ontem.ToString("ddMMyyyy") + "1700011111111111"));
+        Assert.Equal(0, Count("SELECT COUNT(1) FROM APONTAMENTOS WHERE EQUIPAMENTO=? AND GERADO_ARQUIVO=0", cod));
+    }
+
+    [Fact]
+    public void ScheduleOnAnotherWeekdayDoesNothing()
+    {
+        int cod = Relogio("Fundos", "127.0.0.32", "00014000210000032");
+        char[] dias = ".......".ToCharArray();
+        dias[((int)DateTime.Now.DayOfWeek + 1) % 7] = 'x';
+        Agenda(0, new string(dias), "1", "*");
+
+        ColetaAutoNew coleta = new ColetaAutoNew();
+        int iniciadas = 0;
+        coleta.ColetaStarted += (s, e) => Interlocked.Increment(ref iniciadas);
+        try
+        {
+            coleta.Start();
+            // Enabled (the exit item becomes "Minimizar"), but nothing runs today.
+            Assert.True(coleta.IsEnabled);
+            Thread.Sleep(3500);
+        }
+        finally
+        {
+            coleta.Dispose();
+        }
+
+        Assert.Equal(0, iniciadas);
+        Assert.Equal(0, Count("SELECT COUNT(1) FROM APONTAMENTOS WHERE EQUIPAMENTO=?", cod));
+        Assert.Empty(Directory.GetFiles(m_Saida));
+    }
+
+    [Fact]
+    public void EnsureStoppedReturnsOnlyWhenNoCollectionRunsAndStartRearms()
+    {
+        int cod = Relogio("Entrada", "127.0.0.33", "00014000210000033");
+        Agenda(0, "xxxxxxx", "1", cod.ToString());
+
+        ColetaAutoNew coleta = new ColetaAutoNew();
+        ManualResetEvent iniciou = new ManualResetEvent(false);
+        ManualResetEvent libera = new ManualResetEvent(false);
+        int iniciadas = 0;
+        coleta.ColetaStarted += (s, e) =>
+        {
+            Interlocked.Increment(ref iniciadas);
+            iniciou.Set();
+            libera.WaitOne(10000);
+        };
+
+        // frmStopColetaAuto finds the collector through the main window (Program.p.ColetaAuto).
+        FieldInfo campo = typeof(Principal).GetField("m_ColetaAutoNew", BindingFlags.Static | BindingFlags.NonPublic);
+        Principal principal = (Principal)FormatterServices.GetUninitializedObject(typeof(Principal));
+        GC.SuppressFinalize(principal);
+        Program.p = principal;
+        campo.SetValue(null, coleta);
+        try
+        {
+            coleta.Start();
+            Assert.True(iniciou.WaitOne(10000));
+            Assert.True(coleta.IsRunning);
+
+            ThreadPool.QueueUserWorkItem(_ => { Thread.Sleep(1000); libera.Set(); });
+            frmStopColetaAuto.EnsureStopped(null);
+            Assert.True(libera.WaitOne(0));
+            Assert.False(coleta.IsRunning);
+
+            // Stopped: no new run while the interactive job works.
+            Thread.Sleep(2500);
+            Assert.Equal(1, iniciadas);
+
+            // The job's own Start re-arms the schedule.
+            iniciou.Reset();
+            coleta.Start();
+            Assert.True(iniciou.WaitOne(10000));
+        }
+        finally
+        {
+            libera.Set();
+            coleta.Dispose();
+            Program.p = null;
+            campo.SetValue(null, null);
+        }
+    }
+}

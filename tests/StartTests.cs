@@ -1,0 +1,89 @@
+// Issue 3: the start (database created and upgraded by BaseDados.Abre, operator login, config).
+using System;
+using System.Data;
+using System.IO;
+using SeldaDor;
+using Xunit;
+
+[Collection(TestDb.Collection)]
+public class StartTests : IClassFixture<TestDb>
+{
+    readonly TestDb m_Db;
+
+    public StartTests(TestDb db)
+    {
+        m_Db = db;
+    }
+
+    static int Count(string sql)
+    {
+        return Convert.ToInt32(BaseDados.ExecuteDataTable(sql).Rows[0][0]);
+    }
+
+    [Fact]
+    public void FirstOpenUpgradesTheShippedDatabase()
+    {
+        Assert.Equal(50000, Count("SELECT MAX(VER) FROM VERSAO"));
+        Assert.Equal(1, Count("SELECT COUNT(1) FROM MANAGERS WHERE USERNAME='admin'"));
+        DataTable modelos = BaseDados.ExecuteDataTable("SELECT CODIGO FROM MODELOS ORDER BY CODIGO");
+        Assert.Equal(28, modelos.Rows.Count);
+        for (int i = 0; i < 28; i++)
+            Assert.Equal(i + 1, Convert.ToInt32(modelos.Rows[i][0]));
+        // the upgrades that the other jobs read
+        Assert.Equal(1, Count("SELECT COUNT(1) FROM DEPARTAMENTOS WHERE CODDEP=0"));
+        Assert.Equal(1, Count("SELECT COUNT(1) FROM HVERAO WHERE COD=1"));
+        Assert.Equal(0, Count("SELECT COUNT(1) FROM EQUIPAMENTOS"));
+    }
+
+    [Fact]
+    public void SecondStartMakesTodaysBackupAndRepeatsNoUpgrade()
+    {
+        TestDb.Close();
+        Assert.True(BaseDados.backup());
+        Assert.True(BaseDados.Abre());
+
+        Assert.True(File.Exists(Path.Combine(m_Db.Folder, "backup" + DateTime.Now.ToString("_yyyyMMdd") + ".fdb")));
+        Assert.Equal(1, Count("SELECT COUNT(1) FROM VERSAO"));
+        Assert.Equal(1, Count("SELECT COUNT(1) FROM MANAGERS"));
+        Assert.Equal(28, Count("SELECT COUNT(1) FROM MODELOS"));
+        Assert.Empty(Directory.GetFiles(m_Db.Folder, "logerro_*"));
+    }
+
+    [Fact]
+    public void SilentAdminLoginWorksOnAFreshDatabaseAndAWrongPasswordIsRefused()
+    {
+        Manager m = new Manager();
+        Assert.False(m.Login("admin", "errada", true));
+        Assert.True(m.Login("admin", "admin", true));
+        Assert.Equal("admin", m.Username);
+    }
+
+    [Fact]
+    public void ConfigSavedInTheDataFolderSurvivesARestart()
+    {
+        // fresh install: no gerenciador.conf anywhere, SaveConfig creates it in the data folder
+        Assert.Equal(Path.Combine(m_Db.Folder, "gerenciador.conf"), CidConfig.Global.FileName);
+        Assert.True(CidConfig.Global.TrySetNodeValue("apontamentos.padrao", "TXT"));
+        Assert.True(CidConfig.Global.SaveConfig());
+
+        TestDb.Close();
+        Assert.True(BaseDados.Abre());
+        string formato = "";
+        Assert.True(CidConfig.Global.TryGetString("apontamentos.padrao", ref formato));
+        Assert.Equal("TXT", formato);
+    }
+
+    [Fact]
+    public void DefaultConfigDefinesTheKeysAndTheirTypes()
+    {
+        bool b = true;
+        Assert.True(CidConfig.Global.TryGetBool("usuarios.mapeamento", ref b));
+        Assert.False(b);
+        string s = null;
+        Assert.True(CidConfig.Global.TryGetString("apontamentos.coleta_auto[31].dias", ref s));
+        Assert.Equal(".......", s);
+        // gerenciador.conf can only change keys of the default, with the default's type
+        Assert.False(CidConfig.Global.TrySetNodeValue("apontamentos.nao_existe", "x"));
+        Assert.False(CidConfig.Global.TrySetNodeValue("basedados.padrao", "sim"));
+    }
+}
