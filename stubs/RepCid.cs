@@ -5,9 +5,11 @@
 //   equipamento.conf  key=value lines: serial (17 chars), modelo (text), porta (1818), chave (comm key, 0),
 //                     login/senha (iDClass, admin/admin), online (1), ocupado (0), descobrivel (1),
 //                     falhas (next N connections fail), bobina (paper left as LerInfo reports it, 3000, less
-//                     one per punch record), layout (1510 or 671; 671 when the serial's model code is 888/889),
-//                     relogio_offset_s (clock minus host clock), utc_offset, hverao_inicio/hverao_fim
-//                     (yyyy-MM-dd), tipo_doc, doc, cei, razao_social (the AFD header's employer).
+//                     one per punch record), layout (1510 or 671; 671 when the serial's model code is 888/889 or the
+//                     model text names 671 or Facial),
+//                     relogio_offset_s (clock minus host clock), utc_offset (-3), hverao_inicio/hverao_fim
+//                     (yyyy-MM-dd), tipo_doc, doc, cei, razao_social, fabricante_cnpj (the AFD header),
+//                     firmware, firmware_data (what LerInfo reports).
 //   usuarios.txt      one user a line, tab-separated: pis, nome, codigo, senha, barras, rfid, privilegio,
 //                     matricula, foto timestamp, foto base64, templates (base64, comma-separated).
 //   afd.txt           the AFD record lines (types 2-7) in the clock's layout; a header or trailer line is
@@ -580,7 +582,10 @@ namespace Briledex
             if (layout != "")
                 return layout == "671";
             string serial = conf.Get("serial", "");
-            return serial.Length >= 10 && (serial.Substring(5, 5) == "00888" || serial.Substring(5, 5) == "00889");
+            if (serial.Length >= 10 && (serial.Substring(5, 5) == "00888" || serial.Substring(5, 5) == "00889"))
+                return true;
+            string modelo = conf.Get("modelo", "");
+            return modelo.Contains("671") || modelo.Contains("Facial");
         }
 
         private static string RenderizarAfd(Conf conf, List<Registro> regs, bool isFacial)

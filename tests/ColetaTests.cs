@@ -116,6 +116,90 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
     }
 
     [Fact]
+    public void ProgressWindowShowsEachDeviceOfTheRunWithItsResult()
+    {
+        int cod = Relogio("Guarita", "127.0.0.34", "00014000210000034");
+        Relogio("Desligado", "127.0.0.35", "00014000210000035");
+        File.WriteAllText(Path.Combine(m_Devices, "127.0.0.35", "equipamento.conf"), "serial=00014000210000035\r\nonline=0\r\n");
+        int desligado = Count("SELECT CODIGO FROM EQUIPAMENTOS WHERE NOME='Desligado'");
+        Agenda(3, "xxxxxxx", "1", cod + ";" + desligado);
+        CidConfig.Global.TrySetNodeValue("apontamentos.coleta_auto.nome_arquivo", "<e>_<sn>.afd");
+
+        ColetaAutoNew coleta = new ColetaAutoNew();
+        int iniciadas = 0;
+        coleta.ColetaStarted += (s, e) => Interlocked.Increment(ref iniciadas);
+        try
+        {
+            coleta.Start();
+            Assert.True(Espera(() => iniciadas > 0 && !coleta.IsRunning, 20));
+            coleta.Stop();
+
+            // The tray item "Coleta automática..." shows the window.
+            coleta.SetProgressFormVisible();
+            Application.DoEvents();
+            frmMultiProgressReport frm = Application.OpenForms.OfType<frmMultiProgressReport>().Single();
+            Assert.True(frm.Visible);
+            Tasks.ProgressReportListView lista = (Tasks.ProgressReportListView)typeof(frmMultiProgressReport)
+                .GetField("progressReportListView1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(frm);
+            Assert.Equal(2, lista.Items.Count);
+            Assert.Equal("Guarita", lista.Items[0].Name);
+            Assert.Equal("Arquivo gravado: Guarita_00014000210000034.afd", lista.Items[0].Msg);
+            Assert.Equal("Desligado", lista.Items[1].Name);
+            Assert.Equal("Erro ao baixar apontamentos", lista.Items[1].Msg);
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(frm.Width, frm.Height))
+                frm.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, frm.Width, frm.Height));
+        }
+        finally
+        {
+            coleta.Dispose();
+        }
+        Assert.Empty(Application.OpenForms.OfType<frmMultiProgressReport>());
+    }
+
+    [Fact]
+    public void ConfigScreenSavesTheScheduleInGerenciadorConfAndRefusesInvalidTimes()
+    {
+        frmConfigColetas frm = new frmConfigColetas();
+        T C<T>(string nome) => (T)typeof(frmConfigColetas).GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(frm);
+        C<CheckedListBox>("lstColetas").SetItemChecked(2, true);    // "Coleta 2"
+        C<CheckBox>("chkEnable").Checked = true;
+        C<TextBox>("txtTempos").Text = "09:30;18:15";
+        C<CheckedListBox>("lstDays").SetItemChecked(1, true);
+        C<CheckedListBox>("lstDays").SetItemChecked(5, true);
+        CheckedListBox equips = C<CheckedListBox>("lstEquip");
+        for (int i = 0; i < equips.Items.Count; i++)
+            equips.SetItemChecked(i, false);
+
+        // "tempos" that is neither an interval nor HH:MM keeps the user on the entry.
+        C<TextBox>("txtTempos").Text = "às nove";
+        using (Gerenciador.Tests.ModalDialogs dialogs = new Gerenciador.Tests.ModalDialogs(DialogResult.OK))
+        {
+            typeof(frmConfigColetas).GetMethod("btnClose_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frm, new object[] { null, EventArgs.Empty });
+            Assert.NotEmpty(dialogs.Seen);
+        }
+        string tempos = "";
+        CidConfig.Global.TryGetString("apontamentos.coleta_auto[1].tempos", ref tempos);
+        Assert.NotEqual("às nove", tempos);
+
+        C<TextBox>("txtTempos").Text = "09:30;18:15";
+        typeof(frmConfigColetas).GetMethod("btnClose_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frm, new object[] { null, EventArgs.Empty });
+        frm.Dispose();
+
+        CidConfig lido = new CidConfig();
+        Assert.True(lido.LoadConfig(CidConfig.Global.FileName));
+        bool habilitado = false;
+        string dias = "", equipamentos = "x";
+        Assert.True(lido.TryGetBool("apontamentos.coleta_auto[1].habilitado", ref habilitado));
+        lido.TryGetString("apontamentos.coleta_auto[1].dias", ref dias);
+        lido.TryGetString("apontamentos.coleta_auto[1].tempos", ref tempos);
+        lido.TryGetString("apontamentos.coleta_auto[1].equipamentos", ref equipamentos);
+        Assert.True(habilitado);
+        Assert.Equal(".x...x.", dias);
+        Assert.Equal("09:30;18:15", tempos);
+        Assert.Equal(equips.Items.Count == 0 ? "*" : "", equipamentos);
+    }
+
+    [Fact]
     public void ScheduleOnAnotherWeekdayDoesNothing()
     {
         int cod = Relogio("Fundos", "127.0.0.32", "00014000210000032");
@@ -160,11 +244,11 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
             libera.WaitOne(10000);
         };
 
-        // frmStopColetaAuto finds the collector through the main window (Program.p.ColetaAuto).
+        // frmStopColetaAuto finds the collector through the main window (SeldaDor.Program.p.ColetaAuto).
         FieldInfo campo = typeof(Principal).GetField("m_ColetaAutoNew", BindingFlags.Static | BindingFlags.NonPublic);
         Principal principal = (Principal)FormatterServices.GetUninitializedObject(typeof(Principal));
         GC.SuppressFinalize(principal);
-        Program.p = principal;
+        SeldaDor.Program.p = principal;
         campo.SetValue(null, coleta);
         try
         {
@@ -190,7 +274,7 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
         {
             libera.Set();
             coleta.Dispose();
-            Program.p = null;
+            SeldaDor.Program.p = null;
             campo.SetValue(null, null);
         }
     }

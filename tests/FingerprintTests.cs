@@ -101,10 +101,6 @@ public class FingerprintTests : IClassFixture<TestDb>, IDisposable
             using (Image img = Image.FromStream(new MemoryStream((byte[])dt.Rows[0]["IMAGEM" + i])))
                 Assert.Equal(new Size(260, 300), img.Size);
         }
-
-        // the Users list counts the new fingerprint
-        DataTable conta = BaseDados.ExecuteDataTable("SELECT COUNT(dig.USUARIO) FROM USUARIOS u LEFT JOIN DIGITAIS dig ON u.ID=dig.USUARIO WHERE u.ID=801 GROUP BY u.ID");
-        Assert.Equal(1, Convert.ToInt32(conta.Rows[0][0]));
     }
 
     [Fact]

@@ -74,6 +74,27 @@ public class StartTests : IClassFixture<TestDb>
     }
 
     [Fact]
+    public void TileStatusStartsUnknownAndEachChangeIsAnnouncedOnce()
+    {
+        const int cod = 987654;
+        int changes = 0;
+        StatusEquipamentos.StatusChangedEventHandler h = (s, c) => { if (c == cod) changes++; };
+        StatusEquipamentos.StatusChanged += h;
+        try
+        {
+            Assert.Equal(StatusEquipamentos.Status.Unknown, StatusEquipamentos.GetStatus(cod));
+            StatusEquipamentos.SetStatus(cod, StatusEquipamentos.Status.USB);
+            StatusEquipamentos.SetStatus(cod, StatusEquipamentos.Status.USB);
+            Assert.Equal(StatusEquipamentos.Status.USB, StatusEquipamentos.GetStatus(cod));
+            Assert.Equal(1, changes);
+        }
+        finally
+        {
+            StatusEquipamentos.StatusChanged -= h;
+        }
+    }
+
+    [Fact]
     public void DefaultConfigDefinesTheKeysAndTheirTypes()
     {
         bool b = true;

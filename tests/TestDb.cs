@@ -17,8 +17,9 @@
 // BaseDados connection, and calls BaseDados.Abre(), which runs the upgrade scripts (VERSAO 50000,
 // MANAGERS with admin/admin, MODELOS 1-28, ...). gerenciador.conf is not copied: as on a fresh
 // install, CidConfig.Global starts from the embedded defaults and SaveConfig writes
-// <Folder>/gerenciador.conf. Nobody is logged in: call Principal.Manager.Login("admin", "admin", true)
-// when a job checks the operator's privileges. Dispose closes the database and deletes the folder.
+// <Folder>/gerenciador.conf. The operator login is not reset (Principal.Manager is static and may keep
+// an earlier class's login): call Principal.Manager.Login("admin", "admin", true) when a job checks
+// the operator's privileges. Dispose closes the database and deletes the folder.
 // TestDb.Open() / TestDb.Close() do the same inside a test that needs a second fresh database.
 using System;
 using System.IO;

@@ -24,7 +24,7 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
         m_Devices = Path.Combine(db.Folder, "devices_" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(m_Devices);
         Environment.SetEnvironmentVariable("BRILEDEX_DEVICES", m_Devices);
-        foreach (string t in new[] { "USEREQUIP", "DIGITAIS", "USUARIOS", "TEMPUSER", "TMPUSERDIG", "EQUIPAMENTOS" })
+        foreach (string t in new[] { "USEREQUIP", "DIGITAIS", "USUARIOS", "TEMPUSER", "TMPUSERDIG", "EQUIPAMENTOS", "LOG" })
             BaseDados.ExecuteNonQuery("DELETE FROM " + t);
         Principal.Manager.Login("admin", "admin", true);
     }
@@ -149,7 +149,7 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
         }
         Assert.Equal(new[] { "1|Maria Souza|12345678901|101|121" }, Linhas("SELECT ID, NOME, PIS, CODIGO, SENHA FROM USUARIOS"));
         Assert.Equal(new[] { "AQIDBAUG" }, Linhas("SELECT DIGITAL FROM DIGITAIS WHERE USUARIO=1"));
-        Assert.Equal(1, Linhas("SELECT 1 FROM LOG WHERE DESCRI='Usuários foram baixados para o banco de dados'").Count);
+        Assert.Single(Linhas("SELECT 1 FROM LOG WHERE DESCRI='Usuários foram baixados para o banco de dados'"));
     }
 
     [Fact]
@@ -170,9 +170,10 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
             Call(f, "btnLer_Click", null, EventArgs.Empty);
             Esperar(() => Campo<Button>(f, "btnLer").Enabled);
         }
-        // the existing PIS keeps its ID; the new one gets MAX(ID)+1+its place in the list read
-        Assert.Equal(new[] { "5|111|0", "8|222|1" }, Linhas("SELECT ID, PIS, NDIG FROM TEMPUSER ORDER BY ID"));
-        Assert.Equal(new[] { "8|0|AQID" }, Linhas("SELECT USUARIO, FINGERID, DIGITAL FROM TMPUSERDIG"));
+        // "Fundos" is read first; the existing PIS keeps its ID, the new one gets MAX(ID)+1+its place
+        // in the list read (5+1+1)
+        Assert.Equal(new[] { "5|111|0", "7|222|1" }, Linhas("SELECT ID, PIS, NDIG FROM TEMPUSER ORDER BY ID"));
+        Assert.Equal(new[] { "7|0|AQID" }, Linhas("SELECT USUARIO, FINGERID, DIGITAL FROM TMPUSERDIG"));
     }
 
     // ---- job 1 (pen drive) and the pen-drive import behind job 2
@@ -249,7 +250,7 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
         Assert.Equal(new[] { "2|" + cod }, Linhas("SELECT ID, EQUIPAMENTO FROM USEREQUIP"));
         Assert.Equal(new long[] { 222 }, NoRelogio("127.0.0.54").Keys.ToArray());
         Assert.Equal("Beto", NoRelogio("127.0.0.54")[222][1]);
-        Assert.Equal(1, Linhas("SELECT 1 FROM LOG WHERE DESCRI='Alguns usuários foram apagados do equipamento ''Portaria'''").Count);
+        Assert.Single(Linhas("SELECT 1 FROM LOG WHERE DESCRI='Alguns usuários foram apagados do equipamento ''Portaria'''"));
     }
 
     [Theory]

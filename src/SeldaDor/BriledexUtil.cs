@@ -396,7 +396,7 @@ namespace SeldaDor
         // ---- Atualizações (§M3)
 
         /// <summary>
-        /// Consulta em segundo plano o serviço de atualizações (appSettings "atualizacoes") e
+        /// Consulta em segundo plano o serviço de atualizações (config "atualizacoes.endereco") e
         /// chama done numa thread de trabalho. Sem endereço configurado, done(false, ...) na hora.
         /// </summary>
         public static void CheckUpdates(CheckUpdatesFinishedDelegate done)
@@ -433,8 +433,8 @@ namespace SeldaDor
 
         private static PostData NewUpdatesRequest()
         {
-            string url = System.Configuration.ConfigurationManager.AppSettings["atualizacoes"];
-            if (string.IsNullOrEmpty(url))
+            string url = "";
+            if (!CidConfig.Global.TryGetString("atualizacoes.endereco", ref url) || string.IsNullOrEmpty(url))
                 return null;
             PostData data = new PostData();
             data.URL = url;

@@ -254,7 +254,7 @@ namespace SeldaDor
         private static int CountAdmins()
         {
             DataTable dt = BaseDados.ExecuteDataTable("SELECT COUNT(1) FROM MANAGERS WHERE PRIVILEGE=?",
-                new FbParameter[] { new FbParameter("@PRIVILEGE", (int)Privileges.Admin) });
+                new FbParameter[] { new FbParameter("@PRIVILEGE", (object)(int)Privileges.Admin) });
             return Convert.ToInt32(dt.Rows[0][0]);
         }
 

@@ -242,7 +242,7 @@ namespace SeldaDor
                 outputStream.Flush();
                 outputStream.Close();
 
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 if (request.HaveResponse)
                     return (new StreamReader(response.GetResponseStream(), Encoding.UTF8)).ReadToEnd();
             }

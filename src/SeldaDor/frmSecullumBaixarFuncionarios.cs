@@ -53,7 +53,7 @@ namespace SeldaDor {
 
                             // Status "E" deletes the employee, and every other status saves it.
                             if (status.Equals("E", StringComparison.OrdinalIgnoreCase)) {
-                                if (usuario.Delete()) {
+                                if (!usuario.Delete()) {
                                     sb.AppendLine(usuario.PIS + " - " + usuario.Nome);
                                 }
                             } else {

@@ -1,5 +1,5 @@
 // Stand-in for the two remote services the program calls: the update service read by
-// BriledexUtil.CheckUpdates / DownloadAndRun (appSettings "atualizacoes") and the SOAP endpoint
+// BriledexUtil.CheckUpdates / DownloadAndRun (gerenciador.conf key atualizacoes.endereco) and the SOAP endpoint
 // of wsSincroniza (appSettings "webservice"). Listens on 127.0.0.1 only.
 //
 //   Server.exe <porta> [pasta]      (pasta: default "arquivos" beside the exe)
