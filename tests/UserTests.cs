@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Configuration;
+using System.Configuration.Internal;
 using System.Data;
 using System.Drawing;
 using System.IO;
@@ -96,16 +97,42 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
             Call(us, "openFileDialog1_FileOk", null, new CancelEventArgs());
     }
 
-    static void AppSetting(string chave, string valor)
+    /// <summary>
+    /// Puts appSettings keys in place for this process: ConfigurationManager reads its sections through
+    /// an IInternalConfigSystem, which this wraps, adding the given keys to appSettings.
+    /// </summary>
+    sealed class AppSettingsComChaves : IInternalConfigSystem, IDisposable
     {
-        NameValueCollection settings = ConfigurationManager.AppSettings;
-        PropertyInfo ro = typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
-        ro.SetValue(settings, false);
-        if (valor == null)
-            settings.Remove(chave);
-        else
-            settings[chave] = valor;
-        ro.SetValue(settings, true);
+        static readonly FieldInfo s_Campo = typeof(ConfigurationManager).GetFields(BindingFlags.NonPublic | BindingFlags.Static)
+            .First(f => f.FieldType == typeof(IInternalConfigSystem));
+        readonly IInternalConfigSystem m_Base;
+        public readonly NameValueCollection Chaves = new NameValueCollection();
+
+        public AppSettingsComChaves()
+        {
+            // the first web-service proxy installs System.Web's config system: let it happen before
+            new SeldaDor.wsSincroniza.wsSincroniza().Dispose();
+            m_Base = (IInternalConfigSystem)s_Campo.GetValue(null);
+            s_Campo.SetValue(null, this);
+        }
+
+        public object GetSection(string nome)
+        {
+            object o = m_Base.GetSection(nome);
+            if (nome != "appSettings")
+                return o;
+            if (o is ConfigurationSection)
+                o = typeof(ConfigurationSection).GetMethod("GetRuntimeObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
+            NameValueCollection c = new NameValueCollection();
+            if (o is NameValueCollection)
+                c.Add((NameValueCollection)o);
+            c.Add(Chaves);
+            return c;
+        }
+
+        public void RefreshConfig(string nome) { m_Base.RefreshConfig(nome); }
+        public bool SupportsUserConfig { get { return m_Base.SupportsUserConfig; } }
+        public void Dispose() { s_Campo.SetValue(null, m_Base); }
     }
 
     // ---- 1. list and filters
@@ -122,7 +149,7 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
         Assert.Equal(new[] { "Ana Souza", "Bruno Lima", "Carla Dias" }, Nomes(us).OrderBy(n => n));
         foreach (DataGridViewRow r in dgv.Rows)
         {
-            bool repetido = r.Cells["PIS"].Value.ToString() == "12345678900";
+            bool repetido = r.Cells["PIS"].Value.ToString().Trim() == "12345678900";
             Assert.Equal(repetido ? Color.FromArgb(255, 192, 192) : Color.Empty, r.Cells["PIS"].Style.BackColor);
         }
 
@@ -249,6 +276,7 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
         frm_Cadastro_Departamentos f = new frm_Cadastro_Departamentos();
         Call(f, "frm_Cadastro_Departamentos_Load", f, EventArgs.Empty);
         ListView lista = Campo<ListView>(f, "lstDepartamentos");
+        Assert.NotEqual(IntPtr.Zero, lista.Handle); // selection needs the control created
         TextBox txtNome = Campo<TextBox>(f, "txtNome");
 
         txtNome.Text = "Vendas";
@@ -456,11 +484,11 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
         servidor.Start();
         string store = Path.Combine(pasta, "sincroniza");
 
-        AppSetting("webservice", "http://127.0.0.1:" + porta + "/wsSincroniza.asmx");
-        AppSetting("codempresa", "5");
-        AppSetting("chavecripto", "chave-de-teste");
-        try
+        using (AppSettingsComChaves config = new AppSettingsComChaves())
         {
+            config.Chaves["webservice"] = "http://127.0.0.1:" + porta + "/wsSincroniza.asmx";
+            config.Chaves["codempresa"] = "5";
+            config.Chaves["chavecripto"] = "chave-de-teste";
             Users us = TelaUsuarios();
             using (ModalDialogs d = new ModalDialogs(DialogResult.OK))
             {
@@ -475,7 +503,7 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
             Assert.Equal(new[] { "Ana", "Beto" }, ds.Tables[0].Rows.Cast<DataRow>().Select(r => r["NOME"].ToString()).OrderBy(n => n));
 
             // no service at the address: the error is shown and nothing is stored
-            AppSetting("webservice", "http://127.0.0.1:" + PortaLivre() + "/wsSincroniza.asmx");
+            config.Chaves["webservice"] = "http://127.0.0.1:" + PortaLivre() + "/wsSincroniza.asmx";
             using (ModalDialogs d = new ModalDialogs(DialogResult.OK))
             {
                 Call(us, "btnTransmitir_Click", null, EventArgs.Empty);
@@ -483,12 +511,6 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
             }
             Assert.Single(Directory.GetFiles(store));
             us.Dispose();
-        }
-        finally
-        {
-            AppSetting("webservice", null);
-            AppSetting("codempresa", null);
-            AppSetting("chavecripto", null);
         }
     }
 

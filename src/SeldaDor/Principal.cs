@@ -1216,8 +1216,14 @@ namespace SeldaDor
         /// &lt;code&gt; and /a. An unknown first argument shows the form and keeps the application
         /// running. An exception is reported, and the form still closes.
         /// </summary>
+        private bool m_ShownHandled = false;
+
         private void Principal_Shown(object sender, EventArgs e)
         {
+            // Mono raises Shown again when the form hidden below is shown (-local, unknown argument).
+            if (m_ShownHandled) return;
+            m_ShownHandled = true;
+
             if (Comandos.Length>0 && !Comandos[0].Equals("-nowdt"))
             {
                 this.Hide();
