@@ -193,6 +193,7 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
         Campo<MaskedTextBox>(f, "txtRFID").Text = "003,00005";
         ComboBox cmbDepart = Campo<ComboBox>(f, "cmbDepart");
         cmbDepart.SelectedIndex = cmbDepart.Items.IndexOf("Vendas");
+        Campo<PictureBox>(f, "pctFoto").Image = new Bitmap(640, 480); // as "Carregar..." leaves it
         Assert.True((bool)Call(f, "Salvar"));
         f.Dispose();
 
@@ -202,6 +203,8 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
         Assert.Equal((3UL << 16) | 5UL, u.Rfid);
         Assert.Equal(dep, u.Departamento);
         Assert.Equal(1, Count("SELECT COUNT(1) FROM LOG WHERE DESCRI CONTAINING 'Maria'"));
+        u.RetrieveImage();
+        Assert.Equal(new Size(320, 240), u.Foto.Size);
 
         // reopened, the three RFID boxes show the stored value
         frmEditUser g = new frmEditUser(u);
