@@ -34,7 +34,14 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
         CidConfig.Global.TrySetNodeValue("apontamentos.coleta_auto.tipo", "AFD");
         for (int i = 0; i < 32; i++)
             CidConfig.Global.TrySetNodeValue("apontamentos.coleta_auto[" + i + "].habilitado", false);
+        // A main window made by another test class leaves its collector armed: it would run these
+        // schedules too.
+        ColetaAutoNew deixada = (ColetaAutoNew)CampoColeta.GetValue(null);
+        if (deixada != null)
+            deixada.Stop();
     }
+
+    static readonly FieldInfo CampoColeta = typeof(Principal).GetField("m_ColetaAutoNew", BindingFlags.Static | BindingFlags.NonPublic);
 
     public void Dispose()
     {
@@ -185,8 +192,10 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
         typeof(frmConfigColetas).GetMethod("btnClose_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(frm, new object[] { null, EventArgs.Empty });
         frm.Dispose();
 
-        CidConfig lido = new CidConfig();
-        Assert.True(lido.LoadConfig(CidConfig.Global.FileName));
+        // Read back from gerenciador.conf, as at the next start.
+        Assert.True(File.Exists(CidConfig.Global.FileName));
+        typeof(CidConfig).GetField("s_Global", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        CidConfig lido = CidConfig.Global;
         bool habilitado = false;
         string dias = "", equipamentos = "x";
         Assert.True(lido.TryGetBool("apontamentos.coleta_auto[1].habilitado", ref habilitado));
@@ -245,11 +254,11 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
         };
 
         // frmStopColetaAuto finds the collector through the main window (SeldaDor.Program.p.ColetaAuto).
-        FieldInfo campo = typeof(Principal).GetField("m_ColetaAutoNew", BindingFlags.Static | BindingFlags.NonPublic);
+        object anterior = CampoColeta.GetValue(null);
         Principal principal = (Principal)FormatterServices.GetUninitializedObject(typeof(Principal));
         GC.SuppressFinalize(principal);
         SeldaDor.Program.p = principal;
-        campo.SetValue(null, coleta);
+        CampoColeta.SetValue(null, coleta);
         try
         {
             coleta.Start();
@@ -275,7 +284,7 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
             libera.Set();
             coleta.Dispose();
             SeldaDor.Program.p = null;
-            campo.SetValue(null, null);
+            CampoColeta.SetValue(null, anterior);
         }
     }
 }

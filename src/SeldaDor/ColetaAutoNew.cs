@@ -372,7 +372,7 @@ namespace SeldaDor
             bool gravou = false;
             try
             {
-                arquivo = Path.Combine(pasta, NomeArquivo(nomeArquivo, agora, equip));
+                arquivo = Path.Combine(pasta, NomeArquivo(nomeArquivo, agora, equip.Name, equip.SerialNumber));
                 if (txt)
                 {
                     gravou = BriledexUtil.GravarTxtDefault(cb, cod, formato, arquivo, !sobrescrever, true);
@@ -418,7 +418,7 @@ namespace SeldaDor
         /// File-name template: &lt;dd&gt; &lt;MM&gt; &lt;yyyy&gt; &lt;yy&gt; &lt;HH&gt; &lt;hh&gt;
         /// &lt;mm&gt; &lt;ss&gt; from the run's time, &lt;sn&gt; serial, &lt;e&gt; device name.
         /// </summary>
-        private static string NomeArquivo(string modelo, DateTime dt, Equipamento equip)
+        internal static string NomeArquivo(string modelo, DateTime dt, string nome, string serial)
         {
             return modelo.Replace("<dd>", dt.ToString("dd"))
                          .Replace("<MM>", dt.ToString("MM"))
@@ -428,8 +428,8 @@ namespace SeldaDor
                          .Replace("<hh>", dt.ToString("hh"))
                          .Replace("<mm>", dt.ToString("mm"))
                          .Replace("<ss>", dt.ToString("ss"))
-                         .Replace("<sn>", equip.SerialNumber == null ? "" : equip.SerialNumber.Trim())
-                         .Replace("<e>", equip.Name);
+                         .Replace("<sn>", serial)
+                         .Replace("<e>", nome);
         }
 
         /// <summary>

@@ -220,16 +220,7 @@ namespace SeldaDor
                 DataRow first = data.Rows[0];
                 string nome = first["NOME_EQUIP"] == DBNull.Value ? cod.ToString() : Convert.ToString(first["NOME_EQUIP"]);
                 string serial = first["SN_EQUIP"] == DBNull.Value ? "" : Convert.ToString(first["SN_EQUIP"]).Trim();
-                string arquivo = modelo.Replace("<dd>", dt.ToString("dd"))
-                                       .Replace("<MM>", dt.ToString("MM"))
-                                       .Replace("<yyyy>", dt.ToString("yyyy"))
-                                       .Replace("<yy>", dt.ToString("yy"))
-                                       .Replace("<HH>", dt.ToString("HH"))
-                                       .Replace("<hh>", dt.ToString("hh"))
-                                       .Replace("<mm>", dt.ToString("mm"))
-                                       .Replace("<ss>", dt.ToString("ss"))
-                                       .Replace("<sn>", serial)
-                                       .Replace("<e>", nome);
+                string arquivo = ColetaAutoNew.NomeArquivo(modelo, dt, nome, serial);
                 try
                 {
                     arquivo = Path.Combine(pasta, arquivo);
