@@ -25,16 +25,22 @@ public class AfdTests : IClassFixture<TestDb>, IDisposable
     public AfdTests(TestDb db)
     {
         m_Db = db;
-        m_Devices = Path.Combine(db.Folder, "devices_" + Guid.NewGuid().ToString("N"));
-        m_Saida = Path.Combine(db.Folder, "saida_" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(m_Devices);
-        Directory.CreateDirectory(m_Saida);
-        Environment.SetEnvironmentVariable("BRILEDEX_DEVICES", m_Devices);
+        Preparar(db, out m_Devices, out m_Saida);
+        s_Principal = TestDb.JanelaPrincipal;
+    }
+
+    /// <summary> New folders for the simulated clocks and the output, no punches nor devices,
+    /// admin logged in (also for TxtTests). </summary>
+    internal static void Preparar(TestDb db, out string devices, out string saida)
+    {
+        devices = Path.Combine(db.Folder, "devices_" + Guid.NewGuid().ToString("N"));
+        saida = Path.Combine(db.Folder, "saida_" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(devices);
+        Directory.CreateDirectory(saida);
+        Environment.SetEnvironmentVariable("BRILEDEX_DEVICES", devices);
         BaseDados.ExecuteNonQuery("DELETE FROM APONTAMENTOS");
         BaseDados.ExecuteNonQuery("DELETE FROM EQUIPAMENTOS");
         Principal.Manager.Login("admin", "admin", true);
-        if (s_Principal == null)
-            s_Principal = new Principal(new string[0]);
     }
 
     public void Dispose()
@@ -92,7 +98,7 @@ public class AfdTests : IClassFixture<TestDb>, IDisposable
         return BriledexUtil.CodEquipamento(nome);
     }
 
-    static int Count(string sql)
+    internal static int Count(string sql)
     {
         return Convert.ToInt32(BaseDados.ExecuteDataTable(sql).Rows[0][0]);
     }

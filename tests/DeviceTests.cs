@@ -28,8 +28,7 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         BaseDados.ExecuteNonQuery("DELETE FROM EQUIPAMENTOS");
         BaseDados.ExecuteNonQuery("UPDATE HVERAO SET INICIO=NULL, FIM=NULL WHERE COD=1");
         Principal.Manager.Login("admin", "admin", true);
-        if (s_Principal == null)
-            s_Principal = new Principal(new string[0]);
+        s_Principal = TestDb.JanelaPrincipal;
     }
 
     public void Dispose()

@@ -139,17 +139,10 @@ public class OperatorTests : IClassFixture<TestDb>
     }
 
     [Fact]
-    public void PasswdResetRefusesAWrongUnlockCodeAndResetRestoresAdmin()
+    public void PasswdRefusesAWrongUnlockCode()
     {
         Assert.False(SeldaDor.Program.CheckUnlockCode(123456, "AAAAAAAA"));
         Assert.False(SeldaDor.Program.CheckUnlockCode(123456, "ABC"));
-
-        // what Principal_Load does once the code was accepted
-        Manager m = new Manager();
-        Assert.True(m.Edit("admin", "nova", Manager.Privileges.Admin));
-        Assert.False(m.Login("admin", "admin", false));
-        Assert.True(BaseDados.ResetPasswd());
-        Assert.True(m.Login("admin", "admin", false));
     }
 
     [Fact]
@@ -167,7 +160,8 @@ public class OperatorTests : IClassFixture<TestDb>
             Ctl<Button>(f, "btnExecutar").PerformClick();
             Assert.StartsWith("Erro:", Ctl<Label>(f, "lblStatus").Text);
 
-            new Manager().Edit("admin", "nova", Manager.Privileges.Admin);
+            Assert.True(new Manager().Edit("admin", "nova", Manager.Privileges.Admin));
+            Assert.False(new Manager().Login("admin", "admin", false));
             Ctl<Button>(f, "btnResetSenha").PerformClick();
             Assert.True(new Manager().Login("admin", "admin", false));
             f.Close();

@@ -39,6 +39,20 @@ public sealed class TestDb : IDisposable
     /// <summary> The data folder (PathsHelper.AppDataPath()) holding briledex.fdb. </summary>
     public string Folder { get; private set; }
 
+    static Principal s_Principal;
+
+    /// <summary> The main window, made on first use and shared by every test class: the program
+    /// makes only one (its collector, m_ColetaAutoNew, is static). </summary>
+    public static Principal JanelaPrincipal
+    {
+        get
+        {
+            if (s_Principal == null)
+                s_Principal = new Principal(new string[0]);
+            return s_Principal;
+        }
+    }
+
     public TestDb()
     {
         Folder = Open();

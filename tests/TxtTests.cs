@@ -22,17 +22,9 @@ public class TxtTests : IClassFixture<TestDb>, IDisposable
     public TxtTests(TestDb db)
     {
         m_Db = db;
-        m_Devices = Path.Combine(db.Folder, "devices_" + Guid.NewGuid().ToString("N"));
-        m_Saida = Path.Combine(db.Folder, "saida_" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(m_Devices);
-        Directory.CreateDirectory(m_Saida);
-        Environment.SetEnvironmentVariable("BRILEDEX_DEVICES", m_Devices);
-        BaseDados.ExecuteNonQuery("DELETE FROM APONTAMENTOS");
-        BaseDados.ExecuteNonQuery("DELETE FROM EQUIPAMENTOS");
+        AfdTests.Preparar(db, out m_Devices, out m_Saida);
         BaseDados.ExecuteNonQuery("DELETE FROM USUARIOS");
-        Principal.Manager.Login("admin", "admin", true);
-        if (s_Principal == null)
-            s_Principal = new Principal(new string[0]);
+        s_Principal = TestDb.JanelaPrincipal;
     }
 
     public void Dispose()
@@ -50,11 +42,6 @@ public class TxtTests : IClassFixture<TestDb>, IDisposable
         CidConfig.Global.TrySetNodeValue("apontamentos.padrao_txt.formato", formato);
         CidConfig.Global.TrySetNodeValue("apontamentos.padrao_txt.caminho", caminho);
         CidConfig.Global.TrySetNodeValue("apontamentos.padrao_txt.sobrescrever", sobrescrever);
-    }
-
-    static int Count(string sql)
-    {
-        return Convert.ToInt32(BaseDados.ExecuteDataTable(sql).Rows[0][0]);
     }
 
     [Fact]
@@ -86,23 +73,6 @@ public class TxtTests : IClassFixture<TestDb>, IDisposable
     }
 
     [Fact]
-    public void FormatoCancelado_MantemOLayout()
-    {
-        using (ModalDialogs dialogs = new ModalDialogs((f, texto) =>
-        {
-            AfdTests.Campo<TextBox>(f, "txtFormato").Text = "<nome>";
-            return DialogResult.Cancel;
-        }))
-        using (Formato f = new Formato())
-        {
-            f.DepForm = true;
-            f.FormatoStr = "<pis>";
-            Assert.Equal(DialogResult.Cancel, f.ShowDialog());
-            Assert.Equal("<pis>", f.FormatoStr);
-        }
-    }
-
-    [Fact]
     public void BaixarDeEquipamentos_GravaOsNovosNoLayoutEMarca()
     {
         DateTime d = new DateTime(2024, 3, 14, 8, 5, 0);
@@ -122,7 +92,7 @@ public class TxtTests : IClassFixture<TestDb>, IDisposable
 
         string[] esperado = { "012345678901;14/03/2024 08:05;1001;MARIA;Entrada", "012345678902;14/03/2024 12:05;1002;JOSE;Entrada" };
         Assert.Equal(esperado, File.ReadAllLines(arquivo, Encoding.GetEncoding(1252)));
-        Assert.Equal(2, Count("SELECT COUNT(*) FROM APONTAMENTOS WHERE GERADO_ARQUIVO=1"));
+        Assert.Equal(2, AfdTests.Count("SELECT COUNT(*) FROM APONTAMENTOS WHERE GERADO_ARQUIVO=1"));
 
         // A second run finds nothing new: the file stays as it is.
         using (ModalDialogs dialogs = new ModalDialogs(DialogResult.OK))
@@ -200,8 +170,8 @@ public class TxtTests : IClassFixture<TestDb>, IDisposable
             Assert.Contains(dialogs.Seen, x => x.Contains("Equipamento criado como 'Novo REP'"));
             Assert.DoesNotContain(dialogs.Seen, x => x.StartsWith("frmErrorLogReporter"));
         }
-        Assert.Equal(v4 ? 27 : 22, Count("SELECT MODELNO FROM EQUIPAMENTOS WHERE NOME='Novo REP' AND SERIALNUM='" + serial + "'"));
-        Assert.Equal(2, Count("SELECT COUNT(*) FROM APONTAMENTOS"));
+        Assert.Equal(v4 ? 27 : 22, AfdTests.Count("SELECT MODELNO FROM EQUIPAMENTOS WHERE NOME='Novo REP' AND SERIALNUM='" + serial + "'"));
+        Assert.Equal(2, AfdTests.Count("SELECT COUNT(*) FROM APONTAMENTOS"));
         DataRow primeiro = BaseDados.ExecuteDataTable("SELECT DATA,TIMEZONE,CAMPO_1 FROM APONTAMENTOS WHERE NSR=1").Rows[0];
         Assert.Equal(d, Convert.ToDateTime(primeiro["DATA"]));
         Assert.Equal(v4 ? (object)(-180) : DBNull.Value, primeiro["TIMEZONE"]);

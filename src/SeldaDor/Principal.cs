@@ -233,8 +233,6 @@ namespace SeldaDor
             // The handlers are wired once here. The Disposed handler later disposes the collector
             // and Poster.Instance.
             m_Manager.UsernameChanged += new EventHandler(m_Manager_UsernameChanged);
-            // The collector is static: one left by an earlier window would go on running.
-            if (m_ColetaAutoNew != null) m_ColetaAutoNew.Dispose();
             m_ColetaAutoNew = new ColetaAutoNew();
             m_ColetaAutoNew.ColetaStarted += new EventHandler(m_ColetaAutoNew_ColetaStarted);
             m_ColetaAutoNew.ColetaStatusChanged += new EventHandler<ColetaStatusChangedEventArgs>(m_ColetaAutoNew_ColetaStatusChanged);

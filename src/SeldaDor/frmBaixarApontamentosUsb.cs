@@ -297,8 +297,8 @@ namespace SeldaDor
                 int nGrp = 0;
                 int nPri = 0;
                 new Hashtable();
-                fs = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Read);
-                buffer = File.ReadAllBytes(filename);
+                fs = new FileStream(txtUsrFileName.Text, FileMode.OpenOrCreate, FileAccess.Read);
+                buffer = File.ReadAllBytes(txtUsrFileName.Text);
                 iLength = Convert.ToInt32(fs.Length);
                 byte[] buffer2;
                 // The users file is a sequence of fixed 28-byte records. Any other length rejects
@@ -384,7 +384,7 @@ namespace SeldaDor
                 StreamReader reader;
                 try
                 {
-                    reader = new StreamReader(ddata.FileName);
+                    reader = new StreamReader(txtAttFileName.Text);
                 }
                 catch
                 {

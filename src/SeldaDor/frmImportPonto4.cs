@@ -7,9 +7,11 @@ using GerenciadorOrientado.Business;
 namespace SeldaDor
 {
     /// <summary>
-    /// Geral > Importar dados de funcionários: imports the employees of a Ponto Secullum 4 file,
-    /// in the fixed-width layout of fun_sai.txt (id in columns 0-19, name in 24-73, registration
-    /// in 74-93, status 'E' at 95 deletes). Each employee is saved with its IdSecullum.
+    /// Geral > Importar dados de funcionários: imports the employees of a Ponto Secullum 4 file.
+    /// The layout of that file is not in this program; this reads the only Secullum employee
+    /// layout the program has, the fixed-width fun_sai.txt of frmSecullumBaixarFuncionarios (id in
+    /// columns 0-19, name in 24-73, registration in 74-93, status 'E' at 95 deletes), so a file in
+    /// another layout is not read. Each employee is saved with its IdSecullum.
     /// </summary>
     public class frmImportPonto4 : Form
     {

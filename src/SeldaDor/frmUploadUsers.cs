@@ -485,9 +485,7 @@ namespace SeldaDor
 						}
 						catch (Exception ex)
 						{
-							uud.Mutex.WaitOne();
 							uud.ErrorLog.Add(String.Format("Equipamento {0}: Erro {1}", dev.Name, ex.Message));
-							uud.Mutex.ReleaseMutex();
 						}
 					}
 					dev.Disconnect();
@@ -500,6 +498,7 @@ namespace SeldaDor
 					uud.Mutex.ReleaseMutex();
 				}
 			}
+			uud.Retval = 0;
 			uud.Result = "Concluído";
 			Invoke(new UserUploaderFinishedDeleg(UserUploaderFinished));
 		}
