@@ -9,8 +9,8 @@ namespace SeldaDor
     public class frmErrorLogReporter : Form
     {
         private System.ComponentModel.IContainer components = null;
-        private Label label1;
-        private TextBox txtLog;
+        protected Label label1;
+        protected TextBox txtLog;
         private Button btnCopy;
         private Button btnClose;
 
