@@ -4,8 +4,8 @@
 // the exe. Files of one clock (all optional but equipamento.conf):
 //   equipamento.conf  key=value lines: serial (17 chars), modelo (text), porta (1818), chave (comm key, 0),
 //                     login/senha (iDClass, admin/admin), online (1), ocupado (0), descobrivel (1),
-//                     falhas (next N connections fail), bobina (paper left as LerInfo reports it, 3000, less
-//                     one per punch record), layout (1510 or 671; 671 when the serial's model code is 888/889 or the
+//                     falhas (next N connections fail), bobina (paper left as LerInfo reports it, in tenths of a metre,
+//                     3000, less one per punch record), layout (1510 or 671; 671 when the serial's model code is 888/889 or the
 //                     model text names 671 or Facial),
 //                     relogio_offset_s (clock minus host clock), utc_offset (-3), hverao_inicio/hverao_fim
 //                     (yyyy-MM-dd), tipo_doc, doc, cei, razao_social, fabricante_cnpj (the AFD header),
@@ -164,6 +164,22 @@ namespace Briledex
                 Conf conf = LerConf(m_Pasta);
                 conf.Set("hverao_inicio", iniY <= 1 ? "" : new DateTime(iniY, iniM, iniD).ToString("yyyy-MM-dd"));
                 conf.Set("hverao_fim", fimY <= 1 ? "" : new DateTime(fimY, fimM, fimD).ToString("yyyy-MM-dd"));
+                conf.Gravar();
+            }
+            ok = true;
+            return true;
+        }
+
+        /// <summary>New paper roll of the given length in metres: LerInfo then reports it as paper left, in tenths of a metre.</summary>
+        public bool iDClass_GravarTamanhoBobina(uint metros, out bool ok)
+        {
+            ok = false;
+            if (!Conectado())
+                return false;
+            lock (m_Lock)
+            {
+                Conf conf = LerConf(m_Pasta);
+                conf.Set("bobina", (metros * 10L + LerRegistros(m_Pasta).Count(r => r.Tipo == '3')).ToString());
                 conf.Gravar();
             }
             ok = true;

@@ -108,6 +108,23 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         Assert.Contains("127.0.0.24:1818  Erro: Equipamento não está ocioso.", log);
         Assert.DoesNotContain("127.0.0.25", log);
 
+        // the iDClass clock found has no LOGIN/SENHA: Propriedades and Sincronizar Data/Hora take admin/admin
+        using (EquipProp f = new EquipProp("iDClass 127.0.0.21"))
+        {
+            f.Show();
+            Assert.Contains(Campo<ListView>(f, "lvProps").Items.Cast<ListViewItem>(), i => i.Text == "Bobina restante");
+        }
+        using (Horario f = new Horario())
+        using (ModalDialogs d = new ModalDialogs(DialogResult.Abort))
+        {
+            f.Show();
+            CheckedListBox lista = Campo<CheckedListBox>(f, "List");
+            for (int i = 0; i < lista.Items.Count; i++)
+                lista.SetItemChecked(i, true);
+            Call(f, "button1_Click", null, EventArgs.Empty);
+            Assert.Empty(d.Seen);
+        }
+
         // a second search finds the same clocks registered
         using (GEquip f = new GEquip(s_Principal))
         using (new ModalDialogs((d, t) => { if (d is frmSummaryReporter) log = ((frmSummaryReporter)d).Log; return DialogResult.OK; }))
@@ -172,13 +189,16 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         Assert.Equal("12345678000199", dt.Rows[0]["DOC"].ToString().Trim());
         int cod = Convert.ToInt32(dt.Rows[0]["CODIGO"]);
 
-        // "/e <code>" opens the same device; a comm key set in the options is saved
+        // "/e <code>" opens the same device; a comm key set in the options is saved, the roll size is sent
+        string dir = Relogio("127.0.0.40", "00014003700000040", "iDClass Facial", "chave=4321");
+        File.WriteAllLines(Path.Combine(dir, "afd.txt"), new[] { "0000000013020120260800012345678901" });
         using (PropGerEquip f = new PropGerEquip("", cod))
         {
             f.Show();
             Assert.Equal("Recepção", Campo<TextBox>(f, "txtNome").Text);
             Assert.Equal("127.0.0.40", Campo<TextBox>(f, "txtIP").Text);
             typeof(PropGerEquip).GetField("m_CommKey", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, "4321");
+            typeof(PropGerEquip).GetField("m_iDClassBobina", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, "150");
             Campo<TextBox>(f, "txtNome").Text = "Recepção 2";
             Call(f, "btnOk_Click", null, EventArgs.Empty);
         }
@@ -186,6 +206,11 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         Assert.Equal("Recepção 2", dt.Rows[0]["NOME"].ToString());
         Assert.Equal(4321, Convert.ToInt32(dt.Rows[0]["CHAVECOM"]));
         Assert.Equal(1, Count("SELECT COUNT(1) FROM LOG WHERE DESCRI LIKE 'Antigo equipamento%renomeado%'"));
+        using (EquipProp f = new EquipProp("Recepção 2"))
+        {
+            f.Show();
+            Assert.Contains(Campo<ListView>(f, "lvProps").Items.Cast<ListViewItem>(), i => i.Text == "Bobina restante" && i.SubItems[1].Text == "1500");
+        }
     }
 
     [Fact]

@@ -151,8 +151,8 @@ namespace SeldaDor
 							if (modelo == 25 || modelo == 26 || modelo == 27 || modelo == 28)
                             {
 								conexao.iDClassPort = porta;
-								conexao.iDClassLogin = aux["LOGIN"].ToString();
-								conexao.iDClassPassword = aux["SENHA"].ToString();
+								conexao.iDClassLogin = aux["LOGIN"].ToString() == "" ? "admin" : aux["LOGIN"].ToString();
+								conexao.iDClassPassword = aux["SENHA"].ToString() == "" ? "admin" : aux["SENHA"].ToString();
 								isIdClassVerao = (modelo == 27 || modelo == 28);
 							}
 							res = conexao.Conectar(strIp, porta, Convert.ToUInt32(aux["CHAVECOM"]));

@@ -8,7 +8,7 @@ namespace SeldaDor
     /// <summary>
     /// Adds a device to EQUIPAMENTOS (name "" and code -1) or edits the one given by name or code.
     /// The options of frmAdditionalDevOpts (communication key, special TXT file, iDClass login)
-    /// are kept here and saved with the rest.
+    /// are kept here and saved with the rest; an iDClass roll size is sent to the device.
     /// </summary>
     public class PropGerEquip : System.Windows.Forms.Form
     {
@@ -280,6 +280,16 @@ namespace SeldaDor
                 ActionLog.LogEquipamentoAlterado(Principal.Manager.Username, m_NomeAntigo, nome);
             }
             m_NomeAntigo = nome;
+            uint metros;
+            if (uint.TryParse(m_iDClassBobina, out metros))
+            {
+                GerenciadorOrientado.Business.Equipamento equip = GerenciadorOrientado.Business.Equipamento.GetByCod(m_CodEquip);
+                Briledex.RepCid.ErrosRep erro;
+                bool ok;
+                if (!equip.Connect(false, out erro) || !equip.RepCid.iDClass_GravarTamanhoBobina(metros, out ok) || !ok)
+                    MessageBox.Show("Não foi possível enviar o tamanho da bobina ao equipamento.", "Equipamento", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                equip.Disconnect();
+            }
         }
 
         private void btnOk_Click(object sender, EventArgs e)

@@ -848,8 +848,8 @@ namespace SeldaDor
 						if (modelno == 25 || modelno == 26 ||
 							modelno == 27 || modelno == 28) {
 							rep.iDClassPort = port;
-							rep.iDClassLogin = dr["LOGIN"].ToString();
-							rep.iDClassPassword = dr["SENHA"].ToString();
+							rep.iDClassLogin = dr["LOGIN"].ToString() == "" ? "admin" : dr["LOGIN"].ToString();
+							rep.iDClassPassword = dr["SENHA"].ToString() == "" ? "admin" : dr["SENHA"].ToString();
 						}
 
 						erro = rep.Conectar(ip, port, Convert.ToUInt32(dr["CHAVECOM"]));

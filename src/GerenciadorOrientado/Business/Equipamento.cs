@@ -80,8 +80,8 @@ namespace GerenciadorOrientado.Business
         e.m_IP = Texto(dr, "IP").Trim();
         e.m_Porta = dr["PORTA_TCP"] == DBNull.Value ? 1818 : Convert.ToInt32(dr["PORTA_TCP"]);
         e.m_ChaveCom = dr["CHAVECOM"] == DBNull.Value ? 0 : Convert.ToUInt32(dr["CHAVECOM"]);
-        e.m_iDClassLogin = Texto(dr, "LOGIN");
-        e.m_iDClassSenha = Texto(dr, "SENHA");
+        e.m_iDClassLogin = Texto(dr, "LOGIN") == "" ? "admin" : Texto(dr, "LOGIN");
+        e.m_iDClassSenha = Texto(dr, "SENHA") == "" ? "admin" : Texto(dr, "SENHA");
         switch (Texto(dr, "COMUNICACAO"))
         {
           case "Serial": e.m_SelectedComm = CommType.Serial; break;
