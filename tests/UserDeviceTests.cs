@@ -226,6 +226,7 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
     public void AplicarChangesUserEquipAndTheClockAsConfirmed()
     {
         int cod = Relogio("Portaria", "127.0.0.54");
+        Relogio("Fundos", "127.0.0.53"); // with two clocks the chooser starts unticked
         Usuario(1, "111", "Ana");
         Usuario(2, "222", "Beto");
         BaseDados.ExecuteNonQuery("INSERT INTO USEREQUIP (ID, EQUIPAMENTO) VALUES (1, " + cod + ")");
@@ -236,6 +237,10 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
         using (Confirmando(erros))
         {
             Mostrar(f);
+            // Aplicar right after opening changes nothing
+            Call(f, "btnApply_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { "1|" + cod }, Linhas("SELECT ID, EQUIPAMENTO FROM USEREQUIP"));
+            Assert.Equal(new long[] { 111 }, NoRelogio("127.0.0.54").Keys.ToArray());
             DataGridView dgv = Campo<DataGridView>(f, "dgvUsers");
             CustControls.EquipamentoChooser chooser = Campo<CustControls.EquipamentoChooser>(f, "equipamentoChooser1");
             dgv.ClearSelection();

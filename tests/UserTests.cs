@@ -295,6 +295,16 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
         Assert.Equal(1, Count("SELECT COUNT(1) FROM DEPARTAMENTOS WHERE NOME='Vendas Sul'"));
         Assert.Equal(2, Count("SELECT COUNT(1) FROM DEPARTAMENTOS"));
 
+        // refused while a user belongs to it, whose form then still opens
+        Usuario u = NovoUsuario(7, "Maria", 12345678900, departamento: Count("SELECT CODDEP FROM DEPARTAMENTOS WHERE NOME='Vendas Sul'"));
+        using (ModalDialogs d = new ModalDialogs(DialogResult.Yes))
+        {
+            Call(f, "btnExcluir_Click", null, EventArgs.Empty);
+            Assert.Contains(d.Seen, s => s.Contains("Existem usuários neste departamento"));
+        }
+        new frmEditUser(Usuario.GetByCod(7)).Dispose();
+        Assert.True(u.Delete());
+
         using (new ModalDialogs(DialogResult.Yes))
             Call(f, "btnExcluir_Click", null, EventArgs.Empty);
         Assert.Equal(0, Count("SELECT COUNT(1) FROM DEPARTAMENTOS WHERE NOME='Vendas Sul'"));

@@ -208,6 +208,7 @@ namespace SeldaDor
 
 		private void LoadUserEquipTable()
 		{
+			this.m_OldSelection = null;
 			if (this.m_BufferedUserEquip != null)
 			{
 				this.m_BufferedUserEquip.Dispose();

@@ -127,6 +127,13 @@ namespace SeldaDor
                 MessageBox.Show("O departamento padrão não pode ser excluído.", "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
+            DataTable dt = BaseDados.ExecuteDataTable("SELECT COUNT(1) FROM USUARIOS WHERE DEPARTAMENTOID = ?",
+                new FirebirdSql.Data.FirebirdClient.FbParameter[] { new FirebirdSql.Data.FirebirdClient.FbParameter("DEPARTAMENTOID", m_Departamento.ID) });
+            if (Convert.ToInt64(dt.Rows[0][0]) > 0)
+            {
+                MessageBox.Show("Existem usuários neste departamento. Mude o departamento desses usuários antes de excluí-lo.", "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
             if (MessageBox.Show("Tem certeza de que deseja excluir o departamento '" + m_Departamento.Nome + "'?", "Confirmação de exclusão",
                 MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes)
                 return;
