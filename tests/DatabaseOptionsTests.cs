@@ -82,10 +82,24 @@ public class DatabaseOptionsTests : IClassFixture<TestDb>
         BaseDados.ExecuteNonQuery("INSERT INTO EQUIPAMENTOS (NOME) VALUES ('antes')");
         try
         {
-            // Criar Backup dos Dados
-            BaseDados.Fecha();
-            File.Copy(banco, cid);
-            Assert.True(BaseDados.Abre());
+            // Criar Backup dos Dados over the day's earlier backup: the file is replaced and the database open again
+            File.WriteAllText(cid, "anterior");
+            Principal.Manager.Login("admin", "admin", true);
+            bool salvou = false;
+            using (ModalDialogs d = new ModalDialogs((f, t) =>
+            {
+                if (f.Text != "Salvar backup dos dados")
+                    return DialogResult.Yes; // replace it
+                if (!salvou)
+                {
+                    salvou = true;
+                    f.Controls.OfType<ComboBox>().Single(c => c.Text.StartsWith("Backup_")).Text = cid;
+                    f.BeginInvoke((Action)(() => f.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick()));
+                }
+                return DialogResult.None;
+            }))
+                typeof(Principal).GetMethod("criarBackupDoBancoDeDadosToolStripMenuItem_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(TestDb.JanelaPrincipal, new object[] { null, EventArgs.Empty });
             BaseDados.ExecuteNonQuery("INSERT INTO EQUIPAMENTOS (NOME) VALUES ('depois')");
 
             // Restaurar Backup dos Dados, then the restart

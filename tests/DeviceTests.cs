@@ -77,6 +77,23 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         return (T)o.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     }
 
+    /// <summary> Sincronizar Data/Hora on every device, the dialogs answered with resposta; returns them. </summary>
+    static List<string> Sincronizar(DialogResult resposta, Action<Horario> depois = null)
+    {
+        using (Horario f = new Horario())
+        using (ModalDialogs d = new ModalDialogs(resposta))
+        {
+            f.Show();
+            CheckedListBox lista = Campo<CheckedListBox>(f, "List");
+            for (int i = 0; i < lista.Items.Count; i++)
+                lista.SetItemChecked(i, true);
+            Call(f, "button1_Click", null, EventArgs.Empty);
+            if (depois != null)
+                depois(f);
+            return d.Seen;
+        }
+    }
+
     // ---- GEquip
 
     [Fact]
@@ -114,16 +131,7 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
             f.Show();
             Assert.Contains(Campo<ListView>(f, "lvProps").Items.Cast<ListViewItem>(), i => i.Text == "Bobina restante");
         }
-        using (Horario f = new Horario())
-        using (ModalDialogs d = new ModalDialogs(DialogResult.Abort))
-        {
-            f.Show();
-            CheckedListBox lista = Campo<CheckedListBox>(f, "List");
-            for (int i = 0; i < lista.Items.Count; i++)
-                lista.SetItemChecked(i, true);
-            Call(f, "button1_Click", null, EventArgs.Empty);
-            Assert.Empty(d.Seen);
-        }
+        Assert.Empty(Sincronizar(DialogResult.Abort));
 
         // a second search finds the same clocks registered
         using (GEquip f = new GEquip(s_Principal))
@@ -279,18 +287,11 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         }
         Assert.Equal(ini, (DateTime)BaseDados.ExecuteDataTable("SELECT INICIO FROM HVERAO WHERE COD=1").Rows[0][0]);
 
-        using (Horario f = new Horario())
-        using (ModalDialogs d = new ModalDialogs(DialogResult.Abort))
+        Assert.Empty(Sincronizar(DialogResult.Abort, f =>
         {
-            f.Show();
-            CheckedListBox lista = Campo<CheckedListBox>(f, "List");
-            for (int i = 0; i < lista.Items.Count; i++)
-                lista.SetItemChecked(i, true);
             Assert.True(Campo<CheckBox>(f, "chkVerao").Checked);
-            Call(f, "button1_Click", null, EventArgs.Empty);
-            Assert.Empty(d.Seen);
             Assert.Equal("OK", Campo<ToolStripStatusLabel>(f, "status").Text);
-        }
+        }));
         foreach (string dir in new[] { idx, facial })
         {
             Dictionary<string, string> conf = Conf(dir);
@@ -311,20 +312,11 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         Relogio("127.0.0.63", "00014002100000063", "iDX", "online=0");
         int comChave = Cadastrar("A Chave", 24, "127.0.0.62");
         int offline = Cadastrar("B Desligado", 24, "127.0.0.63");
-        using (Horario f = new Horario())
-        using (ModalDialogs d = new ModalDialogs(DialogResult.Ignore))
-        {
-            f.Show();
-            CheckedListBox lista = Campo<CheckedListBox>(f, "List");
-            for (int i = 0; i < lista.Items.Count; i++)
-                lista.SetItemChecked(i, true);
-            Call(f, "button1_Click", null, EventArgs.Empty);
-            Assert.Equal(2, d.Seen.Count);
-            Assert.Contains("Falha na autenticação com A Chave. Verifique a chave de comunicação.", d.Seen[0]);
-            Assert.Contains("Falha na conexão com B Desligado, verifique os parâmetros", d.Seen[1]);
-            // ignored devices stay checked
-            Assert.Equal(2, lista.CheckedIndices.Count);
-        }
+        // ignored devices stay checked
+        List<string> seen = Sincronizar(DialogResult.Ignore, f => Assert.Equal(2, Campo<CheckedListBox>(f, "List").CheckedIndices.Count));
+        Assert.Equal(2, seen.Count);
+        Assert.Contains("Falha na autenticação com A Chave. Verifique a chave de comunicação.", seen[0]);
+        Assert.Contains("Falha na conexão com B Desligado, verifique os parâmetros", seen[1]);
         Assert.Equal("-7200", Conf(dir)["relogio_offset_s"]);
         Assert.Equal(StatusEquipamentos.Status.Error, StatusEquipamentos.GetStatus(comChave));
         Assert.Equal(StatusEquipamentos.Status.Error, StatusEquipamentos.GetStatus(offline));

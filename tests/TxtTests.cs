@@ -82,6 +82,14 @@ public class TxtTests : IClassFixture<TestDb>, IDisposable
         File.WriteAllText(Path.Combine(dir, "afd.txt"),
             AfdTests.Old(1, '3', d, "012345678901") + "\r\n" + AfdTests.Old(2, '3', d.AddHours(4), "012345678902") + "\r\n");
         BaseDados.ExecuteNonQuery("INSERT INTO EQUIPAMENTOS (NOME,MODELNO,COMUNICACAO,IP,BAUDRATE,PORTACOM,CHAVECOM,PORTA_TCP,SERIALNUM) VALUES ('Entrada',22,'TCP/IP','127.0.0.21',115200,1,0,1818,'00014001960000021')");
+        // a device with its own TXT (Equipamentos > Editar > Opções)
+        string especial = Path.Combine(m_Saida, "saida.txt");
+        dir = Path.Combine(m_Devices, "127.0.0.22");
+        Directory.CreateDirectory(dir);
+        File.WriteAllLines(Path.Combine(dir, "equipamento.conf"), new[] { "serial=00014001960000022", "modelo=REP iDX", "layout=1510" });
+        File.WriteAllText(Path.Combine(dir, "afd.txt"), AfdTests.Old(1, '3', d, "012345678902") + "\r\n");
+        BaseDados.ExecuteNonQuery("INSERT INTO EQUIPAMENTOS (NOME,MODELNO,COMUNICACAO,IP,BAUDRATE,PORTACOM,CHAVECOM,PORTA_TCP,SERIALNUM,TXT_SPECIAL,TXT_LAYOUT,TXT_DESTINO) " +
+            "VALUES ('Saida',22,'TCP/IP','127.0.0.22',115200,1,0,1818,'00014001960000022',1,'<nsr>-<pis>','" + especial + "')");
         Usuario(1, "MARIA", "12345678901");
         Usuario(2, "JOSE", "12345678902");
         string arquivo = Path.Combine(m_Saida, "ponto.txt");
@@ -92,7 +100,8 @@ public class TxtTests : IClassFixture<TestDb>, IDisposable
 
         string[] esperado = { "012345678901;14/03/2024 08:05;1001;MARIA;Entrada", "012345678902;14/03/2024 12:05;1002;JOSE;Entrada" };
         Assert.Equal(esperado, File.ReadAllLines(arquivo, Encoding.GetEncoding(1252)));
-        Assert.Equal(2, AfdTests.Count("SELECT COUNT(*) FROM APONTAMENTOS WHERE GERADO_ARQUIVO=1"));
+        Assert.Equal(new[] { "000000001-012345678902" }, File.ReadAllLines(especial));
+        Assert.Equal(3, AfdTests.Count("SELECT COUNT(*) FROM APONTAMENTOS WHERE GERADO_ARQUIVO=1"));
 
         // A second run finds nothing new: the file stays as it is.
         using (ModalDialogs dialogs = new ModalDialogs(DialogResult.OK))

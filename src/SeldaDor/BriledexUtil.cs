@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace SeldaDor
@@ -265,8 +266,9 @@ namespace SeldaDor
         {
             // The punches not yet exported (of one device, or of all with -1), with the columns
             // of the advanced export, written in the layout by GravarTXT; flag marks them exported.
+            // A device with TXT_SPECIAL has its punches written to its TXT_DESTINO in its TXT_LAYOUT.
             string sql = "SELECT a.CODIGO,a.EQUIPAMENTO,a.NSR,a.DATA,a.CAMPO_1 AS PIS,a.GERADO_ARQUIVO,u.ID AS USUARIO,u.DEPARTAMENTOID,d.NOME AS NOMEDEP,u.MATRICULA,u.NOME,e.NOME AS NOME_EQUIP,e.SERIALNUM AS SN_EQUIP, " +
-                         "a.TIMEZONE,u.CPF AS CPF_USUARIO,u.PIS AS PIS_USUARIO " +
+                         "a.TIMEZONE,u.CPF AS CPF_USUARIO,u.PIS AS PIS_USUARIO,e.TXT_SPECIAL,e.TXT_LAYOUT,e.TXT_DESTINO " +
                          "FROM APONTAMENTOS a LEFT JOIN USUARIOS u ON " +
                          "(a.TIMEZONE IS NULL AND IIF(a.TIPO_REG=3,CAST(a.CAMPO_1 AS BIGINT),0)=CAST(u.PIS AS BIGINT) ) OR " +
                          "(a.TIMEZONE IS NOT NULL AND IIF(a.TIPO_REG=3,CAST(a.CAMPO_1 AS BIGINT),0)=CAST(u.CPF AS BIGINT) ) " +
@@ -297,7 +299,15 @@ namespace SeldaDor
                 if (cb != null) cb("Nenhum apontamento novo para gravar no arquivo.");
                 return true;
             }
-            if (!GravarTXT(cb, data, formato, arquivo, append, flag)) return false;
+            bool ok = true;
+            foreach (IGrouping<Tuple<string, string>, DataRow> parte in data.Rows.Cast<DataRow>().GroupBy(r => r["TXT_SPECIAL"].ToString() == "1"
+                ? Tuple.Create(r["TXT_LAYOUT"].ToString(), r["TXT_DESTINO"].ToString()) : Tuple.Create(formato, arquivo)))
+            {
+                DataTable tabela = data.Clone();
+                foreach (DataRow r in parte) tabela.ImportRow(r);
+                ok &= GravarTXT(cb, tabela, parte.Key.Item1, parte.Key.Item2, append, flag);
+            }
+            if (!ok) return false;
             ActionLog.LogApontamentosGravados(Principal.Manager.Username, data.Rows.Count);
             return true;
         }

@@ -1031,7 +1031,7 @@ namespace SeldaDor
             if (sfd.ShowDialog() == DialogResult.OK)
             {
                 BaseDados.Fecha();                
-                File.Copy(PathsHelper.GetEditableFilePath("briledex.fdb"), sfd.FileName);
+                File.Copy(PathsHelper.GetEditableFilePath("briledex.fdb"), sfd.FileName, true);
                 BaseDados.Abre();
             }
 
