@@ -77,6 +77,17 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         return (T)o.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     }
 
+    /// <summary> What Propriedades shows that the clock itself reports: name → value. </summary>
+    static Dictionary<string, string> Propriedades(string nomeEquip)
+    {
+        using (EquipProp f = new EquipProp(nomeEquip))
+        {
+            f.Show();
+            return Campo<ListView>(f, "lvProps").Items.Cast<ListViewItem>()
+                .Where(i => i.Group.Name == "equipamento").ToDictionary(i => i.Text, i => i.SubItems[1].Text);
+        }
+    }
+
     /// <summary> Sincronizar Data/Hora on every device, the dialogs answered with resposta; returns them. </summary>
     static List<string> Sincronizar(DialogResult resposta, Action<Horario> depois = null)
     {
@@ -126,11 +137,7 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         Assert.DoesNotContain("127.0.0.25", log);
 
         // the iDClass clock found has no LOGIN/SENHA: Propriedades and Sincronizar Data/Hora take admin/admin
-        using (EquipProp f = new EquipProp("iDClass 127.0.0.21"))
-        {
-            f.Show();
-            Assert.Contains(Campo<ListView>(f, "lvProps").Items.Cast<ListViewItem>(), i => i.Text == "Bobina restante");
-        }
+        Assert.Contains("Bobina restante", Propriedades("iDClass 127.0.0.21").Keys);
         Assert.Empty(Sincronizar(DialogResult.Abort));
 
         // a second search finds the same clocks registered
@@ -214,11 +221,7 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         Assert.Equal("Recepção 2", dt.Rows[0]["NOME"].ToString());
         Assert.Equal(4321, Convert.ToInt32(dt.Rows[0]["CHAVECOM"]));
         Assert.Equal(1, Count("SELECT COUNT(1) FROM LOG WHERE DESCRI LIKE 'Antigo equipamento%renomeado%'"));
-        using (EquipProp f = new EquipProp("Recepção 2"))
-        {
-            f.Show();
-            Assert.Contains(Campo<ListView>(f, "lvProps").Items.Cast<ListViewItem>(), i => i.Text == "Bobina restante" && i.SubItems[1].Text == "1500");
-        }
+        Assert.Equal("1500", Propriedades("Recepção 2")["Bobina restante"]);
     }
 
     [Fact]
@@ -253,16 +256,11 @@ public class DeviceTests : IClassFixture<TestDb>, IDisposable
         File.WriteAllLines(Path.Combine(dir, "usuarios.txt"), new[] { "12345678901\tAna", "22345678901\tBeto" });
         File.WriteAllLines(Path.Combine(dir, "afd.txt"), new[] { "0000000073020120260800012345678901", "0000000083020120261200012345678901" });
         Cadastrar("Portaria", 24, "127.0.0.50");
-        using (EquipProp f = new EquipProp("Portaria"))
-        {
-            f.Show();
-            Dictionary<string, string> props = Campo<ListView>(f, "lvProps").Items.Cast<ListViewItem>()
-                .Where(i => i.Group.Name == "equipamento").ToDictionary(i => i.Text, i => i.SubItems[1].Text);
-            Assert.Equal("00014002100000050", props["Nº de série"]);
-            Assert.Equal("2", props["Usuários"]);
-            Assert.Equal("798", props["Bobina restante"]);
-            Assert.Equal("8", props["Último NSR"]);
-        }
+        Dictionary<string, string> props = Propriedades("Portaria");
+        Assert.Equal("00014002100000050", props["Nº de série"]);
+        Assert.Equal("2", props["Usuários"]);
+        Assert.Equal("798", props["Bobina restante"]);
+        Assert.Equal("8", props["Último NSR"]);
     }
 
     // ---- Horario, frmHorarioVerao
