@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -338,6 +339,83 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
             Assert.Contains(d.Seen, s => s.Contains("Equipamento Fundos: Dados exportados com sucesso."));
         }
         Assert.Equal("Ana Lima", NoRelogio("127.0.0.59")[111][1]);
+    }
+
+    /// <summary> What the chooser's OnPaint draws when asked to repaint clip, in client coordinates. </summary>
+    static Bitmap Pintar(CustControls.EquipamentoChooser chooser, Rectangle clip)
+    {
+        Bitmap bmp = new Bitmap(chooser.ClientSize.Width, chooser.ClientSize.Height);
+        using (Graphics g = Graphics.FromImage(bmp))
+        {
+            g.SetClip(clip);
+            Call(chooser, "OnPaint", new PaintEventArgs(g, clip));
+        }
+        return bmp;
+    }
+
+    [Fact]
+    public void BindUserDevChooserShowsTicksAndRepaintsAPartAsInTheWhole()
+    {
+        int a = Relogio("Portaria", "127.0.0.61");
+        Relogio("Fundos", "127.0.0.62");
+        Usuario(1, "111", "Ana");
+        BaseDados.ExecuteNonQuery("INSERT INTO USEREQUIP (ID, EQUIPAMENTO) VALUES (1, " + a + ")");
+
+        using (frmBindUserDev f = new frmBindUserDev())
+        {
+            f.User = GerenciadorOrientado.Business.Usuario.GetByCod(1);
+            Mostrar(f);
+            CustControls.EquipamentoChooser chooser = Campo<CustControls.EquipamentoChooser>(f, "equipamentoChooser1");
+            Bitmap todo = Pintar(chooser, chooser.ClientRectangle);
+            // "Fundos" (unticked) is tile 0 at (5,5), "Portaria" (ticked) tile 1 at (90,5): the same
+            // spot of each, left of the icon
+            Assert.NotEqual(todo.GetPixel(12, 20), todo.GetPixel(97, 20));
+            // a click repaints tile 1 alone
+            Rectangle tile = new Rectangle(88, 3, 85, 53);
+            Bitmap parte = Pintar(chooser, tile);
+            for (int x = tile.Left; x < tile.Right; x++)
+                for (int y = tile.Top; y < tile.Bottom; y++)
+                    Assert.Equal(todo.GetPixel(x, y), parte.GetPixel(x, y));
+            // the strip right of the last column
+            int fim = 5 + Campo<int>(chooser, "m_nCols") * 85 + 1;
+            System.Threading.Thread t = new System.Threading.Thread(() =>
+                Pintar(chooser, new Rectangle(fim, 10, chooser.ClientSize.Width - fim, 20))) { IsBackground = true };
+            t.Start();
+            Assert.True(t.Join(10000));
+        }
+    }
+
+    [Fact]
+    public void BindUserDevChooserTakesKeysWithNoClockAndClicksAfterTheBarHides()
+    {
+        Usuario(1, "111", "Ana");
+        using (frmBindUserDev f = new frmBindUserDev())
+        {
+            f.User = GerenciadorOrientado.Business.Usuario.GetByCod(1);
+            Mostrar(f);
+            CustControls.EquipamentoChooser chooser = Campo<CustControls.EquipamentoChooser>(f, "equipamentoChooser1");
+            Call(chooser, "OnKeyDown", new KeyEventArgs(Keys.Down));
+            Call(chooser, "OnKeyDown", new KeyEventArgs(Keys.Space));
+        }
+
+        int a = Relogio("A", "127.0.0.63");
+        Relogio("B", "127.0.0.64");
+        Relogio("C", "127.0.0.65");
+        using (frmBindUserDev f = new frmBindUserDev())
+        {
+            f.User = GerenciadorOrientado.Business.Usuario.GetByCod(1);
+            Mostrar(f);
+            CustControls.EquipamentoChooser chooser = Campo<CustControls.EquipamentoChooser>(f, "equipamentoChooser1");
+            chooser.Size = new Size(180, 60);
+            VScrollBar bar = Campo<VScrollBar>(chooser, "vScroll");
+            Assert.True(bar.Visible);
+            bar.Value = bar.Maximum - bar.LargeChange + 1;
+            // enlarged so that every clock fits, the bar hides; a click on the first tile ticks "A"
+            chooser.Size = new Size(360, 180);
+            Assert.False(bar.Visible);
+            Call(chooser, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 10, 0));
+            Assert.Equal(CustControls.PropEquipamento.SelectionStatus.Selected, chooser.GetSelectionStatusFor(a));
+        }
     }
 
     // ---- job 6: synchronisation

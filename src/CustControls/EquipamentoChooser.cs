@@ -38,7 +38,7 @@ namespace CustControls {
 
         protected Color m_CheckedColor = Color.DarkBlue;
 
-        protected Color m_UncheckedColor = Color.DarkBlue;
+        protected Color m_UncheckedColor = Color.DarkSlateGray;
 
         protected Color m_VariousColor = Color.Gray;
 
@@ -194,6 +194,8 @@ namespace CustControls {
             if (vScroll.Visible) {
                 rcArea.Width -= vScroll.Width;
             }
+            // Client coordinates to the buffer's, whose origin is the clip's top-left corner.
+            rcArea.Offset(-rcClip2.X, -rcClip2.Y);
             GraphicsPath pathArea = CreateRoundedRectPath(rcArea, 9);
             graph.FillPath(new SolidBrush(m_BackColor), pathArea);
             // Disable antialiasing from now on
@@ -209,9 +211,9 @@ namespace CustControls {
             // tile height 48 the pitch is 53, so a clip starting at Y=0 with the scroll value at
             // 100 gives (0 + 100 - 5) / 53 = row 1.
             int row = (rcClip2.Y + vScroll.Value - m_ItemMargin) / (m_ItemSize.Height + m_ItemMargin);
-            // Ends only once the tile index passes the item count, so every row from the first
-            // visible one down to the last item is drawn; tiles outside the buffer are cut away by
-            // the clip.
+            // Ends once the tile index passes the item count or the row holding the last item is
+            // done, so every row from the first visible one down to the last item is drawn; tiles
+            // outside the buffer are cut away by the clip.
             while (true) {
                 if (row < 0) { row = 0; }
                 for (int col = (rcClip2.X - m_ItemMargin) / (m_ItemSize.Width + m_ItemMargin); col < m_nCols; col++) {
@@ -227,17 +229,17 @@ namespace CustControls {
                     rcItem.Offset(-rcClip2.X, -rcClip2.Y);
                     DrawItem(m_Equipamentos[i], (i == m_SelectedIndex), graph, rcItem);
                 }
-                if (outOfRange) {
+                if (outOfRange || (row + 1) * m_nCols >= m_Equipamentos.Count) {
                     break;
                 }
                 row++;
             }
             if (!Enabled) {
                 // A half-transparent layer (alpha 128 of 255) dims the whole control while it is
-                // disabled.
+                // disabled; it covers the whole buffer.
                 graph.FillRectangle(
                     new SolidBrush(Color.FromArgb(128, m_BackColor)),
-                    rcClip2);
+                    new Rectangle(Point.Empty, rcClip2.Size));
             }
             e.Graphics.DrawImageUnscaled(bmpBuffer, rcClip2.X, rcClip2.Y);
             graph.Dispose();
@@ -365,9 +367,9 @@ namespace CustControls {
                 case Keys.Right:
                     m_ShowSelection = true;
                     int indexOld = m_SelectedIndex;
-                    // The first arrow press selects the first item, whatever its direction.
+                    // The first arrow press selects the first item, if any, whatever its direction.
                     if (m_SelectedIndex == -1) {
-                        m_SelectedIndex = 0;
+                        m_SelectedIndex = m_Equipamentos.Count > 0 ? 0 : -1;
                     } else {
                         switch (e.KeyCode) {
                             case Keys.Left:
@@ -601,6 +603,8 @@ namespace CustControls {
                 vScroll.Maximum = nHeight;
                 vScroll.LargeChange = ClientSize.Height;
             } else {
+                // All items fit, so no offset may stay behind the hidden bar.
+                vScroll.Value = 0;
                 vScroll.Visible = false;
             }
             Invalidate();
