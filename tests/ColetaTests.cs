@@ -164,6 +164,49 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
     }
 
     [Fact]
+    public void ProgressRowShowsTheImageOfItsDevice()
+    {
+        using (frmMultiProgressReport frm = new frmMultiProgressReport())
+        using (System.Drawing.Bitmap icone = new System.Drawing.Bitmap(32, 32))
+        {
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(icone))
+                g.Clear(System.Drawing.Color.Red);
+            frm.AddProgressReport(1, icone, "Guarita");
+            Control lista = (Control)typeof(frmMultiProgressReport)
+                .GetField("progressReportListView1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(frm);
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(lista.Width, lista.Height))
+            {
+                lista.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, lista.Width, lista.Height));
+                // The 32x32 image sits in the middle of the row's 52x52 image box.
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), bmp.GetPixel(29, 29).ToArgb());
+            }
+        }
+    }
+
+    [Fact]
+    public void TaskPoolStopsWhenItsPendingTasksAreCancelledDuringDispose()
+    {
+        ManualResetEvent iniciada = new ManualResetEvent(false), libera = new ManualResetEvent(false);
+        Tasks.TaskPool pool = new Tasks.TaskPool(1);
+        pool.AddTask(new Tasks.Task(args => { iniciada.Set(); libera.WaitOne(); }, null));
+        Assert.True(iniciada.WaitOne(5000));
+        Thread fim = new Thread(pool.Dispose);
+        fim.Start();
+        System.Collections.Generic.Queue<Tasks.Task> fila = (System.Collections.Generic.Queue<Tasks.Task>)typeof(Tasks.TaskPool)
+            .GetField("m_PendingTasks", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pool);
+        Assert.True(Espera(() => fila.Count == 1, 5));    // the stop marker of Dispose
+        try
+        {
+            pool.CancelPendingTasks();
+        }
+        finally
+        {
+            libera.Set();
+        }
+        Assert.True(fim.Join(5000));
+    }
+
+    [Fact]
     public void ConfigScreenSavesTheScheduleInGerenciadorConfAndRefusesInvalidTimes()
     {
         frmConfigColetas frm = new frmConfigColetas();

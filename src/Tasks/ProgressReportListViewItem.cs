@@ -291,9 +291,9 @@ namespace Tasks
             DrawBg(g, bounds);
 
             // The layout is built relative to the item's origin and then shifted by the offsets
-            // below. The image box is 1 pixel wide, so the name, bar and message take almost the
-            // full width.
-            rcImage = new Rectangle(3, 3, 1, 52);
+            // below. The image box is a 52-pixel square at the left; the name, bar and message
+            // take the rest of the width.
+            rcImage = new Rectangle(3, 3, 52, 52);
             rcName = new Rectangle(rcImage.Right + 3, 3, bounds.Width - rcImage.Right - 6, 14);
             rcMsg = new Rectangle(rcName.Left, rcImage.Bottom - 13, rcName.Width, 13);
             // The bar sits 3 pixels above the message line and is 15 pixels tall.
@@ -318,8 +318,7 @@ namespace Tasks
             if (m_Image != null)
             {
                 // The image is scaled down to fit the box while keeping its aspect ratio, then
-                // centered. Example: a 32x16 image in a 1x52 box becomes 1 wide and 0 high after
-                // the int cast.
+                // centered. Example: a 64x32 image in the 52x52 box becomes 52 wide and 26 high.
                 int iw = m_Image.Size.Width, ih = m_Image.Size.Height;
                 float iir = (float)iw / (float)ih;
                 if (iw > rcImage.Width)
@@ -347,6 +346,7 @@ namespace Tasks
                 g.DrawString(m_Msg, fontMsg, brushMsg, rcMsg, sft);
             else
                 g.FillRectangle(Brushes.DodgerBlue, rcMsg);
+            sft.Dispose();
             if (m_LinkVisible)
                 g.DrawString(m_LinkText, fontMoreDetails, brushMoreDetails, rcLink);
             g.DrawLine(m_ItemSeparatorPen, bounds.Left, bounds.Bottom - 1, bounds.Right, bounds.Bottom - 1);
@@ -370,6 +370,7 @@ namespace Tasks
             bounds.Height -= 1;
             Brush br = new LinearGradientBrush(bounds, Color.FromArgb(240, 255, 240), Color.FromArgb(203, 237, 255), LinearGradientMode.Vertical);
             g.FillRectangle(br, bounds);
+            br.Dispose();
         }
 
         private void DrawProgressBar(Graphics g, Rectangle rc)

@@ -66,6 +66,7 @@ namespace Tasks
                 {
                     // NOTE: this forces caching of the small icon
                     Bitmap bmp = m_Result.PopupIcon.ToBitmap();
+                    bmp.Dispose();
                 }
 
                 lblText = m_Result.Summary;

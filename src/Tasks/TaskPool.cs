@@ -29,13 +29,17 @@ namespace Tasks
         }
 
         private static TaskPool s_SharedInstance;
+        private static object s_SharedLocker = new object();
         public static TaskPool SharedInstance
         {
             get
             {
-                if (s_SharedInstance == null)
+                lock (s_SharedLocker)
                 {
-                    s_SharedInstance = new TaskPool(s_SharedNWorkers);
+                    if (s_SharedInstance == null)
+                    {
+                        s_SharedInstance = new TaskPool(s_SharedNWorkers);
+                    }
                 }
 
                 return TaskPool.s_SharedInstance;
@@ -107,12 +111,21 @@ namespace Tasks
 
             lock (locker)
             {
+                int nStopMarkers = 0;
                 foreach (Task task in m_PendingTasks)
                 {
-                    task.NotifyCancel();
+                    if (task == null)
+                        nStopMarkers++;
+                    else
+                        task.NotifyCancel();
                 }
 
                 m_PendingTasks.Clear();
+                // The stop markers queued by Dispose stay, so its Join still ends.
+                for (int i = 0; i < nStopMarkers; i++)
+                {
+                    m_PendingTasks.Enqueue(null);
+                }
             }
         }
 
