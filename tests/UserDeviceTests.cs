@@ -338,6 +338,21 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
             Assert.Contains(d.Seen, s => s.Contains("Equipamento Fundos: Dados exportados com sucesso."));
         }
         Assert.Equal("Ana Lima", NoRelogio("127.0.0.59")[111][1]);
+
+        // next, a clock keyed by CPF (model 27): Ana has no CPF, so nothing is written there
+        int c = Relogio("Catraca", "127.0.0.57");
+        string conf = Path.Combine(m_Devices, "127.0.0.57", "equipamento.conf");
+        File.WriteAllText(conf, File.ReadAllText(conf).Replace("modelo=iDX", "modelo=iDClass"));
+        BaseDados.ExecuteNonQuery("UPDATE EQUIPAMENTOS SET MODELNO=27 WHERE CODIGO=" + c);
+        BaseDados.ExecuteNonQuery("INSERT INTO USEREQUIP (ID, EQUIPAMENTO) VALUES (1, " + c + ")");
+        using (frmEditUser f = new frmEditUser(GerenciadorOrientado.Business.Usuario.GetByCod(1)))
+        using (ModalDialogs d = new ModalDialogs(DialogResult.OK))
+        {
+            Mostrar(f);
+            Call(f, "picUp_Click", null, EventArgs.Empty);
+            Assert.Contains(d.Seen, s => s.Contains("Equipamento Fundos: Dados exportados com sucesso.\r\nEquipamento Catraca: Erro exportando dados."));
+        }
+        Assert.Empty(NoRelogio("127.0.0.57"));
     }
 
     // ---- job 6: synchronisation

@@ -243,6 +243,12 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
             Assert.Contains(d.Seen, s => s.Contains("mesmo número de matrícula"));
         }
         Assert.Equal(1, Count("SELECT COUNT(1) FROM USUARIOS"));
+
+        // no PIS, kept past the invalid-PIS warning: saved without one
+        Campo<TextBox>(f, "txtPis").Text = "";
+        using (new ModalDialogs(DialogResult.OK))
+            Call(f, "btnSalvar_Click", null, EventArgs.Empty);
+        Assert.Equal(1, Count("SELECT COUNT(1) FROM USUARIOS WHERE NOME='Outra'"));
         f.Dispose();
     }
 

@@ -375,7 +375,7 @@ namespace SeldaDor
             }
 
             Int32 codigo = 0;
-            if (txtCodigo.Text != "" && !Int32.TryParse(txtCodigo.Text, out codigo))
+            if (txtCodigo.Text != "" && (!Int32.TryParse(txtCodigo.Text, out codigo) || codigo < 0))
             {
                 MessageBox.Show("O código deve ser um valor numérico positivo.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return false;
@@ -463,7 +463,7 @@ namespace SeldaDor
 
             GerenciadorOrientado.Business.Usuario usr = new Usuario();
             usr.PIN = m_PIN;
-            usr.PIS = Convert.ToInt64(txtPis.Text);
+            usr.PIS = pis;
             usr.Matricula = mat;
             usr.Senha = txtAcSenha.Text;
             usr.Privilegio = priv;
@@ -827,11 +827,12 @@ namespace SeldaDor
 
                         var cpf = this.User.PIS;
                         // When the model needs a CPF and the CPF text is not numeric, cpf becomes
-                        // 0 and no user write is made on that device.
+                        // 0 and no user write is made on that device, which then counts as failed.
                         if (hasCpf && !Int64.TryParse(this.User.CPF, out cpf))
                         {
                             cpf = 0;
                         }
+                        ok = false;
 
                         if (cpf > 0)
                         {
@@ -888,6 +889,7 @@ namespace SeldaDor
                         if (!ok)
                         {
                             result += string.Format("Equipamento {0}: Erro exportando dados.\r\n", equip.Name);
+                            equip.Disconnect();
                             continue;
                         }
                         result += string.Format("Equipamento {0}: Dados exportados com sucesso.\r\n", equip.Name);
@@ -899,6 +901,7 @@ namespace SeldaDor
                         if (!ok)
                         {
                             result += string.Format("Equipamento {0}: Erro exportando dados.\r\n", equip.Name);
+                            equip.Disconnect();
                             continue;
                         }
                         // The success line is written before the fingerprints are sent. A template
@@ -928,6 +931,7 @@ namespace SeldaDor
                 {
                     result += string.Format("Erro inesperado transferindo dados para equipamento {0}: {1}", equip.Name, ex.Message);
                     BaseDados.gravaLog(ex.Message, true);
+                    equip.Disconnect();
                 }
             }
             // The icon follows the ok value of the last device operation only.

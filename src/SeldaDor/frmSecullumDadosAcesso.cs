@@ -211,7 +211,7 @@ namespace SeldaDor
             int codigo = 0;
             // An empty code field leaves codigo at 0. That skips the code uniqueness check, and a
             // password cannot be saved without a code.
-            if (this.txtCodigo.Text != "" && !int.TryParse(this.txtCodigo.Text, out codigo))
+            if (this.txtCodigo.Text != "" && (!int.TryParse(this.txtCodigo.Text, out codigo) || codigo < 0))
             {
                 MessageBox.Show("O código deve ser um valor numérico positivo.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return false;
@@ -342,6 +342,7 @@ namespace SeldaDor
                         if (!flag)
                         {
                             str += string.Format("Equipamento {0}: Erro exportando dados.\r\n", byCod.Name);
+                            byCod.Disconnect();
                         }
                         else
                         {
@@ -386,6 +387,7 @@ namespace SeldaDor
                 catch (Exception ex)
                 {
                     str += string.Format("Erro inesperado transferindo dados para equipamento {0}: {1}", byCod.Name, ex.ToString());
+                    byCod.Disconnect();
                 }
             }
             MessageBox.Show(str, "Enviar funcionário", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
