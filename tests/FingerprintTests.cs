@@ -133,6 +133,32 @@ public class FingerprintTests : IClassFixture<TestDb>, IDisposable
     }
 
     [Fact]
+    public void TheCaptureDialogStopsOnCancelAndWhenTheHandlerAborts()
+    {
+        Digitais();
+
+        // Cancel clicked while the reader loop waits for the last print
+        using (GerenciadorOrientado.Digitais.frmCaptureBiokey c = new GerenciadorOrientado.Digitais.frmCaptureBiokey(3))
+        {
+            Timer clique = new Timer { Interval = 1 };
+            clique.Tick += (s, e) => { clique.Stop(); Campo<Button>(c, "btnCancel").PerformClick(); };
+            c.CapturedFingerprint += fp => { if (c.NumCaptured == 1) { clique.Start(); System.Threading.Thread.Sleep(50); } };
+            Assert.Equal(DialogResult.Cancel, c.ShowDialog());
+            Assert.Equal(2, c.NumCaptured);
+            c.Destroy();
+        }
+
+        // the handler asks to abort at the first print
+        using (GerenciadorOrientado.Digitais.frmCaptureBiokey c = new GerenciadorOrientado.Digitais.frmCaptureBiokey(3))
+        {
+            c.CapturedFingerprint += fp => fp.AbortCapture = true;
+            Assert.Equal(DialogResult.Cancel, c.ShowDialog());
+            Assert.Equal(0, c.NumCaptured);
+            c.Destroy();
+        }
+    }
+
+    [Fact]
     public void WithNoReaderTheCaptureDialogReportsNoSensorAndNothingIsStored()
     {
         Usuario u = NovoUsuario(803);

@@ -457,6 +457,23 @@ public class UserTests : IClassFixture<TestDb>, IDisposable
         f.Dispose();
     }
 
+    [Fact]
+    public void Importar_DoisDepartamentosNovosSeguidosCriamOsDois()
+    {
+        // codes just past the departments' generator: the first is renumbered to the code that the
+        // generator gives the second
+        int g = Count("SELECT GEN_ID(GEN_DEPARTAMENTOS_ID, 0) FROM RDB$DATABASE");
+        string csv = Path.Combine(m_Temp, "deps.csv");
+        File.WriteAllLines(csv, new[] { "PIS;NOME;DEPARTAMENTOID", "12345678900;Ana;" + (g + 2), "11111111111;Beto;" + (g + 3) }, Encoding.GetEncoding(1252));
+
+        Users us = TelaUsuarios();
+        Importar(us, csv);
+        us.Dispose();
+
+        Assert.Equal(2, Count("SELECT COUNT(1) FROM DEPARTAMENTOS WHERE CODDEP IN (" + (g + 2) + "," + (g + 3) + ") AND NOME STARTING WITH 'Importado_'"));
+        Assert.Equal(0, Count("SELECT COUNT(1) FROM USUARIOS u WHERE NOT EXISTS (SELECT 1 FROM DEPARTAMENTOS d WHERE d.CODDEP=u.DEPARTAMENTOID)"));
+    }
+
     static string Tabela(string sql)
     {
         DataTable dt = BaseDados.ExecuteDataTable(sql);

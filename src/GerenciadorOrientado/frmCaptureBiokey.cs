@@ -242,6 +242,14 @@ namespace GerenciadorOrientado
                     CapturedFingerprint( fp );
                 }
 
+                if( fp.AbortCapture )
+                {
+                    g.Dispose();
+                    this.DialogResult = DialogResult.Cancel;
+                    Close();
+                    return;
+                }
+
                 // A print counts only if both the sensor and the caller accept it.
                 _isGood &= fp.IsGood;
 
@@ -294,8 +302,10 @@ namespace GerenciadorOrientado
                             UpdateStatusText();
 
                             // Pumps messages so the form repaints and Cancel stays clickable
-                            // during the blocking loop.
+                            // during the blocking loop; a cancel ends the capture here.
                             Application.DoEvents();
+                            if( this.DialogResult == DialogResult.Cancel )
+                                break;
 
                             Bitmap bmp;
                             bool IsGood = iDBio.CaptureImage( out bmp );
@@ -303,7 +313,7 @@ namespace GerenciadorOrientado
                             Engine_OnImageReceived( bmp, IsGood );
                         }
                     }
-                    else if( !lBioKey || Biokey.SensorCount == 0 )
+                    else if( Biokey == null || !lBioKey || Biokey.SensorCount == 0 )
                     {
                         if( Futronic.Init() )
                         {
@@ -316,6 +326,9 @@ namespace GerenciadorOrientado
 
                             while( m_NumCaptured < m_NumCaptures )
                             {
+                                Application.DoEvents();
+                                if( this.DialogResult == DialogResult.Cancel )
+                                    break;
                                 if( Futronic.IsFinger )
                                 {
                                     if( closed )
@@ -386,6 +399,13 @@ namespace GerenciadorOrientado
                 else
                     txt = string.Format( MsgIntermediateFp, m_NumCaptures - m_NumCaptured );
                 lblStatus.Text = txt;
+            }
+
+            private void frmCaptureBiokey_FormClosed( object sender, FormClosedEventArgs e )
+            {
+                // The close box does not pass through btnCancel_Click.
+                if( s_Biokey != null )
+                    s_Biokey.OnImageReceived -= new AxZKFPEngXControl.IZKFPEngXEvents_OnImageReceivedEventHandler( Biokey_OnImageReceived );
             }
 
             private void btnCancel_Click( object sender, System.EventArgs e )
@@ -461,6 +481,7 @@ namespace GerenciadorOrientado
                 StartPosition = FormStartPosition.CenterParent;
                 Text = "Capturar digitais";
                 Shown += new EventHandler( frmCaptureBiokey_Shown );
+                FormClosed += new FormClosedEventHandler( frmCaptureBiokey_FormClosed );
                 ResumeLayout( false );
             }
             #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using FirebirdSql.Data.FirebirdClient;
 using GerenciadorOrientado.Business;
 using SeldaDor;
 
@@ -101,18 +102,17 @@ namespace GerenciadorOrientado.Business
 
 		public static int SalvarNovo(Departamento tmp)
 		{
-			try
-			{
-				// Inserts the department as new, then moves the freshly generated row to the
-				// caller's previous CODDEP; the highest id with the same name is taken as the new
-				// row.
-				int olddep = tmp.ID;
-				tmp.ID=-1;
-				ListarDepartamentos.Salvar(tmp);
-				int id = (int)BaseDados.ExecuteDataTable("select max(coddep) from departamentos where nome='" + SqlText(tmp.Nome) + "'").Rows[0][0];
-				BaseDados.ExecuteNonQuery("update departamentos set coddep=" + olddep.ToString() + " where coddep=" + id.ToString());
-			}
-			catch {}
+			// Inserts the department as new, then moves the freshly generated row to the
+			// caller's previous CODDEP; the highest id with the same name is taken as the new
+			// row. A failure reaches the caller.
+			int olddep = tmp.ID;
+			tmp.ID=-1;
+			ListarDepartamentos.Salvar(tmp);
+			int id = (int)BaseDados.ExecuteDataTable("select max(coddep) from departamentos where nome='" + SqlText(tmp.Nome) + "'").Rows[0][0];
+			BaseDados.ExecuteNonQuery("update departamentos set coddep=" + olddep.ToString() + " where coddep=" + id.ToString());
+			// The generator moves up to the previous CODDEP, so that a later insert does not get it.
+			if (olddep > id)
+				BaseDados.ExecuteDataTable("select gen_id(GEN_DEPARTAMENTOS_ID, cast(? as bigint)) from rdb$database", new FbParameter[] { new FbParameter("INCREMENTO", olddep - id) });
 			return 0;
 		}
 
