@@ -2,6 +2,9 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Gerenciador.Tests;
 using SeldaDor;
 using Xunit;
 
@@ -71,6 +74,47 @@ public class StartTests : IClassFixture<TestDb>
         string formato = "";
         Assert.True(CidConfig.Global.TryGetString("apontamentos.padrao", ref formato));
         Assert.Equal("TXT", formato);
+
+        // a line edited by hand, with spaces around the '='
+        File.AppendAllText(CidConfig.Global.FileName, "apontamentos.padrao = \"AFD\"\r\n");
+        TestDb.Close();
+        using (new ModalDialogs(DialogResult.OK))
+            Assert.True(BaseDados.Abre());
+        Assert.True(CidConfig.Global.TryGetString("apontamentos.padrao", ref formato));
+        Assert.Equal("AFD", formato);
+    }
+
+    [Fact]
+    public void TheFirstStartAfterAnUpgradeKeepsTheOtherDatabaseOfTheLegacyConfig()
+    {
+        // an earlier version's "config" naming a local database other than the default one
+        Principal p = TestDb.JanelaPrincipal;
+        string outra = Path.Combine(m_Db.Folder, "outra.fdb");
+        string legado = Path.Combine(m_Db.Folder, "config");
+        TestDb.Close();
+        File.Copy(Path.Combine(m_Db.Folder, "briledex.fdb"), outra);
+        File.Delete(Path.Combine(m_Db.Folder, "gerenciador.conf"));
+        File.WriteAllLines(legado, new[] { "N", "N", "", outra, "N", "N" });
+        FieldInfo upgrade = typeof(Principal).GetField("m_UpgradeResult", BindingFlags.NonPublic | BindingFlags.Instance);
+        upgrade.SetValue(p, PathsHelper.UpgradeResult.Successful);
+        try
+        {
+            using (new ModalDialogs(DialogResult.OK))
+                p.Principal_Load(null, EventArgs.Empty);
+            Assert.False(BaseDados.IsDBDefault);
+            string caminho = "";
+            Assert.True(CidConfig.Global.TryGetString("basedados.caminho", ref caminho));
+            Assert.Equal(outra, caminho);
+        }
+        finally
+        {
+            upgrade.SetValue(p, PathsHelper.UpgradeResult.NotUpgraded);
+            File.Delete(legado);
+            CidConfig.Global.TrySetNodeValue("basedados.padrao", (object)true);
+            CidConfig.Global.SaveConfig();
+            TestDb.Close();
+            BaseDados.Abre();
+        }
     }
 
     [Fact]

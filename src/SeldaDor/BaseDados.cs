@@ -668,8 +668,8 @@ namespace SeldaDor
             if (conn == null)
             {
                 FbConnectionStringBuilder dbcs = new FbConnectionStringBuilder();
-                dbcs.UserID     = "SYSDBA";
-                dbcs.Password   = "masterkey";
+                dbcs.UserID     = Properties.Settings.Default.usuarioBaseDados;
+                dbcs.Password   = Properties.Settings.Default.senhaBaseDados;
                 // Charset NONE matches the character set id 0 that upd24 sets on
                 // EQUIPAMENTOS.NOME.
                 dbcs.Charset    = "NONE";
@@ -761,21 +761,28 @@ namespace SeldaDor
 
                             ProcessStartInfo gbakBackup = new ProcessStartInfo(
                                 Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "gbak.exe"),
-                                String.Format("-t -user SYSDBA -password masterkey \"{0}\" \"{1}\"",
+                                String.Format("-t \"{0}\" \"{1}\"",
                                     databaseBeforeFilePath, gbakBackupFilePath));
                             gbakBackup.UseShellExecute = false;
                             gbakBackup.RedirectStandardOutput = true;
                             gbakBackup.RedirectStandardError = true;
+                            // The user and password reach gbak through its environment (ISC_USER,
+                            // ISC_PASSWORD), not on its command line, which other users can read.
+                            gbakBackup.EnvironmentVariables["ISC_USER"] = Properties.Settings.Default.usuarioBaseDados;
+                            gbakBackup.EnvironmentVariables["ISC_PASSWORD"] = Properties.Settings.Default.senhaBaseDados;
 
                             var bkpProcess = Process.Start(gbakBackup);
-                            bkpProcess.WaitForExit();
-
+                            // Both pipes are read to their end before the wait (the error pipe alongside
+                            // the output), so gbak never blocks on a full pipe.
+                            var lerErro = bkpProcess.StandardError.ReadToEndAsync();
                             string output = bkpProcess.StandardOutput.ReadToEnd();
-                            string error = bkpProcess.StandardError.ReadToEnd();
+                            string error = lerErro.Result;
+                            bkpProcess.WaitForExit();
 
                             gravaLog("Saida do gbak.exe (Backup):\r\nOut:\r\n" + output + "\r\n\r\nErr:\r\n" + error, true);
                             
                             int exitCode = bkpProcess.ExitCode;
+                            bkpProcess.Dispose();
                             gravaLog("Backup com gbak retornou: " + exitCode,true);
                             // A failing gbak throws before the live file is deleted, so the
                             // original database survives a failed backup or restore.
@@ -789,21 +796,24 @@ namespace SeldaDor
 
                             ProcessStartInfo gbakRestore = new ProcessStartInfo(
                                 Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "gbak.exe"),
-                                String.Format("-c -user SYSDBA -password masterkey \"{0}\" \"{1}\"",
+                                String.Format("-c \"{0}\" \"{1}\"",
                                     gbakBackupFilePath, databaseRestoreFilePath));
                             gbakRestore.UseShellExecute = false;
                             gbakRestore.RedirectStandardOutput = true;
                             gbakRestore.RedirectStandardError = true;
+                            gbakRestore.EnvironmentVariables["ISC_USER"] = Properties.Settings.Default.usuarioBaseDados;
+                            gbakRestore.EnvironmentVariables["ISC_PASSWORD"] = Properties.Settings.Default.senhaBaseDados;
 
                             var restoreProcess = Process.Start(gbakRestore);
-                            restoreProcess.WaitForExit();
-
+                            lerErro = restoreProcess.StandardError.ReadToEndAsync();
                             output = restoreProcess.StandardOutput.ReadToEnd();
-                            error = restoreProcess.StandardError.ReadToEnd();
+                            error = lerErro.Result;
+                            restoreProcess.WaitForExit();
 
                             gravaLog("Saida do gbak.exe (Restore):\r\nOut:\r\n" + output + "\r\n\r\nErr:\r\n" + error, true);
 
                             exitCode = restoreProcess.ExitCode;
+                            restoreProcess.Dispose();
                             gravaLog("Restore com gbak retornou: " + exitCode, true);
                             if (exitCode != 0)
                                 throw new ApplicationException("Restore com gbak falhou!");
@@ -1163,15 +1173,17 @@ namespace SeldaDor
 
             try
             {
-                FbCommand cmd = conn.CreateCommand();
-                cmd.CommandText = sql;
-
-                foreach (FbParameter param in parms)
+                // The using disposes the command also when the statement fails.
+                using (FbCommand cmd = conn.CreateCommand())
                 {
-                    cmd.Parameters.Add((FbParameter)((ICloneable)param).Clone());
+                    cmd.CommandText = sql;
+
+                    foreach (FbParameter param in parms)
+                    {
+                        cmd.Parameters.Add((FbParameter)((ICloneable)param).Clone());
+                    }
+                    cmd.ExecuteNonQuery();
                 }
-                cmd.ExecuteNonQuery();
-                cmd.Dispose();
             }
             catch (Exception ex)
             {

@@ -226,7 +226,8 @@ namespace SeldaDor
                                     dotPos = equalPos;
 
                                 bool foundOne = false;
-                                string childName = toParse.Substring(nextStart, dotPos - nextStart);
+                                // Spaces around a name, as in "a.b = 1", are not part of it.
+                                string childName = toParse.Substring(nextStart, dotPos - nextStart).Trim(new char[] { ' ', '\t' });
                                 foreach (CidConfigNode child in parentNode.Children)
                                 {
                                     if (child.Name == childName)
@@ -267,7 +268,9 @@ namespace SeldaDor
                 catch
                 {
                     // Only errors gathered before the exception are shown. The exception itself is
-                    // not reported, and the stream is left unclosed.
+                    // not reported; the stream is closed.
+                    if (s != null)
+                        s.Close();
                     if (sb.Length > 0)
                         MessageBox.Show("Erro ao carregar arquivo de configurações \"gerenciador.conf\"\r\n\r\n" +
                                         "Detalhes do erro:\r\n" + sb, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -296,18 +299,21 @@ namespace SeldaDor
 
             try
             {
-                StreamWriter sw = new StreamWriter(new FileStream(filename, FileMode.Create, FileAccess.Write));
-                sw.WriteLine("########################################");
-                // Version is padded to 9 characters so the banner line keeps its width.
-                sw.WriteLine(String.Format("##  BrileDex - Gerenciador {0,-9}##", Program.Version));
-                sw.WriteLine(String.Format("##            {0}              ##", Program.ReleaseDate));
-                sw.WriteLine("##    Todos os direitos reservados    ##");
-                sw.WriteLine("########################################");
-                sw.WriteLine();
+                // The using closes the file also when a write fails.
+                using (StreamWriter sw = new StreamWriter(new FileStream(filename, FileMode.Create, FileAccess.Write)))
+                {
+                    sw.WriteLine("########################################");
+                    // Version is padded to 9 characters so the banner line keeps its width.
+                    sw.WriteLine(String.Format("##  BrileDex - Gerenciador {0,-9}##", Program.Version));
+                    sw.WriteLine(String.Format("##            {0}              ##", Program.ReleaseDate));
+                    sw.WriteLine("##    Todos os direitos reservados    ##");
+                    sw.WriteLine("########################################");
+                    sw.WriteLine();
 
-                WriteNode(sw, m_RootNode, 0);
+                    WriteNode(sw, m_RootNode, 0);
 
-                sw.Close();
+                    sw.Close();
+                }
             }
             catch
             {

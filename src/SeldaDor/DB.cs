@@ -238,7 +238,7 @@ namespace SeldaDor
 			try
 			{
 				FbConnectionStringBuilder cs = new FbConnectionStringBuilder();
-				cs.UserID = "SYSDBA"; cs.Password = "masterkey"; cs.Charset = "NONE";
+				cs.UserID = Properties.Settings.Default.usuarioBaseDados; cs.Password = Properties.Settings.Default.senhaBaseDados; cs.Charset = "NONE";
 				cs.ServerType = FbServerType.Default;
 				cs.DataSource = txtServerRemote.Text; cs.Database = txtFileNameRemote.Text;
 				DbConnection conn = new FbConnection(cs.ToString());

@@ -285,9 +285,9 @@ namespace SeldaDor
                 if (bestOldPath == null)
                     return UpgradeResult.NotUpgraded;
 
-                // The drive is taken from the first character of the source path, so this only
-                // works for drive-letter paths, not UNC paths.
-                var freeSpaceDisk = new DriveInfo(bestOldPath.FullName[0].ToString());
+                // The drive is taken from the first character of the target path, where the files
+                // are copied to, so this only works for drive-letter paths, not UNC paths.
+                var freeSpaceDisk = new DriveInfo(newPath.FullName[0].ToString());
 
                 foreach (var oldFile in bestOldPath.GetFiles())
                 {

@@ -215,8 +215,11 @@ namespace SeldaDor
                 // any UI work itself.
                 if (data.Callback != null)
                     data.Callback(data, result);
-                if (this.PosterFinished != null)
-                    this.PosterFinished(data, result);
+                // The handlers are read once, so a handler leaving between the check and the call
+                // does not make it null.
+                PostedEventHandler finished = this.PosterFinished;
+                if (finished != null)
+                    finished(data, result);
             }
         }
 

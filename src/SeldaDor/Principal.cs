@@ -327,7 +327,7 @@ namespace SeldaDor
                             bool mapeamento = (sr.ReadLine() == "M");
                             bool cadastrousb = (sr.ReadLine() == "S");
                             
-                            CidConfig.Global.TrySetNodeValue("basedados.padrao", true);
+                            CidConfig.Global.TrySetNodeValue("basedados.padrao", basedadespadrao);
                             CidConfig.Global.TrySetNodeValue("basedados.remoto", basedadesremotas);
                             CidConfig.Global.TrySetNodeValue("basedados.servidor", servidor);
                             CidConfig.Global.TrySetNodeValue("basedados.caminho", caminho);
@@ -1397,6 +1397,7 @@ namespace SeldaDor
         private void BaixarEGravarTxt(int[] devs)
         {
             if (m_ColetaAutoNew.IsEnabled) frmStopColetaAuto.EnsureStopped(this);
+            bool secaoCritica = false;
 
             try
             {
@@ -1428,6 +1429,7 @@ namespace SeldaDor
                 if (!CidConfig.Global.TryGetBool("apontamentos.padrao_txt.sobrescrever", ref sobrescrever)) sobrescrever = false;
 
                 if (!BaseDados.HandleEnterCriticalSection()) return;
+                secaoCritica = true;
 
                 if (devs == null)
                 {
@@ -1463,11 +1465,11 @@ namespace SeldaDor
                 }
 
                 BriledexUtil.GravarTxtDefault(new BriledexUtil.StatusCallback(StatusCallback), -1, txtFormat, txtFile, !sobrescrever, true);
-                
-                BaseDados.LeaveCriticalSection();
             }
             finally
             {
+                // The critical section is left here, so a download or TXT error does not keep it.
+                if (secaoCritica) BaseDados.LeaveCriticalSection();
                 m_ColetaAutoNew.Start();
             }
         }

@@ -499,7 +499,8 @@ namespace SeldaDor
             }
             catch
             {
-
+                // No child runs, so the watchdog's wait in Main ends.
+                m_WdtCompleted = true;
             }
         }
 

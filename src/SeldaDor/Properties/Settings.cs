@@ -24,6 +24,25 @@ namespace SeldaDor.Properties {
             }
         }
         
+        /// <summary>
+        ///   Usuário e senha do Firebird usados nas conexões ao banco de dados e no gbak.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("SYSDBA")]
+        public string usuarioBaseDados {
+            get {
+                return ((string)(this["usuarioBaseDados"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("masterkey")]
+        public string senhaBaseDados {
+            get {
+                return ((string)(this["senhaBaseDados"]));
+            }
+        }
+        
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("False")]
         public bool sentinelaBobina {
