@@ -139,4 +139,20 @@ public class HiddenScreensTests : IClassFixture<TestDb>
         Assert.Equal("1:3", t.HorariosUsuario["5"]);
         Assert.Equal("0", t.HorariosUsuario["6"]);
     }
+
+    // ---- PCEquip
+
+    [Fact]
+    public void PCEquipPenDriveOpensTheSaveDialogWithNoDepartments()
+    {
+        BaseDados.ExecuteNonQuery("DELETE FROM DEPARTAMENTOS");
+        using (PCEquip f = new PCEquip())
+        using (ModalDialogs d = new ModalDialogs(DialogResult.Cancel))
+        {
+            Call(f, "PCEquip_Load", null, EventArgs.Empty);
+            Call(f, "FillDepartamentos");
+            Call(f, "btnPenDrive_Click", null, EventArgs.Empty);
+            Assert.Contains(d.Seen, s => s.StartsWith("frmSaveUsersUSB|"));
+        }
+    }
 }

@@ -176,6 +176,43 @@ public class UserDeviceTests : IClassFixture<TestDb>, IDisposable
         Assert.Equal(new[] { "7|0|AQID" }, Linhas("SELECT USUARIO, FINGERID, DIGITAL FROM TMPUSERDIG"));
     }
 
+    [Fact]
+    public void StopKeepsTransferAndClosingBlockedUntilTheUploadThreadEnds()
+    {
+        Relogio("Portaria", "127.0.0.61");
+        Usuario(1, "111", "Ana");
+        using (frmUploadUsers f = new frmUploadUsers())
+        using (ModalDialogs d = new ModalDialogs(DialogResult.OK))
+        {
+            Mostrar(f);
+            Campo<DataGridView>(f, "dgvUsers").Rows[0].Cells[0].Value = true;
+            Call(f, "btnUpload_Click", null, EventArgs.Empty);
+            // the thread cannot end before this thread pumps its Invoke
+            Call(f, "btnStopUpload_Click", null, EventArgs.Empty);
+            bool liberado = Campo<Button>(f, "btnUpload").Enabled;
+            Esperar(() => Campo<Timer>(f, "m_TmrUpdate") == null);
+            Assert.False(liberado);
+            Assert.True(Campo<Button>(f, "btnUpload").Enabled);
+        }
+    }
+
+    [Fact]
+    public void DepartmentFilterAndPenDriveCopeWithNoDepartments()
+    {
+        BaseDados.ExecuteNonQuery("DELETE FROM DEPARTAMENTOS");
+        Usuario(1, "111", "Ana");
+        using (frmUploadUsers f = new frmUploadUsers())
+        using (ModalDialogs d = new ModalDialogs(DialogResult.Cancel))
+        {
+            Mostrar(f);
+            // no department: nothing to filter by
+            Campo<RadioButton>(f, "radFilterUsers").Checked = true;
+            Assert.Equal("Ana", Campo<DataGridView>(f, "dgvUsers").Rows.Cast<DataGridViewRow>().Single().Cells["NOME"].Value);
+            Call(f, "btnPenDrive_Click", null, EventArgs.Empty);
+            Assert.Contains(d.Seen, s => s.StartsWith("frmSaveUsersUSB|"));
+        }
+    }
+
     // ---- job 1 (pen drive) and the pen-drive import behind job 2
 
     [Fact]

@@ -348,9 +348,9 @@ namespace SeldaDor
             if (radFilterUsers.Checked)
             {
                 // Items have the form "ID : Nome". For "12 : Vendas" the text before ':' is "12 ",
-                // which parses to 12. If no number is found, departmentID stays 0. A selected item
-                // is required whenever the filter is on.
-                string SelectedDepartment = cmbDeparts.SelectedItem.ToString();
+                // which parses to 12. If no number is found, departmentID stays 0. With no
+                // department to select the text is empty and no filter is added.
+                string SelectedDepartment = Convert.ToString(cmbDeparts.SelectedItem);
                 if (SelectedDepartment.Length > 0)
                 {
                     int departmentID = 0;
@@ -529,12 +529,12 @@ namespace SeldaDor
 					// Loops only to allow retries. A successful pass disconnects and breaks. On a
 					// failed connection, Retry tries again and Cancel moves on to the next
 					// selected device.
+					bool ok;
 					while (true)
 					{
 						// The communication password is set again before every attempt, so each
 						// device gets its own CHAVECOM.
 						Principal.cid.SetCommPassword(Convert.ToInt32(equip["CHAVECOM"].ToString()));
-						bool ok;
 						try
 						{
                             if (equip["COMUNICACAO"].ToString() == "Serial" || equip["COMUNICACAO"].ToString() == "RS485")
@@ -598,12 +598,10 @@ namespace SeldaDor
 									nomecurto = usuario["NOMECURTO"].ToString();
 									senha = usuario["SENHA"].ToString();
 									string cartaoProx = usuario["CARTAO"].ToString();
-									// The card number is set only when the user has one, and
-									// always before the user record is written.
-									if (cartaoProx != "")
-									{
-										Principal.cid.SetStrCardNumber(cartaoProx);
-									}
+									// The card number is set for every user, empty when the user
+									// has none, and always before the user record is written, so
+									// no earlier user's card is written with this one.
+									Principal.cid.SetStrCardNumber(cartaoProx);
                                     Principal.cid.SSR_SetUserInfo(Convert.ToInt32(equip["EQUIP_RS485"]), userId.ToString(), nomecurto, senha, Convert.ToInt32(usuario["PRIVILEGIO"].ToString()), true);
 									j = 0;
 									while (j < usuarios.Rows.Count)
@@ -645,10 +643,7 @@ namespace SeldaDor
 									// it is written again.
 									Principal.cid.DeleteEnrollData(Convert.ToInt32(equip["EQUIP_RS485"]), userId, 0, 12);
                                     string cartaoProx = usuario["CARTAO"].ToString();
-                                    if (cartaoProx != "")
-                                    {
-                                        Principal.cid.SetStrCardNumber(cartaoProx);
-                                    }
+                                    Principal.cid.SetStrCardNumber(cartaoProx);
 									Principal.cid.SetUserInfo(Convert.ToInt32(equip["EQUIP_RS485"]), userId, nomecurto, senha, Convert.ToInt32(usuario["PRIVILEGIO"].ToString()), true);
                                     foreach (DataRow u3 in usuarios.Rows)
                                     {
@@ -709,7 +704,9 @@ namespace SeldaDor
 							Application.DoEvents();
 						}
 					}
-					this.status.Text = "Usuários transferidos com sucesso.";
+					// After Cancel the status keeps "Erro": nothing was sent to this device.
+					if (ok)
+						this.status.Text = "Usuários transferidos com sucesso.";
 				}
 			}
 			GC.Collect();
@@ -753,7 +750,7 @@ namespace SeldaDor
 
             frmSaveUsersUSB frmU = new frmSaveUsersUSB();
             // Passes the department text in its displayed "ID : Nome" form.
-            frmU.SetSelection(this.radFilterUsers.Checked, cmbDeparts.SelectedItem.ToString(), UserIDs);
+            frmU.SetSelection(this.radFilterUsers.Checked, Convert.ToString(cmbDeparts.SelectedItem), UserIDs);
             frmU.ShowDialog();
             // A form shown with ShowDialog is not disposed when it closes, so it is disposed here.
             frmU.Dispose();

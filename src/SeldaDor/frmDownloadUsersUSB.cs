@@ -297,10 +297,11 @@ namespace SeldaDor
             int erroUsers = 0;
             int erroDigitais = 0;
             bool retorno = true;
+            System.IO.BinaryReader fileUsers = null;
+            System.IO.BinaryReader fileTemplates = null;
             try
             {
-                System.IO.BinaryReader fileUsers = new System.IO.BinaryReader(new System.IO.FileStream(txtUsersFileName.Text, System.IO.FileMode.Open));
-                System.IO.BinaryReader fileTemplates = null;
+                fileUsers = new System.IO.BinaryReader(new System.IO.FileStream(txtUsersFileName.Text, System.IO.FileMode.Open));
                 if (chkTemplates.Checked)
                 {
                     fileTemplates = new System.IO.BinaryReader(new System.IO.FileStream(txtTemplatesFileName.Text, System.IO.FileMode.Open));
@@ -496,7 +497,12 @@ namespace SeldaDor
             catch (Exception ex)
             {
                 // Failures outside the per-user loop, such as opening or reading the files or
-                // clearing the tables, return false, and the dialog stays open.
+                // clearing the tables, return false, and the dialog stays open. A file left open by
+                // a failed read is closed here.
+                if (fileUsers != null)
+                    fileUsers.Close();
+                if (fileTemplates != null)
+                    fileTemplates.Close();
                 MessageBox.Show("Erro: " + ex.ToString(), "Erro", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 BaseDados.gravaLog(ex.Message, true);
             }

@@ -135,7 +135,7 @@ namespace SeldaDor
 
 			if(radFilterUsers.Checked)
 			{
-				String deptItm = cmbDeparts.SelectedItem.ToString();
+				String deptItm = Convert.ToString(cmbDeparts.SelectedItem);
 				if(deptItm.Length > 0)
 				{
 					int sep = -1;
@@ -297,9 +297,12 @@ namespace SeldaDor
 		private void btnStopUpload_Click(object sender, EventArgs e)
 		{
 			// Only requests the stop. The upload thread sees the flag at its next device or user
-			// check.
+			// check. While it runs (timer still set) the other controls stay off: UserUploaderFinished
+			// calls this again to turn them back on once the thread has ended.
 			m_UserUploaderData.ReqExit = true;
 			btnStopUpload.Enabled = false;
+			if (m_TmrUpdate != null)
+				return;
 			btnUpload.Enabled = btnAllUsers.Enabled = cmbDeparts.Enabled = radFilterUsers.Enabled = radAllUsers.Enabled = true;
 			btnNoUsers.Enabled = true;
 			btnPenDrive.Enabled = true;
@@ -498,8 +501,10 @@ namespace SeldaDor
 					uud.Mutex.ReleaseMutex();
 				}
 			}
-			uud.Retval = 0;
+			// Retval keeps the -1 of a device that failed unexpectedly.
+			uud.Mutex.WaitOne();
 			uud.Result = "Concluído";
+			uud.Mutex.ReleaseMutex();
 			Invoke(new UserUploaderFinishedDeleg(UserUploaderFinished));
 		}
 
@@ -611,7 +616,7 @@ namespace SeldaDor
 			}
 
 			frmSaveUsersUSB ref_frmform = new frmSaveUsersUSB();
-			ref_frmform.SetSelection(radFilterUsers.Checked, cmbDeparts.SelectedItem.ToString(), userIDs);
+			ref_frmform.SetSelection(radFilterUsers.Checked, Convert.ToString(cmbDeparts.SelectedItem), userIDs);
 			ref_frmform.ShowDialog();
 			ref_frmform.Dispose();
 		}
