@@ -164,6 +164,29 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
     }
 
     [Fact]
+    public void ProgressWindowButtonFollowsTheTasksAndEveryRowLinksItsDetails()
+    {
+        using (frmMultiProgressReport frm = new frmMultiProgressReport())
+        {
+            frm.Show();
+            object F(string nome) => typeof(frmMultiProgressReport).GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(frm);
+            Button botao = (Button)F("btnClose");
+            // a task that reports progress before it is added, then finishes with details
+            frm.SetProgress(1, 0.5f, "Baixando apontamentos...");
+            frm.AddProgressReport(1, null, "Portaria");
+            Assert.Equal("Cancelar", botao.Text);
+            frm.SetTaskFinishedWithDetails(1, false, "Arquivo gravado", new Tasks.ProgressReportResult("Resumo"));
+            Assert.Equal("Fechar", botao.Text);
+            Tasks.ProgressReportListViewItem item = ((Tasks.ProgressReportListView)F("progressReportListView1")).Items[0];
+            Assert.True(item.LinkVisible);
+            Assert.NotNull(typeof(Tasks.ProgressReportListViewItem).GetField("LinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item));
+            // a new task after all had finished: the button cancels it, and says so
+            frm.AddProgressReport(2, null, "Fundos");
+            Assert.Equal("Cancelar", botao.Text);
+        }
+    }
+
+    [Fact]
     public void ConfigScreenSavesTheScheduleInGerenciadorConfAndRefusesInvalidTimes()
     {
         frmConfigColetas frm = new frmConfigColetas();

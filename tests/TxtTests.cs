@@ -171,13 +171,22 @@ public class TxtTests : IClassFixture<TestDb>, IDisposable
                 "999999999" + "000000000" + "000000002" + "000000000" + "000000000" + (v3 ? "0000000009" : "9") };
         string arquivo = Path.Combine(m_Saida, "afd_" + cabecalho + ".txt");
         File.WriteAllText(arquivo, string.Concat(linhas.Select(l => l + "\r\n")), Encoding.GetEncoding(1252));
-
-        using (ModalDialogs dialogs = new ModalDialogs(DialogResult.Yes))
+        // a write-protected file, as on a locked pen drive (immutable too: root writes read-only files)
+        File.SetAttributes(arquivo, FileAttributes.ReadOnly);
+        System.Diagnostics.Process.Start("chattr", "+i \"" + arquivo + "\"").WaitForExit();
+        try
         {
-            Assert.True(AfdTests.Importar(arquivo));
-            Assert.Contains(dialogs.Seen, x => x.Contains("Equipamento novo"));
-            Assert.Contains(dialogs.Seen, x => x.Contains("Equipamento criado como 'Novo REP'"));
-            Assert.DoesNotContain(dialogs.Seen, x => x.StartsWith("frmErrorLogReporter"));
+            using (ModalDialogs dialogs = new ModalDialogs(DialogResult.Yes))
+            {
+                Assert.True(AfdTests.Importar(arquivo));
+                Assert.Contains(dialogs.Seen, x => x.Contains("Equipamento novo"));
+                Assert.Contains(dialogs.Seen, x => x.Contains("Equipamento criado como 'Novo REP'"));
+                Assert.DoesNotContain(dialogs.Seen, x => x.StartsWith("frmErrorLogReporter"));
+            }
+        }
+        finally
+        {
+            System.Diagnostics.Process.Start("chattr", "-i \"" + arquivo + "\"").WaitForExit();
         }
         Assert.Equal(v4 ? 27 : 22, AfdTests.Count("SELECT MODELNO FROM EQUIPAMENTOS WHERE NOME='Novo REP' AND SERIALNUM='" + serial + "'"));
         Assert.Equal(2, AfdTests.Count("SELECT COUNT(*) FROM APONTAMENTOS"));

@@ -117,6 +117,9 @@ namespace SeldaDor
             }
 
 			bool abortado = false;
+			// The list and the button stay off while the run pumps messages, so no second run
+			// starts on the same devices.
+			groupBox1.Enabled = button1.Enabled = false;
 			// i ends equal to Items.Count only when no Abort broke the loop, which is what the
 			// check after the loop tests.
 			for (i = 0; i < List.Items.Count; i++)
@@ -262,6 +265,8 @@ namespace SeldaDor
             {
                 status.Text = "OK";
             }
+            groupBox1.Enabled = true;
+            button1.Enabled = (List.CheckedIndices.Count > 0);
         }
         /// <summary>
         /// Keeps the sync button enabled only while at least one device is checked.
@@ -272,6 +277,17 @@ namespace SeldaDor
                 button1.Enabled = true;
             else 
                 button1.Enabled = false;
+        }
+
+        /// <summary>
+        /// A check changed by the keyboard or by a click on the selected item changes no selection.
+        /// ItemCheck comes before the change, so this item is counted with its new state; during a
+        /// run (groupBox1 off) the button stays off.
+        /// </summary>
+        private void List_ItemCheck(object sender, ItemCheckEventArgs e)
+        {
+            int n = List.CheckedIndices.Count + (e.NewValue == CheckState.Checked ? 1 : 0) - (e.CurrentValue == CheckState.Checked ? 1 : 0);
+            button1.Enabled = groupBox1.Enabled && n > 0;
         }
 
         protected override void Dispose(bool disposing) 
@@ -307,6 +323,7 @@ namespace SeldaDor
 			this.List.Sorted = true;
 			this.List.TabIndex = 0;
 			this.List.SelectedIndexChanged += new System.EventHandler(this.List_SelectedIndexChanged);
+			this.List.ItemCheck += new ItemCheckEventHandler(this.List_ItemCheck);
 			// 
 			// groupBox1
 			// 

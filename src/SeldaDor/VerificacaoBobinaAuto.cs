@@ -28,9 +28,10 @@ namespace SeldaDor
 
                 foreach (var equip in GerenciadorOrientado.Business.Equipamento.GetAllNetworked(true))
                 {
+                    Briledex.RepCid Rep = null;
                     try
                     {
-                        Briledex.RepCid Rep = new Briledex.RepCid();
+                        Rep = new Briledex.RepCid();
 
                         if (BriledexUtil.GetIpFromName(equip.IP, out ip))
                         {
@@ -90,7 +91,9 @@ namespace SeldaDor
                     catch
                     {
                         // A failure on one clock skips only that clock so the rest are still
-                        // checked; the connection may stay open in this path.
+                        // checked; its connection is closed first.
+                        if (Rep != null)
+                            Rep.Desconectar();
                         continue;
                     }
                 }

@@ -279,6 +279,7 @@ namespace SeldaDor
         private Dictionary<int, int> ReadUsers(string filename)
         {
             Dictionary<int, int> pin2 = new Dictionary<int, int>();
+            FileStream fs = null;
             try
             {
                 UdiskDataBW.UDisk usbUdisk = new UdiskDataBW.UDisk();
@@ -286,7 +287,6 @@ namespace SeldaDor
                 int num;
                 int num2;
                 int iLength;
-                FileStream fs;
 
                 int iPIN = 0;
                 int iPIN2 = 0;
@@ -337,6 +337,12 @@ namespace SeldaDor
             {
                 return pin2;
             }
+            finally
+            {
+                // The file is closed on the early return and after an error too.
+                if (fs != null)
+                    fs.Close();
+            }
             return pin2;
         }
 
@@ -384,7 +390,7 @@ namespace SeldaDor
                 StreamReader reader;
                 try
                 {
-                    reader = new StreamReader(txtAttFileName.Text);
+                    reader = new StreamReader(ddata.FileName);
                 }
                 catch
                 {
@@ -532,8 +538,9 @@ namespace SeldaDor
                     return;
                 }
                 // Only stored rows for this device at or after the earliest loaded punch are
-                // fetched. The merge below relies on the ORDER BY DATA ASC.
-                DataTable dt = BaseDados.ExecuteDataTable("SELECT USUARIO,DATA,TIPO FROM APONTAMENTOS WHERE EQUIPAMENTO=" + devCod + " AND DATA>='" + nuevo[0].Date.ToString("yyyy-MM-dd HH:mm:ss") + "' ORDER BY DATA ASC");
+                // fetched (none when no punch was loaded). The merge below relies on the ORDER BY
+                // DATA ASC.
+                DataTable dt = BaseDados.ExecuteDataTable("SELECT USUARIO,DATA,TIPO FROM APONTAMENTOS WHERE EQUIPAMENTO=" + devCod + " AND DATA>='" + (nuevo.Count > 0 ? nuevo[0].Date : DateTime.MaxValue).ToString("yyyy-MM-dd HH:mm:ss") + "' ORDER BY DATA ASC");
                 ddata.Mutex.WaitOne();
                 ddata.Progress = 0.3F;
                 ddata.Result = string.Format("{0} registro{1} encontrados na base de dados...", dt.Rows.Count, dt.Rows.Count == 1 ? "" : "s");

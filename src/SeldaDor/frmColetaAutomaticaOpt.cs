@@ -29,9 +29,22 @@ namespace SeldaDor
 
         private void frmColetaAutomaticaOpt_Load(object sender, EventArgs e)
         {
+            // There is one row per PIS shared by two or more users, so three users on one PIS
+            // count as 1.
+            DataTable pisDistintos = BaseDados.ExecuteDataTable("SELECT PIS,COUNT(PIS) AS N FROM USUARIOS GROUP BY PIS HAVING(COUNT(PIS)>1)");
+            int pisDups = pisDistintos.Rows.Count;
+            pisDistintos.Dispose();
+
+            if (pisDups == 0)
+            {
+                // With no duplicates, the form shrinks by the warning label's height plus a
+                // 4-pixel gap (29 + 4 = 33).
+                this.Height -= this.lblPis.Height + 4;
+                this.pctPis.Visible = this.lblPis.Visible = false;
+            }
+
             // Settings live on the COLETAS row with the highest CODIGO, and an empty table means
-            // off. These early returns also skip the duplicate PIS check, so its warning stays
-            // shown.
+            // off. The duplicate PIS check above runs before these early returns.
             DataTable dtmax = BaseDados.ExecuteDataTable("SELECT MAX(CODIGO) FROM COLETAS");
             if (dtmax.Rows[0][0] == System.DBNull.Value) //se a consulta de máximo retornar nula, inicia como desativada
             {
@@ -58,20 +71,6 @@ namespace SeldaDor
             else
             {
                 this.chkAtivaAuto.Checked = false;
-            }
-
-            // There is one row per PIS shared by two or more users, so three users on one PIS
-            // count as 1.
-            DataTable pisDistintos = BaseDados.ExecuteDataTable("SELECT PIS,COUNT(PIS) AS N FROM USUARIOS GROUP BY PIS HAVING(COUNT(PIS)>1)");
-            int pisDups = pisDistintos.Rows.Count;
-            pisDistintos.Dispose();
-
-            if (pisDups == 0)
-            {
-                // With no duplicates, the form shrinks by the warning label's height plus a
-                // 4-pixel gap (29 + 4 = 33).
-                this.Height -= this.lblPis.Height + 4;
-                this.pctPis.Visible = this.lblPis.Visible = false;
             }
         }
 

@@ -237,7 +237,7 @@ namespace SeldaDor
       bool v4 = false;
       {
         // Abrir o arquivo, interpretar. :::;)
-        using (FileStream fs = new FileStream(privateData.FileName, FileMode.Open))
+        using (FileStream fs = new FileStream(privateData.FileName, FileMode.Open, FileAccess.Read))
         using (StreamReader reader = new StreamReader(fs, Encoding.GetEncoding(1252)))
         {
           // The Mutex guards Result, Progress and ErrorLog, which are shared with the UI timer;

@@ -251,6 +251,7 @@ namespace SeldaDor
                     prlvi = progressReportListView1.Items[m_Dict[cod].Index];
                 } else {
                     prlvi = new ProgressReportListViewItem(null, "Desconhecido");
+                    prlvi.LinkClicked += prlvi_LinkClicked;
                     progressReportListView1.Items.Add(prlvi);
                     m_Dict.Add(cod, new taskItemInfo(progressReportListView1.Items.Count - 1));
                 }
@@ -268,6 +269,7 @@ namespace SeldaDor
                     prlvi = progressReportListView1.Items[m_Dict[cod].Index];
                 } else {
                     prlvi = new ProgressReportListViewItem(null, "Desconhecido");
+                    prlvi.LinkClicked += prlvi_LinkClicked;
                     progressReportListView1.Items.Add(prlvi);
                     m_Dict.Add(cod, new taskItemInfo(progressReportListView1.Items.Count - 1));
                 }
@@ -285,6 +287,7 @@ namespace SeldaDor
                     prlvi = progressReportListView1.Items[m_Dict[cod].Index];
                 } else {
                     prlvi = new ProgressReportListViewItem(null, "Desconhecido");
+                    prlvi.LinkClicked += prlvi_LinkClicked;
                     progressReportListView1.Items.Add(prlvi);
                     m_Dict.Add(cod, new taskItemInfo(progressReportListView1.Items.Count - 1));
                 }
@@ -301,6 +304,7 @@ namespace SeldaDor
                     prlvi = progressReportListView1.Items[m_Dict[cod].Index];
                 } else {
                     prlvi = new ProgressReportListViewItem(null, "Desconhecido");
+                    prlvi.LinkClicked += prlvi_LinkClicked;
                     progressReportListView1.Items.Add(prlvi);
                     m_Dict.Add(cod, new taskItemInfo(progressReportListView1.Items.Count - 1));
                 }
@@ -317,6 +321,7 @@ namespace SeldaDor
                     prlvi = progressReportListView1.Items[m_Dict[cod].Index];
                 } else {
                     prlvi = new ProgressReportListViewItem(null, "Desconhecido");
+                    prlvi.LinkClicked += prlvi_LinkClicked;
                     progressReportListView1.Items.Add(prlvi);
                     m_Dict.Add(cod, new taskItemInfo(progressReportListView1.Items.Count - 1));
                 }
@@ -333,6 +338,7 @@ namespace SeldaDor
                     prlvi = progressReportListView1.Items[m_Dict[cod].Index];
                 } else {
                     prlvi = new ProgressReportListViewItem(null, "Desconhecido");
+                    prlvi.LinkClicked += prlvi_LinkClicked;
                     progressReportListView1.Items.Add(prlvi);
                     m_Dict.Add(cod, new taskItemInfo(progressReportListView1.Items.Count - 1));
                 }
@@ -415,8 +421,8 @@ namespace SeldaDor
         }
 
         /// <summary>
-        /// The caption changes only when the all-done state flips, and never in watch-only mode. An
-        /// empty map counts as all done.
+        /// The caption follows the all-done state, also after AddProgressReport or Reset has
+        /// cleared m_AllDone, and never changes in watch-only mode. An empty map counts as all done.
         /// </summary>
         private void UpdateUI()
         {
@@ -427,7 +433,7 @@ namespace SeldaDor
                     break;
                 }
             }
-            if ((allDone != m_AllDone) && (!m_WatchOnly)) {
+            if (!m_WatchOnly) {
                 if (!allDone) {
                     btnClose.Text = "Cancelar";
                 } else {

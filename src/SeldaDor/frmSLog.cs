@@ -243,7 +243,12 @@ namespace SeldaDor
                     dt = BaseDados.ExecuteDataTable(SQL);
                 }
             }
-            catch { }
+            catch
+            {
+                // dt still holds the COUNT result: it is not shown as the log.
+                MessageBox.Show("Ocorreu um erro inesperado e não foi possível obter o Log de sistema. Por favor, tente novamente. Se o problema persstir, por favor entre em contato com a BrileDex.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             DataColumn dc = dt.Columns.Add("EVENTO");
             dc.DataType = typeof(string);
@@ -624,24 +629,25 @@ namespace SeldaDor
                 // ends with a trailing separator, and values are written unquoted.
                 string ds = ";";
 
-                StreamWriter sw = new StreamWriter(file, false, Encoding.GetEncoding(1252));
-
-                foreach (DataColumn dc in dt.Columns)
-                {
-                    sw.Write(dc.ColumnName + ds);
-                }
-                sw.WriteLine();
-
-                foreach (DataRow dr in dt.Rows)
+                using (StreamWriter sw = new StreamWriter(file, false, Encoding.GetEncoding(1252)))
                 {
                     foreach (DataColumn dc in dt.Columns)
                     {
-                        sw.Write(dr[dc.ColumnName].ToString() + ds);
+                        sw.Write(dc.ColumnName + ds);
                     }
                     sw.WriteLine();
-                }
 
-                sw.Close();
+                    foreach (DataRow dr in dt.Rows)
+                    {
+                        foreach (DataColumn dc in dt.Columns)
+                        {
+                            sw.Write(dr[dc.ColumnName].ToString() + ds);
+                        }
+                        sw.WriteLine();
+                    }
+
+                    sw.Close();
+                }
             }
             catch (Exception ex)
             {
