@@ -130,7 +130,7 @@ namespace SeldaDor
                     // Lets the status label repaint before the blocking connection.
                     Application.DoEvents();
 
-					aux = eqpto.Rows.Find((object)List.Items[i].ToString());
+					aux = eqpto.Rows.Find(List.Items[i].ToString());
 
 					// Retry loop, left on success, Abort or Ignore. A new connection object is
 					// built for each attempt.
