@@ -87,7 +87,7 @@ namespace SeldaDor
         {
             ActionLog.LogTimeSync(Principal.Manager.Username);
             int i;
-            DataRow aux;
+            DataRow dadosEquip;
             DataTable eqpto = BaseDados.ExecuteDataTable("SELECT * from EQUIPAMENTOS");
 			// Lets Rows.Find look rows up by the list text. Setting the key fails if two devices
 			// share a name.
@@ -130,7 +130,7 @@ namespace SeldaDor
                     // Lets the status label repaint before the blocking connection.
                     Application.DoEvents();
 
-					aux = eqpto.Rows.Find(List.Items[i].ToString());
+					dadosEquip = eqpto.Rows.Find(List.Items[i].ToString());
 
 					// Retry loop, left on success, Abort or Ignore. A new connection object is
 					// built for each attempt.
@@ -141,29 +141,29 @@ namespace SeldaDor
 						string strIp ="";
 						// An empty result skips Conectar and falls into the generic
 						// connection-failure dialog.
-						BriledexUtil.GetIpFromName(aux["IP"].ToString(), out strIp);
+						BriledexUtil.GetIpFromName(dadosEquip["IP"].ToString(), out strIp);
 						Briledex.RepCid.ErrosRep res = Briledex.RepCid.ErrosRep.ErroConexao;
 						bool isIdClassVerao = false;
 
 						if (strIp.Length > 0)
                         {
-							int modelo = Convert.ToInt32(aux["MODELNO"]);
-							int porta = Convert.ToInt32(aux["PORTA_TCP"]);
+							int modelo = Convert.ToInt32(dadosEquip["MODELNO"]);
+							int porta = Convert.ToInt32(dadosEquip["PORTA_TCP"]);
 							// Models 25 to 28 need port, login and password set before Conectar.
 							// Models 27 and 28 also take the UTC offset when the clock is written.
 							if (modelo == 25 || modelo == 26 || modelo == 27 || modelo == 28)
                             {
 								conexao.iDClassPort = porta;
-								conexao.iDClassLogin = aux["LOGIN"].ToString() == "" ? "admin" : aux["LOGIN"].ToString();
-								conexao.iDClassPassword = aux["SENHA"].ToString() == "" ? "admin" : aux["SENHA"].ToString();
+								conexao.iDClassLogin = dadosEquip["LOGIN"].ToString() == "" ? "admin" : dadosEquip["LOGIN"].ToString();
+								conexao.iDClassPassword = dadosEquip["SENHA"].ToString() == "" ? "admin" : dadosEquip["SENHA"].ToString();
 								isIdClassVerao = (modelo == 27 || modelo == 28);
 							}
-							res = conexao.Conectar(strIp, porta, Convert.ToUInt32(aux["CHAVECOM"]));
+							res = conexao.Conectar(strIp, porta, Convert.ToUInt32(dadosEquip["CHAVECOM"]));
                         }
 
                         if (res == Briledex.RepCid.ErrosRep.Ok)
                         {
-                            StatusEquipamentos.SetStatus(Convert.ToInt32(aux["CODIGO"]), StatusEquipamentos.Status.Ok); 
+                            StatusEquipamentos.SetStatus(Convert.ToInt32(dadosEquip["CODIGO"]), StatusEquipamentos.Status.Ok); 
                             
                             status.Text = "Atualizando...";
                             Application.DoEvents();
@@ -211,7 +211,7 @@ namespace SeldaDor
                         else
                         {
                             DialogResult result;
-                            StatusEquipamentos.SetStatus(Convert.ToInt32(aux["CODIGO"]), StatusEquipamentos.Status.Error);
+                            StatusEquipamentos.SetStatus(Convert.ToInt32(dadosEquip["CODIGO"]), StatusEquipamentos.Status.Error);
 
 							status.Text = "Erro";
 							if (res == Briledex.RepCid.ErrosRep.EquipamentoOcupado)
