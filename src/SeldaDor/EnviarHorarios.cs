@@ -18,9 +18,9 @@ namespace SeldaDor
         private int[] m_CodigosEquips;
         private int dwMachine;
 
-        public EnviarHorarios(bool u)
+        public EnviarHorarios(bool usuarios)
         {
-            user = u;
+            user = usuarios;
             InitializeComponent();
         }
 
@@ -40,8 +40,7 @@ namespace SeldaDor
                 DataRow r = t.Rows[i];
                 m_CodigosEquips[i] = Convert.ToInt32(r["CODIGO"]);
                 // In user mode, or when there is a single terminal, every item starts checked.
-                bool del = (user || (t.Rows.Count == 1));
-                List.Items.Add(r["NOME"].ToString(), del);
+                List.Items.Add(r["NOME"].ToString(), user || t.Rows.Count == 1);
             }
 
             List.EndUpdate();
@@ -249,9 +248,9 @@ namespace SeldaDor
         private bool ENVIAHORARIOS(int codEquip, string equipName)
         {
             bool ok = true;
-            DataTable tmp = BaseDados.ExecuteDataTable("SELECT * FROM HORARIOS");
+            DataTable horarios = BaseDados.ExecuteDataTable("SELECT * FROM HORARIOS");
 
-            foreach (DataRow r in tmp.Rows)
+            foreach (DataRow r in horarios.Rows)
             {
                 // Each field is padded to four digits, so 800 becomes "0800", and the 14 fields
                 // join into one 56-character string in DOMI..SABT order. The (short) unboxing
