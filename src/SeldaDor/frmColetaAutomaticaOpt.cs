@@ -31,9 +31,9 @@ namespace SeldaDor
         {
             // There is one row per PIS shared by two or more users, so three users on one PIS
             // count as 1.
-            DataTable pisDistintos = BaseDados.ExecuteDataTable("SELECT PIS,COUNT(PIS) AS N FROM USUARIOS GROUP BY PIS HAVING(COUNT(PIS)>1)");
-            int pisDups = pisDistintos.Rows.Count;
-            pisDistintos.Dispose();
+            DataTable pisDuplicados = BaseDados.ExecuteDataTable("SELECT PIS,COUNT(PIS) AS N FROM USUARIOS GROUP BY PIS HAVING(COUNT(PIS)>1)");
+            int pisDups = pisDuplicados.Rows.Count;
+            pisDuplicados.Dispose();
 
             if (pisDups == 0)
             {
@@ -59,14 +59,13 @@ namespace SeldaDor
                 return;
             }
 
-            // codigoMax now holds the interval in seconds, not a row code.
-            codigoMax = (int)dtmax.Rows[0][0];
+            int tempoColeta = (int)dtmax.Rows[0][0];
 
-            if (codigoMax > 0 && BaseDados.IsDBLocal)
+            if (tempoColeta > 0 && BaseDados.IsDBLocal)
             {
                 // Checking fires chkAtivaAuto_CheckedChanged, which unlocks the text box.
                 this.chkAtivaAuto.Checked = true;
-                this.txtTempoAuto.Text = codigoMax.ToString();
+                this.txtTempoAuto.Text = tempoColeta.ToString();
             }
             else
             {
