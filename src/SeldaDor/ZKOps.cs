@@ -1,5 +1,3 @@
-using SeldaDor;
-
 namespace SeldaDor
 {
     /// <summary>
