@@ -409,9 +409,7 @@ namespace SeldaDor
             else
                 msg = "Arquivo gravado: " + Path.GetFileName(arquivo);
             bool erro = !baixou || !gravou;
-            string resumo = msg;
-            string detalhes = log;
-            NoFormulario(frm => frm.SetTaskFinishedWithDetails(cod, erro, msg, new ProgressReportResult(resumo, detalhes)));
+            NoFormulario(frm => frm.SetTaskFinishedWithDetails(cod, erro, msg, new ProgressReportResult(msg, log)));
         }
 
         /// <summary>
