@@ -21,7 +21,7 @@ namespace SeldaDor
     /// </summary>
     public class ColetaAutoNew : IDisposable
     {
-        private const int NUM_COLETAS = 32;
+        internal const int NUM_COLETAS = 32;
         private const int INTERVALO_VERIFICACAO = 1000;
 
         public event EventHandler ColetaStarted;

@@ -107,7 +107,7 @@ namespace SeldaDor
 
         void UpdateColetas()
         {
-            for (int i = 0; i < 32; ++i)
+            for (int i = 0; i < ColetaAutoNew.NUM_COLETAS; ++i)
             {
                 bool bEnable = false;
 
@@ -208,7 +208,7 @@ namespace SeldaDor
                 CidConfig.Global.TrySetNodeValue("apontamentos.coleta_auto.sobrescrever", radOverwrite.Checked);
                 CidConfig.Global.SaveConfig();
             }
-            else if (m_SelIndex > 0 && m_SelIndex <= 32)
+            else if (m_SelIndex > 0 && m_SelIndex <= ColetaAutoNew.NUM_COLETAS)
             {
                 // List entry n is stored under config index n-1, e.g. "Coleta 1" uses
                 // "apontamentos.coleta_auto[0]".
