@@ -148,22 +148,22 @@ namespace SeldaDor
 		/// </summary>
 		private void btLocalizar_Click(object sender, EventArgs e)
 		{
-			List<System.Net.IPEndPoint> iPAddresses = null;
+			List<System.Net.IPEndPoint> endPoints = null;
 			StringBuilder log = new StringBuilder();
 			try
 			{
-				iPAddresses = Briledex.RepCid.ListarREPs();
+				endPoints = Briledex.RepCid.ListarREPs();
 			}
 			catch { }
 
 			// A failed search is treated the same as finding nothing.
-			if (iPAddresses == null || iPAddresses.Count == 0)
+			if (endPoints == null || endPoints.Count == 0)
 			{
 				log.AppendLine("Nenhum equipamento iDX, iDClass ou 373 foi encontrado!");
 			}
 			else
 			{
-				foreach (System.Net.IPEndPoint ep in iPAddresses)
+				foreach (System.Net.IPEndPoint ep in endPoints)
 				{
 					string ip = ep.Address.ToString();
 					try
