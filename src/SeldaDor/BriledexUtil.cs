@@ -11,7 +11,7 @@ namespace SeldaDor
         public delegate void CheckUpdatesFinishedDelegate(bool result, string newVersion, DateTime? newReleaseDate, string link);
         public enum BriledexMode { Comercial = 0, Tablet = 1, Catraca = 2 }
 
-        // ---- Equipamentos (§D10)
+        // ---- Equipamentos
 
         public static int CodEquipamento(string nomeEquip)
         {
@@ -46,7 +46,7 @@ namespace SeldaDor
             return false;
         }
 
-        // ---- Usuários (§E6)
+        // ---- Usuários
 
         public static uint ConvertRfidToRep(string text)
         {
@@ -74,7 +74,7 @@ namespace SeldaDor
             return priv == 0 ? "Usuário" : "Administrador";
         }
 
-        // ---- Apontamentos (§H4)
+        // ---- Apontamentos
 
         public static bool BaixarApontamentos(StatusCallback cb, int[] codEquips, out int success, out int error, out string log, bool flag)
         {
@@ -260,7 +260,7 @@ namespace SeldaDor
             return Tuple.Create(data, dh24[19] == '-' ? -fuso : fuso);
         }
 
-        // ---- TXT (§I5)
+        // ---- TXT
 
         public static bool GravarTxtDefault(StatusCallback cb, int codEquip, string formato, string arquivo, bool append, bool flag)
         {
@@ -403,7 +403,7 @@ namespace SeldaDor
             return true;
         }
 
-        // ---- Atualizações (§M3)
+        // ---- Atualizações
 
         /// <summary>
         /// Consulta em segundo plano o serviço de atualizações (config "atualizacoes.endereco") e
