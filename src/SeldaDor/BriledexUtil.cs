@@ -76,12 +76,12 @@ namespace SeldaDor
 
         // ---- Apontamentos
 
-        public static bool BaixarApontamentos(StatusCallback cb, int[] codEquips, out int success, out int error, out string log, bool flag)
+        public static bool BaixarApontamentos(StatusCallback cb, int[] codEquips, out int success, out int error, out string log, bool delAfter)
         {
             // Reads the clock's records after EQUIPAMENTOS.LAST_NSR, stores those not yet stored
             // (e.g. loaded from a pen drive) with the columns frmLoadAfd writes, then moves
             // LAST_NSR. false = some device failed; log holds one line per device either way.
-            // flag is handed to the action log (delete after download); the clock keeps its records.
+            // delAfter is handed to the action log (delete after download); the clock keeps its records.
             success = 0;
             error = 0;
             System.Text.StringBuilder sbLog = new System.Text.StringBuilder();
@@ -224,7 +224,7 @@ namespace SeldaDor
                         BaseDados.ExecuteNonQuery("UPDATE EQUIPAMENTOS SET LAST_NSR=? WHERE CODIGO=?",
                             new FirebirdSql.Data.FirebirdClient.FbParameter[] { new FirebirdSql.Data.FirebirdClient.FbParameter("nsr", maxNsr), new FirebirdSql.Data.FirebirdClient.FbParameter("cod", cod) });
 
-                    ActionLog.LogApontamentosBaixados(Principal.Manager.Username, eqp.Name, flag);
+                    ActionLog.LogApontamentosBaixados(Principal.Manager.Username, eqp.Name, delAfter);
                     StatusEquipamentos.SetStatus(cod, StatusEquipamentos.Status.Ok);
                     success++;
                     sbLog.AppendLine(string.Format("{0}: {1} registro{2} novo{2}.", eqp.Name, novos, novos == 1 ? "" : "s"));
@@ -262,10 +262,10 @@ namespace SeldaDor
 
         // ---- TXT
 
-        public static bool GravarTxtDefault(StatusCallback cb, int codEquip, string formato, string arquivo, bool append, bool flag)
+        public static bool GravarTxtDefault(StatusCallback cb, int codEquip, string formato, string arquivo, bool append, bool marcarExportados)
         {
             // The punches not yet exported (of one device, or of all with -1), with the columns
-            // of the advanced export, written in the layout by GravarTXT; flag marks them exported.
+            // of the advanced export, written in the layout by GravarTXT; marcarExportados marks them exported.
             // A device with TXT_SPECIAL has its punches written to its TXT_DESTINO in its TXT_LAYOUT.
             string sql = "SELECT a.CODIGO,a.EQUIPAMENTO,a.NSR,a.DATA,a.CAMPO_1 AS PIS,a.GERADO_ARQUIVO,u.ID AS USUARIO,u.DEPARTAMENTOID,d.NOME AS NOMEDEP,u.MATRICULA,u.NOME,e.NOME AS NOME_EQUIP,e.SERIALNUM AS SN_EQUIP, " +
                          "a.TIMEZONE,u.CPF AS CPF_USUARIO,u.PIS AS PIS_USUARIO,e.TXT_SPECIAL,e.TXT_LAYOUT,e.TXT_DESTINO " +
@@ -305,18 +305,18 @@ namespace SeldaDor
             {
                 DataTable tabela = data.Clone();
                 foreach (DataRow r in parte) tabela.ImportRow(r);
-                ok &= GravarTXT(cb, tabela, parte.Key.Item1, parte.Key.Item2, append, flag);
+                ok &= GravarTXT(cb, tabela, parte.Key.Item1, parte.Key.Item2, append, marcarExportados);
             }
             if (!ok) return false;
             ActionLog.LogApontamentosGravados(Principal.Manager.Username, data.Rows.Count);
             return true;
         }
 
-        public static bool GravarTXT(StatusCallback cb, DataTable data, string formato, string arquivo, bool append, bool flag)
+        public static bool GravarTXT(StatusCallback cb, DataTable data, string formato, string arquivo, bool append, bool marcarExportados)
         {
             // One line per row: the layout (Formato) with each known <token> replaced by the row's
             // value; unknown tokens and the other text are copied as they are. Written in code
-            // page 1252 with CRLF, appended or overwritten; flag marks the rows exported.
+            // page 1252 with CRLF, appended or overwritten; marcarExportados marks the rows exported.
             if (data == null || string.IsNullOrEmpty(formato) || string.IsNullOrEmpty(arquivo)) return false;
 
             string Texto(DataRow row, string coluna)
@@ -385,7 +385,7 @@ namespace SeldaDor
                 return false;
             }
 
-            if (flag && data.Columns.Contains("CODIGO"))
+            if (marcarExportados && data.Columns.Contains("CODIGO"))
             {
                 // Marked in groups of up to 100 codes.
                 for (int i = 0; i < data.Rows.Count; i += 100)
