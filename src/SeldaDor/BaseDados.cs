@@ -607,26 +607,26 @@ namespace SeldaDor
             {
                 // There is at most one backup per day, for example backup_20240615.fdb. That name
                 // is 7 + 8 + 4 = 19 characters, which is what the cleanup loop matches.
-                string file_path2 = PathsHelper.CreateFilePath("backup" + DateTime.Now.ToString("_yyyyMMdd") + ".fdb");
+                string backup_file_path = PathsHelper.CreateFilePath("backup" + DateTime.Now.ToString("_yyyyMMdd") + ".fdb");
                 //Inibi recriação de um backup no mesmo dia.
-                if (!File.Exists(file_path2))
-                    File.Copy(file_path, file_path2);
+                if (!File.Exists(backup_file_path))
+                    File.Copy(file_path, backup_file_path);
             }
 
 
             // A pending briledex_restore.fdb replaces the live database, and it is deleted
             // afterwards so it is applied once. Today's backup has already been taken from the
             // file it replaces.
-            string file_path3 = PathsHelper.GetReadableFilePath("briledex_restore.fdb");
+            string restore_file_path = PathsHelper.GetReadableFilePath("briledex_restore.fdb");
             
-            if (file_path3 != null)
+            if (restore_file_path != null)
             {
                 if (file_path != null)
                     File.Delete(file_path);
 
                 file_path = PathsHelper.CreateFilePath("briledex.fdb");
-                File.Copy(file_path3, file_path);
-                File.Delete(file_path3);
+                File.Copy(restore_file_path, file_path);
+                File.Delete(restore_file_path);
             }
 
             // Apaga arquivos de backup com mais de 15 dias
@@ -1260,7 +1260,7 @@ namespace SeldaDor
                 return emptyds;
             }
 
-            Exception deal = null;
+            Exception lastDeadlock = null;
 
             // 3 possibilidades de execucao...
             for (int j = 0; j < 3; j++)
@@ -1286,7 +1286,7 @@ namespace SeldaDor
                 }
                 catch (FbException fbe) when (fbe.Message.Contains("deadlock"))
                 {
-                    deal = fbe;
+                    lastDeadlock = fbe;
                     Thread.Sleep(10);
                     continue;
                 }
@@ -1303,10 +1303,10 @@ namespace SeldaDor
 
             // This is reached only after three deadlocks, so the last deadlock exception is the
             // one thrown.
-            if (deal == null)
-                deal = new ApplicationException("Erro com base de dados!");
+            if (lastDeadlock == null)
+                lastDeadlock = new ApplicationException("Erro com base de dados!");
 
-            throw deal;
+            throw lastDeadlock;
             
         }
 
