@@ -744,7 +744,7 @@ namespace SeldaDor
 
                             // The connection is closed, disposed and nulled so the database file
                             // is released for copying. Nulling makes ConectaBaseDados build a
-                            // fresh connection at line 738.
+                            // fresh connection when it is called again below.
                             conn.Close();
                             conn.Dispose();
                             conn = null;
