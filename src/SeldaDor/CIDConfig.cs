@@ -134,7 +134,7 @@ namespace SeldaDor
                     {
                         lineIndex++;
 
-                        toParse = (sr.ReadLine() as string);
+                        toParse = sr.ReadLine();
                         toParse = toParse.Trim(new char[] { ' ', '\t' });
 
                         // Blank lines and lines starting with '#' are skipped after trimming.

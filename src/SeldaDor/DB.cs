@@ -132,13 +132,13 @@ namespace SeldaDor
 			bool worked = true;
 			// The non-short-circuit &= still runs every later call after a failure, including
 			// SaveConfig.
-			worked &= Global.TrySetNodeValue("basedados.padrao", (object)default_db);
-			worked &= Global.TrySetNodeValue("basedados.remoto", (object)radRemoteDB.Checked);
+			worked &= Global.TrySetNodeValue("basedados.padrao", default_db);
+			worked &= Global.TrySetNodeValue("basedados.remoto", radRemoteDB.Checked);
 			worked &= Global.TrySetNodeValue("basedados.servidor", txtServerRemote.Text);
 			// This holds the local path, the remote path, or an empty string when the default is
 			// used.
 			worked &= Global.TrySetNodeValue("basedados.caminho", default_db_filename);
-			worked &= Global.TrySetNodeValue("usuarios.mapeamento", (object)chkMapping.Checked);
+			worked &= Global.TrySetNodeValue("usuarios.mapeamento", chkMapping.Checked);
 			worked &= Global.SaveConfig();
 
 			if (worked)
