@@ -359,18 +359,18 @@ namespace SeldaDor
                 // The insert runs before the trim, so the new entry counts toward the cap.
                 BaseDados.ExecuteNonQuery(sql, s_ErrorReporting);
                 // Delete old entries beyond limit of 50000.
-                DataTable dt2;
+                DataTable tLog;
                 // Each pass deletes the single row with the lowest COD and then recounts. For
                 // example, with 50,003 rows it makes three passes, each doing one delete, before
                 // the count reaches 50,000 and the loop stops.
                 while (true)
                 {
-                    dt2 = BaseDados.ExecuteDataTable("SELECT COUNT(1) FROM LOG");
+                    tLog = BaseDados.ExecuteDataTable("SELECT COUNT(1) FROM LOG");
                     // The cap is strictly greater than 50,000, so exactly 50,000 rows are kept.
-                    if (Convert.ToInt32(dt2.Rows[0][0]) > 50000)
+                    if (Convert.ToInt32(tLog.Rows[0][0]) > 50000)
                     {
-                        dt2 = BaseDados.ExecuteDataTable("SELECT MIN(COD) FROM LOG");
-                        BaseDados.ExecuteNonQuery("DELETE FROM LOG WHERE COD=" + dt2.Rows[0][0].ToString());
+                        tLog = BaseDados.ExecuteDataTable("SELECT MIN(COD) FROM LOG");
+                        BaseDados.ExecuteNonQuery("DELETE FROM LOG WHERE COD=" + tLog.Rows[0][0].ToString());
                     }
                     else
                     {
