@@ -96,8 +96,6 @@ namespace SeldaDor
 
         private void FillOps()
         {
-            int i = 0;
-
             m_Ops.Clear();
 
             cmbOps.BeginUpdate();
@@ -113,7 +111,6 @@ namespace SeldaDor
                     m_Ops.Add(j);
 
                     cmbOps.Items.Add(op);
-                    i++;
                 }
             }
 
@@ -139,9 +136,9 @@ namespace SeldaDor
                 return;
             }
 
-            int i = BriledexUtil.CodEquipamento(cmbDev.SelectedItem.ToString());
+            int codEquip = BriledexUtil.CodEquipamento(cmbDev.SelectedItem.ToString());
 
-            string sql_filter = " FROM SLOG WHERE EQUIPAMENTO=" + i.ToString();
+            string sql_filter = " FROM SLOG WHERE EQUIPAMENTO=" + codEquip.ToString();
 
             // m_Filter is raw SQL appended after AND. If the count query then fails, it is cleared
             // and the load retried once. The retry has no filter, so a second failure shows the
@@ -256,7 +253,7 @@ namespace SeldaDor
             // grid's order comes from its own columns.
             dc.SetOrdinal(1);
 
-            int x;
+            int codOp;
             string desc;
             foreach (DataRow row in dt.Rows)
             {
@@ -264,8 +261,8 @@ namespace SeldaDor
                 // description gets "Desconhecido".
                 try
                 {
-                    x = Convert.ToInt32(row["OP"]);
-                    desc = GetOpDesc((ZKOps)x);
+                    codOp = Convert.ToInt32(row["OP"]);
+                    desc = GetOpDesc((ZKOps)codOp);
                     if (desc == null)
                     {
                         desc = "Desconhecido";
