@@ -234,7 +234,7 @@ namespace SeldaDor
                 System.Net.ServicePointManager.Expect100Continue = false;
                 // The body is encoded as ASCII, so form data must already be URL-encoded; other
                 // characters are replaced.
-                byte[] bytes = new ASCIIEncoding().GetBytes(data.Data.ToString());
+                byte[] bytes = new ASCIIEncoding().GetBytes(data.Data);
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(data.URL);
                 request.Proxy = null;
                 request.Method = "POST";
