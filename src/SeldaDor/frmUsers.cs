@@ -97,10 +97,10 @@ namespace SeldaDor
 			this.dgvUsers.Columns["DEPARTAMENTO"].ValueType = typeof(string);
 			this.dgvUsers.Columns["NDIGITAIS"].ValueType = typeof(int);
 			this.dgvUsers.Columns["MATRICULA"].ValueType = typeof(long);
-			bool flag = true;
+			bool mostrarMatricula = true;
 			// Defaults to true, so MATRICULA is hidden only when the setting is explicitly false.
-			CidConfig.Global.TryGetBool("usuarios.mapeamento", ref flag);
-			if (!flag)
+			CidConfig.Global.TryGetBool("usuarios.mapeamento", ref mostrarMatricula);
+			if (!mostrarMatricula)
 			{
 				this.dgvUsers.Columns["MATRICULA"].Visible = false;
 			}
@@ -126,44 +126,44 @@ namespace SeldaDor
 			if (this.radFilterUsers.Checked)
 			{
 				// Items look like "7 : Vendas", and the ID before ':' is the department code.
-				string text = Convert.ToString(this.cmbDeparts.SelectedItem);
-				if (text.Length > 0)
+				string itemDepart = Convert.ToString(this.cmbDeparts.SelectedItem);
+				if (itemDepart.Length > 0)
 				{
-					int num = 0;
-					int num2 = text.IndexOf(':');
-					// With no ':' or an unparsable prefix, num stays 0 and the filter uses
+					int codDepart = 0;
+					int posDoisPontos = itemDepart.IndexOf(':');
+					// With no ':' or an unparsable prefix, codDepart stays 0 and the filter uses
 					// department 0.
-					if (num2 > 0)
+					if (posDoisPontos > 0)
 					{
-						int.TryParse(text.Substring(0, num2), out num);
+						int.TryParse(itemDepart.Substring(0, posDoisPontos), out codDepart);
 					}
-					sql = sql + "WHERE u.departamentoid=" + num.ToString();
+					sql = sql + "WHERE u.departamentoid=" + codDepart.ToString();
 				}
 			}
 			sql += "GROUP BY u.ID,u.NOME,u.SENHA,u.PRIVILEGIO,u.MATRICULA,u.PIS,d.NOME";
-			DataTable dataTable2 = BaseDados.ExecuteDataTable(sql);
+			DataTable dataTable = BaseDados.ExecuteDataTable(sql);
 			this.dgvUsers.Rows.Clear();
-			foreach (DataRow dataRow in dataTable2.Rows)
+			foreach (DataRow dataRow in dataTable.Rows)
 			{
-				string text = dataRow["SENHA"].ToString();
+				string senha = dataRow["SENHA"].ToString();
 				// Only shows whether a password is set, never the value.
-				if (text == "")
+				if (senha == "")
 				{
-					text = "Não";
+					senha = "Não";
 				}
 				else
 				{
-					text = "Sim";
+					senha = "Sim";
 				}
-				string text2 = dataRow["NOME"].ToString();
-				string text3 = BriledexUtil.privilegioStr(Convert.ToInt32(dataRow["PRIVILEGIO"]));
+				string nome = dataRow["NOME"].ToString();
+				string privilegio = BriledexUtil.privilegioStr(Convert.ToInt32(dataRow["PRIVILEGIO"]));
 				this.dgvUsers.Rows.Add(new object[]
 				{
 					Convert.ToInt32(dataRow["ID"]),
 					dataRow["PIS"].ToString(),
-					text2,
-					text,
-					text3,
+					nome,
+					senha,
+					privilegio,
 					dataRow["DEPARTAMENTO"].ToString(),
 					dataRow["NDIGITAIS"].ToString(),
 					dataRow["MATRICULA"].ToString()
@@ -183,9 +183,9 @@ namespace SeldaDor
 			DataTable dataTable = BaseDados.ExecuteDataTable("SELECT CODIGO,NOME,MODELNO FROM EQUIPAMENTOS ORDER BY NOME ASC");
 			foreach (DataRow dataRow in dataTable.Rows)
 			{
-				int num = Convert.ToInt32(dataRow["MODELNO"]);
+				int modelo = Convert.ToInt32(dataRow["MODELNO"]);
 				// When there is exactly one device, it starts out selected.
-				this.equipamentoChooser1.AddItem(new CustControls.PropEquipamento(Convert.ToInt32(dataRow["CODIGO"]), dataRow["NOME"].ToString(), num, 
+				this.equipamentoChooser1.AddItem(new CustControls.PropEquipamento(Convert.ToInt32(dataRow["CODIGO"]), dataRow["NOME"].ToString(), modelo, 
 					(dataTable.Rows.Count == 1) ? CustControls.PropEquipamento.SelectionStatus.Selected : CustControls.PropEquipamento.SelectionStatus.Unselected, null));
 			}
 		}
@@ -274,23 +274,23 @@ namespace SeldaDor
 				}
 			}
 			// For example "ID IN (3,5,9)".
-			string text = "ID IN (" + stringBuilder.ToString() + ")";
+			string idFilter = "ID IN (" + stringBuilder.ToString() + ")";
 			foreach (CustControls.PropEquipamento propEquipamento in this.equipamentoChooser1.Items)
 			{
-				DataRow[] array = this.m_BufferedUserEquip.Select(string.Concat(new string[]
+				DataRow[] rows = this.m_BufferedUserEquip.Select(string.Concat(new string[]
 				{
-					text,
+					idFilter,
 					" AND EQUIPAMENTO=",
 					propEquipamento.Codigo.ToString()
 				}));
 				// None of the selected users has the device: unticked. All have it: ticked. Some
 				// have it: tri-state Various. Three users with two matching rows gives Various.
-				if (array.Length == 0)
+				if (rows.Length == 0)
 				{
 					this.equipamentoChooser1.SetIsTriStateFor(propEquipamento.Codigo, false);
 					this.equipamentoChooser1.SetSelectionStatusFor(propEquipamento.Codigo, CustControls.PropEquipamento.SelectionStatus.Unselected);
 				}
-				else if (array.Length == this.dgvUsers.SelectedRows.Count)
+				else if (rows.Length == this.dgvUsers.SelectedRows.Count)
 				{
 					this.equipamentoChooser1.SetIsTriStateFor(propEquipamento.Codigo, false);
 					this.equipamentoChooser1.SetSelectionStatusFor(propEquipamento.Codigo, CustControls.PropEquipamento.SelectionStatus.Selected);
@@ -326,11 +326,11 @@ namespace SeldaDor
 								stringBuilder.Append(",");
 							}
 						}
-						string text = "ID IN (" + stringBuilder.ToString() + ")";
-						DataRow[] array = this.m_BufferedUserEquip.Select(text + " AND EQUIPAMENTO=" + propEquipamento.Codigo.ToString());
-						for (int i = 0; i < array.Length; i++)
+						string idFilter = "ID IN (" + stringBuilder.ToString() + ")";
+						DataRow[] rows = this.m_BufferedUserEquip.Select(idFilter + " AND EQUIPAMENTO=" + propEquipamento.Codigo.ToString());
+						for (int i = 0; i < rows.Length; i++)
 						{
-							DataRow dataRow = array[i];
+							DataRow dataRow = rows[i];
 							this.m_BufferedUserEquip.Rows.Remove(dataRow);
 						}
 						if (propEquipamento.Status == CustControls.PropEquipamento.SelectionStatus.Selected)
@@ -373,7 +373,7 @@ namespace SeldaDor
 			// Everything is now in the buffer. Clearing this makes the refresh at the end leave
 			// the buffer unchanged.
 			this.m_OldSelection = null;
-			DeviceUserChanges[] array = new DeviceUserChanges[this.equipamentoChooser1.Items.Count];
+			DeviceUserChanges[] changes = new DeviceUserChanges[this.equipamentoChooser1.Items.Count];
 			for (int i = 0; i < this.equipamentoChooser1.Items.Count; i++)
 			{
 				CustControls.PropEquipamento item = this.equipamentoChooser1.Items[i];
@@ -398,7 +398,7 @@ namespace SeldaDor
 				string idList = "(" + stringBuilder.ToString() + ")";
 				dataTable.Dispose();
 				// In both the database and the buffer means update. In the buffer only means add.
-				DataRow[] array2 = this.m_BufferedUserEquip.Select("ID IN" + idList + " AND EQUIPAMENTO=" + item.Codigo.ToString());
+				DataRow[] toUpdate = this.m_BufferedUserEquip.Select("ID IN" + idList + " AND EQUIPAMENTO=" + item.Codigo.ToString());
 				DataRow[] toAdd = this.m_BufferedUserEquip.Select("ID NOT IN" + idList + " AND EQUIPAMENTO=" + item.Codigo.ToString());
 				if (stringBuilder.Length > 0)
 				{
@@ -406,17 +406,17 @@ namespace SeldaDor
 				}
 				// Builds the buffer's user list for this device, so the next query finds the
 				// database rows that are missing from it.
-				DataRow[] array3 = this.m_BufferedUserEquip.Select("EQUIPAMENTO=" + item.Codigo.ToString());
-				if (array3.Length == 0)
+				DataRow[] buffered = this.m_BufferedUserEquip.Select("EQUIPAMENTO=" + item.Codigo.ToString());
+				if (buffered.Length == 0)
 				{
 					stringBuilder.Append("-1");
 				}
 				else
 				{
-					for (int j = 0; j < array3.Length; j++)
+					for (int j = 0; j < buffered.Length; j++)
 					{
-						stringBuilder.Append(array3[j]["ID"]);
-						if (j < array3.Length - 1)
+						stringBuilder.Append(buffered[j]["ID"]);
+						if (j < buffered.Length - 1)
 						{
 							stringBuilder.Append(",");
 						}
@@ -425,25 +425,24 @@ namespace SeldaDor
 				idList = "ID NOT IN (" + stringBuilder.ToString() + ")";
 				// Rows in the database but not in the buffer are users to delete from this device.
 				dataTable = BaseDados.ExecuteDataTable("SELECT ID FROM USEREQUIP WHERE EQUIPAMENTO=" + item.Codigo.ToString() + " AND " + idList);
-				array[i] = new DeviceUserChanges(item);
-				foreach (DataRow dataRow in array2)
+				changes[i] = new DeviceUserChanges(item);
+				foreach (DataRow dataRow in toUpdate)
 				{
-					array[i].UsersToUpdate.Add(Convert.ToInt32(dataRow["ID"]));
+					changes[i].UsersToUpdate.Add(Convert.ToInt32(dataRow["ID"]));
 				}
-				array[i].UsersToUpdate.Sort();
-				foreach (DataRow dataRow2 in toAdd)
+				changes[i].UsersToUpdate.Sort();
+				foreach (DataRow dataRow in toAdd)
 				{
-					array[i].UsersToAdd.Add(Convert.ToInt32(dataRow2["ID"]));
+					changes[i].UsersToAdd.Add(Convert.ToInt32(dataRow["ID"]));
 				}
-				array[i].UsersToAdd.Sort();
-				foreach (object obj in dataTable.Rows)
+				changes[i].UsersToAdd.Sort();
+				foreach (DataRow dataRow in dataTable.Rows)
 				{
-					DataRow dataRow3 = (DataRow)obj;
-					array[i].UsersToDelete.Add(Convert.ToInt32(dataRow3["ID"]));
+					changes[i].UsersToDelete.Add(Convert.ToInt32(dataRow["ID"]));
 				}
-				array[i].UsersToDelete.Sort();
+				changes[i].UsersToDelete.Sort();
 			}
-			frmConfirmPCEquipChanges frmConfirmPCEquipChanges = new frmConfirmPCEquipChanges(array);
+			frmConfirmPCEquipChanges frmConfirmPCEquipChanges = new frmConfirmPCEquipChanges(changes);
 			frmConfirmPCEquipChanges.ShowDialog();
 			frmConfirmPCEquipChanges.Dispose();
 			// Redraws the chooser from the buffer, which is not reloaded from the database here.
