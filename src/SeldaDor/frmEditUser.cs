@@ -250,18 +250,18 @@ namespace SeldaDor
         /// </summary>
         private bool ConfirmCancel()
         {
-            bool modified = true;
+            bool camposValidos = true;
             long pis = 0;
             if (txtPis.Text.Length > 0)
             {
                 if (!Int64.TryParse(txtPis.Text, out pis) || pis < 0)
-                    modified = false;
+                    camposValidos = false;
             }
             long mat;
             if (chkMatDiff.Checked)
             {
                 if (!Int64.TryParse(txtMat.Text, out mat) || mat < 0)
-                    modified = false;
+                    camposValidos = false;
             }
             else
             {
@@ -270,16 +270,16 @@ namespace SeldaDor
             }
             int codigo = 0;
             if (txtCodigo.Text.Length > 0 && !Int32.TryParse(txtCodigo.Text, out codigo))
-                modified = false;
+                camposValidos = false;
             if (txtAcSenha.Text != txtAcConfSenha.Text)
-                modified = false;
+                camposValidos = false;
             else
             {
                 int senha = 0;
                 if (txtAcSenha.Text.Length > 0)
                 {
                     if (!Int32.TryParse(txtAcSenha.Text, out senha) || senha < 0)
-                        modified = false;
+                        camposValidos = false;
                     else
                         txtAcSenha.Text = txtAcConfSenha.Text = txtAcSenha.Text.Trim();
                 }
@@ -287,21 +287,21 @@ namespace SeldaDor
             int priv = cmbPriv.SelectedIndex;
             int codigoDepto = -1;
             if (m_codDeparts.Count < 1)
-                modified = false;
+                camposValidos = false;
             else
                 codigoDepto = m_codDeparts[cmbDepart.SelectedIndex];
             DateTime? birth = null;
             if (chkValidBirth.Checked)
             {
                 if (dtpPesNasc.Value >= DateTime.Today)
-                    modified = false;
+                    camposValidos = false;
                 else
                     birth = dtpPesNasc.Value;
             }
             ulong parsedRfid = 0;
             try { parsedRfid = ulong.Parse(txtSpecialRfidDec.Text); } catch { }
             
-            if (modified &&
+            if (camposValidos &&
                 m_User.Matricula == mat &&
                 m_User.Senha == txtAcSenha.Text &&
                 m_User.Privilegio == priv &&
@@ -822,8 +822,8 @@ namespace SeldaDor
                     {
                         // Model codes 27 and 28 key the user by CPF, and only 28 takes a face
                         // photo. All other models of this family key by PIS.
-                        bool hasCpf = equip.Model == 27 || equip.Model == 28;
-                        var hasFace = equip.Model == 28;
+                        bool hasCpf = equip.Model == Equipamento.EquipModels.IdClassFacialLite || equip.Model == Equipamento.EquipModels.IdClassFacial;
+                        var hasFace = equip.Model == Equipamento.EquipModels.IdClassFacial;
 
                         var cpf = this.User.PIS;
                         // When the model needs a CPF and the CPF text is not numeric, cpf becomes
@@ -914,9 +914,9 @@ namespace SeldaDor
                         // so the device ends with exactly the set held for this PIN. Each template
                         // is stored as Base64.
                         rep.ApagarTemplatesUsuario(User.PIS, out ok);
-                        foreach (Business.Fingerprint datarow in dig)
+                        foreach (Business.Fingerprint digital in dig)
                         {
-                            rep.GravarTemplateUsuario(User.PIS, Convert.FromBase64String(datarow.Template), out ok);
+                            rep.GravarTemplateUsuario(User.PIS, Convert.FromBase64String(digital.Template), out ok);
                             if (!ok)
                                 result += string.Format("Equipamento {0}: Erro gravando digital.\r\n", equip.Name);
                         }
