@@ -43,7 +43,7 @@ namespace SeldaDor.Digitais
                     // The buffer is one byte per pixel, row by row: with w = 260, pixel (3, 2) is
                     // at index 3 + 260 * 2 = 523.
                     byte color = img[i + w * j];
-                    Color pxcolor = Color.FromArgb((int)color, (int)color, (int)color);
+                    Color pxcolor = Color.FromArgb(color, color, color);
 
                     bmp.SetPixel(i, j, pxcolor);
                 }
