@@ -1,6 +1,3 @@
-using System.Windows.Forms;
-using FirebirdSql.Data.FirebirdClient;
-
 namespace SeldaDor.Business
 {
     /// <summary>
