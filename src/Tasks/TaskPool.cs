@@ -141,11 +141,11 @@ namespace Tasks
 
             lock (locker)
             {
-                foreach (Task worker in m_RunningTasks)
+                foreach (Task task in m_RunningTasks)
                 {
-                    if (worker != null)
+                    if (task != null)
                     {
-                        worker.RequestCancel();
+                        task.RequestCancel();
                     }
                 }
             }
