@@ -320,16 +320,16 @@ namespace Tasks
                 // The image is scaled down to fit the box while keeping its aspect ratio, then
                 // centered. Example: a 64x32 image in the 52x52 box becomes 52 wide and 26 high.
                 int iw = m_Image.Size.Width, ih = m_Image.Size.Height;
-                float iir = (float)iw / (float)ih;
+                float imageAspect = (float)iw / (float)ih;
                 if (iw > rcImage.Width)
                     iw = rcImage.Width;
                 if (ih > rcImage.Height)
                     ih = rcImage.Height;
-                float mb = (float)iw / (float)ih;
-                if (iir > mb)
-                    ih = (int)(iw / iir);
-                else if (iir < mb)
-                    iw = (int)(ih * iir);
+                float boxAspect = (float)iw / (float)ih;
+                if (imageAspect > boxAspect)
+                    ih = (int)(iw / imageAspect);
+                else if (imageAspect < boxAspect)
+                    iw = (int)(ih * imageAspect);
                 g.DrawImage(m_Image, rcImage.X + (rcImage.Width - iw) / 2, rcImage.Y + (rcImage.Height - ih) / 2, iw, ih);
             }
 
