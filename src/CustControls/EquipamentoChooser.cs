@@ -346,8 +346,7 @@ namespace CustControls {
 
         protected override void OnPreviewKeyDown(PreviewKeyDownEventArgs e) {
             base.OnPreviewKeyDown(e);
-            Keys keyCode = e.KeyCode;
-            switch (keyCode) {
+            switch (e.KeyCode) {
                 case Keys.Left:
                 case Keys.Up:
                 case Keys.Right:
@@ -549,9 +548,9 @@ namespace CustControls {
                     nWidth, nHeight);
             }
             // One line, trimmed with an ellipsis when the name is wider than the tile.
-            StringFormat format2 = new StringFormat(StringFormatFlags.NoWrap);
-            format2.Trimming = StringTrimming.EllipsisCharacter;
-            g.DrawString(equip.Nome, this.Font, Brushes.White, rcText, format2);
+            StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+            format.Trimming = StringTrimming.EllipsisCharacter;
+            g.DrawString(equip.Nome, this.Font, Brushes.White, rcText, format);
         }
 
         void InvalidateItem(int index) {
