@@ -20,17 +20,17 @@ namespace GerenciadorOrientado
             public delegate void CapturedFingerprintEventHandler( FingerprintUser fp );
             public event CapturedFingerprintEventHandler CapturedFingerprint;
 
-            private SeldaDor.Digitais.Futronic s_Futronic;
+            private SeldaDor.Digitais.Futronic m_Futronic;
             private SeldaDor.Digitais.Futronic Futronic
             {
                 get
                 {
-                    if( s_Futronic == null )
+                    if( m_Futronic == null )
                     {
-                        s_Futronic = new SeldaDor.Digitais.Futronic();
-                        s_Futronic.Init();
+                        m_Futronic = new SeldaDor.Digitais.Futronic();
+                        m_Futronic.Init();
                     }
-                    return ( s_Futronic );
+                    return ( m_Futronic );
                 }
             }
 
@@ -64,17 +64,17 @@ namespace GerenciadorOrientado
                 }
             }
 
-            private SeldaDor.Digitais.iDBio s_iDBio;
+            private SeldaDor.Digitais.iDBio m_iDBio;
             private SeldaDor.Digitais.iDBio iDBio
             {
                 get
                 {
-                    if( s_iDBio == null )
+                    if( m_iDBio == null )
                     {
-                        s_iDBio = new SeldaDor.Digitais.iDBio();
-                        s_iDBio.Init();
+                        m_iDBio = new SeldaDor.Digitais.iDBio();
+                        m_iDBio.Init();
                     }
-                    return( s_iDBio );
+                    return( m_iDBio );
                 }
             }
 
@@ -91,15 +91,15 @@ namespace GerenciadorOrientado
                     s_Biokey.Dispose();
                     s_Biokey = null;
                 }
-                if( s_Futronic != null )
+                if( m_Futronic != null )
                 {
-                    s_Futronic.Dispose();
-                    s_Futronic = null;
+                    m_Futronic.Dispose();
+                    m_Futronic = null;
                 }
-                if( s_iDBio != null )
+                if( m_iDBio != null )
                 {
-                    s_iDBio.Dispose();
-                    s_iDBio = null;
+                    m_iDBio.Dispose();
+                    m_iDBio = null;
                 }
             }
 
