@@ -293,9 +293,7 @@ namespace GerenciadorOrientado.Business
           byte[] data = System.Convert.FromBase64String(m_FotoBase64);
           // The stream stays open because the image reads from it.
           System.IO.MemoryStream ms = new System.IO.MemoryStream(data);
-          System.Drawing.Image rImg = System.Drawing.Image.FromStream(ms);
-
-          m_Foto = rImg;
+          m_Foto = System.Drawing.Image.FromStream(ms);
           m_FotoTimestamp = dr["FOTOTIMESTAMP"] != DBNull.Value ? (int?)Convert.ToInt32(dr["FOTOTIMESTAMP"]) : null;
           m_FotoFeedback = dr["FOTOFEEDBACK"].ToString();
         }
@@ -457,7 +455,7 @@ namespace GerenciadorOrientado.Business
         if (!String.IsNullOrWhiteSpace(card))
         {
             DataTable dt =
-                BaseDados.ExecuteDataTable("select PIS,NOME from usuarios where ID <> " + pinExcept.ToString() + " AND CARTAO = '" + BaseDados.FormatStringForSql(card.ToString()) + "'");
+                BaseDados.ExecuteDataTable("select PIS,NOME from usuarios where ID <> " + pinExcept.ToString() + " AND CARTAO = '" + BaseDados.FormatStringForSql(card) + "'");
             if (dt.Rows.Count > 0)
             {
                 System.Windows.Forms.MessageBox.Show("Cartão está em uso pelo usuário " + dt.Rows[0][1].ToString() + " (PIS: " + dt.Rows[0][0].ToString() + ")", 
@@ -581,10 +579,10 @@ namespace GerenciadorOrientado.Business
       usr.m_RG = dr["RG"].ToString();
       usr.m_CPF = dr["CPF"].ToString();
       
-      DateTime aux2;
+      DateTime birth;
       // A NULL or unparsable birth date leaves Birth null, as the field starts out.
-      if (DateTime.TryParse(Convert.ToString(dr["BIRTH"]), out aux2))
-        usr.m_Birth = aux2;
+      if (DateTime.TryParse(Convert.ToString(dr["BIRTH"]), out birth))
+        usr.m_Birth = birth;
       
       usr.m_Telefone = dr["TELEFONE"].ToString();
       usr.m_Email = dr["EMAIL"].ToString();
