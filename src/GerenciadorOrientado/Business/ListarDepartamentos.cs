@@ -82,33 +82,33 @@ namespace GerenciadorOrientado.Business
 			return arrDep;
 		}
 
-		public static int Salvar(Departamento tmp)
+		public static int Salvar(Departamento dep)
 		{
 			// Any ID other than -1 is treated as an existing row, even if no row with that CODDEP
 			// exists, in which case the update changes nothing but is still logged.
-			if (tmp.ID != -1)
+			if (dep.ID != -1)
 			{
-				BaseDados.ExecuteNonQuery("update departamentos set nome = '" + SqlText(tmp.Nome) +  "',descricao='" + SqlText(tmp.Descricao) + "' where coddep = (" + tmp.ID.ToString() + ")");
-				ActionLog.LogDepartamentoAlterado(Principal.Manager.Username, tmp.Nome);
+				BaseDados.ExecuteNonQuery("update departamentos set nome = '" + SqlText(dep.Nome) +  "',descricao='" + SqlText(dep.Descricao) + "' where coddep = (" + dep.ID.ToString() + ")");
+				ActionLog.LogDepartamentoAlterado(Principal.Manager.Username, dep.Nome);
 			}
 			else
 			{
-				BaseDados.ExecuteNonQuery("insert into Departamentos(nome,descricao) values('" + SqlText(tmp.Nome) + "','" + SqlText(tmp.Descricao) + "')" );
-				ActionLog.LogDepartamentoCriado(Principal.Manager.Username, tmp.Nome);
+				BaseDados.ExecuteNonQuery("insert into Departamentos(nome,descricao) values('" + SqlText(dep.Nome) + "','" + SqlText(dep.Descricao) + "')" );
+				ActionLog.LogDepartamentoCriado(Principal.Manager.Username, dep.Nome);
 			}
 			return 0;
 		}
 
 
-		public static int SalvarNovo(Departamento tmp)
+		public static int SalvarNovo(Departamento dep)
 		{
 			// Inserts the department as new, then moves the freshly generated row to the
 			// caller's previous CODDEP; the highest id with the same name is taken as the new
 			// row. A failure reaches the caller.
-			int olddep = tmp.ID;
-			tmp.ID=-1;
-			ListarDepartamentos.Salvar(tmp);
-			int id = (int)BaseDados.ExecuteDataTable("select max(coddep) from departamentos where nome='" + SqlText(tmp.Nome) + "'").Rows[0][0];
+			int olddep = dep.ID;
+			dep.ID=-1;
+			ListarDepartamentos.Salvar(dep);
+			int id = (int)BaseDados.ExecuteDataTable("select max(coddep) from departamentos where nome='" + SqlText(dep.Nome) + "'").Rows[0][0];
 			BaseDados.ExecuteNonQuery("update departamentos set coddep=" + olddep.ToString() + " where coddep=" + id.ToString());
 			// The generator moves up to the previous CODDEP, so that a later insert does not get it.
 			if (olddep > id)
@@ -116,11 +116,11 @@ namespace GerenciadorOrientado.Business
 			return 0;
 		}
 
-		public static int Excluir(Departamento tmp)
+		public static int Excluir(Departamento dep)
 		{
 			// The action log is written after the delete regardless of whether a row was removed.
-			BaseDados.ExecuteNonQuery("delete from departamentos where coddep = (" + tmp.ID.ToString()  + ")");
-			ActionLog.LogDepartamentoApagado(Principal.Manager.Username, tmp.Nome);
+			BaseDados.ExecuteNonQuery("delete from departamentos where coddep = (" + dep.ID.ToString()  + ")");
+			ActionLog.LogDepartamentoApagado(Principal.Manager.Username, dep.Nome);
 			return 0;
 		}
 
