@@ -468,27 +468,27 @@ namespace SeldaDor
                   continue;
                 }
                 // Each count is a 9-digit field at offsets 9, 18, 27 and 36. Only v4 trailers
-                // carry the type 6 and type 7 counts at 45 and 54, so for other layouts vCount and
-                // vvCount stay 0. The older layout must have '9' at offset 45.
-                int v1 = 0, v2 = 0, v3Count = 0, v4Count = 0, vCount = 0, vvCount = 0;
-                if (!int.TryParse(line.Substring(9, 9), out v1) ||
-                  !int.TryParse(line.Substring(18, 9), out v2) ||
-                  !int.TryParse(line.Substring(27, 9), out v3Count) ||
-                  !int.TryParse(line.Substring(36, 9), out v4Count) ||
-                  (v4 && !int.TryParse(line.Substring(45, 9), out vCount)) ||
-                  (v4 && !int.TryParse(line.Substring(54, 9), out vvCount)) ||
+                // carry the type 6 and type 7 counts at 45 and 54, so for other layouts
+                // trailerTipo6 and trailerTipo7 stay 0. The older layout must have '9' at offset 45.
+                int trailerTipo2 = 0, trailerTipo3 = 0, trailerTipo4 = 0, trailerTipo5 = 0, trailerTipo6 = 0, trailerTipo7 = 0;
+                if (!int.TryParse(line.Substring(9, 9), out trailerTipo2) ||
+                  !int.TryParse(line.Substring(18, 9), out trailerTipo3) ||
+                  !int.TryParse(line.Substring(27, 9), out trailerTipo4) ||
+                  !int.TryParse(line.Substring(36, 9), out trailerTipo5) ||
+                  (v4 && !int.TryParse(line.Substring(45, 9), out trailerTipo6)) ||
+                  (v4 && !int.TryParse(line.Substring(54, 9), out trailerTipo7)) ||
                   (line[45] != '9' && !v3 && !v4))
                 {
                   ++errorCount;
                   privateData.ErrorLog.Add(string.Format("Linha {0} (Trailer) inválida ('{1}').\r\n", rpLineCount, line));
                   continue;
                 }
-                else if (cntTipo2 != v1 ||
-                  cntTipo3 != v2 ||
-                  cntTipo4 != v3Count ||
-                  cntTipo5 != v4Count ||
-                  cntTipo6 != vCount ||
-                  cntTipo7 != vvCount)
+                else if (cntTipo2 != trailerTipo2 ||
+                  cntTipo3 != trailerTipo3 ||
+                  cntTipo4 != trailerTipo4 ||
+                  cntTipo5 != trailerTipo5 ||
+                  cntTipo6 != trailerTipo6 ||
+                  cntTipo7 != trailerTipo7)
                 {
                   ++errorCount;
                   privateData.ErrorLog.Add(string.Format(
@@ -498,7 +498,7 @@ namespace SeldaDor
                     "Tipo 4: Leu {4} esperava {5}\r\n" +
                     "Tipo 5: Leu {6} esperava {7}\r\n" +
                     "Tipo 6: Leu {8} esperava {9}\r\n" +
-                    "Tipo 7: Leu {10} esperava {11}\r\n.", cntTipo2, v1, cntTipo3, v2, cntTipo4, v3Count, cntTipo5, v4Count, cntTipo6, vCount, cntTipo7, vvCount));
+                    "Tipo 7: Leu {10} esperava {11}\r\n.", cntTipo2, trailerTipo2, cntTipo3, trailerTipo3, cntTipo4, trailerTipo4, cntTipo5, trailerTipo5, cntTipo6, trailerTipo6, cntTipo7, trailerTipo7));
                 }
 
                 // v3 and v4 files stop reading at the trailer. The older layout keeps reading so
