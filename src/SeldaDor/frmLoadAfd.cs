@@ -883,8 +883,6 @@ namespace SeldaDor
             privateData.Result = string.Format("{0} registro{1} encontrados na base de dados...", table.Rows.Count, table.Rows.Count == 1 ? "" : "s");
             privateData.Mutex.ReleaseMutex();
 
-            int entryCount = 0;
-
             int nsrIdx = 0;
             List<AfdEntry> applyEntries = new List<AfdEntry>();
             // Both lists are sorted ascending by NSR, so one pass with a shared cursor into the
@@ -914,8 +912,8 @@ namespace SeldaDor
             privateData.Result = string.Format("Adicionando {0} novo{1} registro{1}...", applyEntries.Count, applyEntries.Count == 1 ? "" : "s");
             privateData.Mutex.ReleaseMutex();
 
-            int entryCount1 = 0, i1;
-            for (i1 = 0; i1 < applyEntries.Count; i1 += 50)
+            int addedCount = 0, batchStart;
+            for (batchStart = 0; batchStart < applyEntries.Count; batchStart += 50)
             {
               if (privateData.ReqExit)
               {
@@ -924,9 +922,9 @@ namespace SeldaDor
                 privateData.Mutex.WaitOne();
                 privateData.Retval = -1;
                 privateData.Result = "Operação cancelada pelo usuário.";
-                if (entryCount1 > 0)
+                if (addedCount > 0)
                   privateData.ErrorLog.Add(string.Format("Operação cancelada pelo usuário. Somente {0} marcaç{2} de um total de {1} fo{3} adicionada{4} à base de dados.",
-                    entryCount1, applyEntries.Count, entryCount1 == 1 ? "ão" : "ões", entryCount1 == 1 ? "i" : "ram", entryCount1 == 1 ? "" : "s"));
+                    addedCount, applyEntries.Count, addedCount == 1 ? "ão" : "ões", addedCount == 1 ? "i" : "ram", addedCount == 1 ? "" : "s"));
                 privateData.Mutex.ReleaseMutex();
                 this.Invoke(new AfdDownloaderFinishedDeleg(AfdDownloaderFinished));
                 return;
@@ -934,11 +932,11 @@ namespace SeldaDor
 
               // Up to 50 inserts are sent as one EXECUTE BLOCK statement. Example: 120 new entries
               // take three statements of 50, 50 and 20. A cancel between statements leaves the
-              // earlier batches in the database, and entryCount1 reports how many were added.
+              // earlier batches in the database, and addedCount reports how many were added.
               StringBuilder builder = new StringBuilder("EXECUTE BLOCK AS BEGIN ");
-              for (int i2 = i1; i2 < i1 + 50 && i2 < applyEntries.Count; i2++)
+              for (int i = batchStart; i < batchStart + 50 && i < applyEntries.Count; i++)
               {
-                AfdEntry entry = applyEntries[i2];
+                AfdEntry entry = applyEntries[i];
 
                 // Empty or null fields are written as NULL. The date is sent as yyyy-MM-dd
                 // HH:mm:ss, and the timezone is NULL when absent, which is always the case for
@@ -958,8 +956,7 @@ namespace SeldaDor
                   entry.Campo6 == null || entry.Campo6.Length == 0 ? "NULL" : "'" + BaseDados.FormatStringForSql(entry.Campo6) + "'",
                   equipId);
 
-                entryCount1++;
-                entryCount++;
+                addedCount++;
               }
               builder.Append("END;");
               BaseDados.ExecuteNonQuery(builder.ToString());
@@ -967,7 +964,7 @@ namespace SeldaDor
               privateData.Mutex.WaitOne();
               // The divisor is the number of file entries left after duplicate removal. Example:
               // 200 entries with 100 new reach 0.3 + 0.7 × 0.5 = 0.65 before the final step to 1.
-              privateData.Progress = 0.3f + 0.7f * ((float)entryCount / rpEntries.Count);
+              privateData.Progress = 0.3f + 0.7f * ((float)addedCount / rpEntries.Count);
               privateData.Mutex.ReleaseMutex();
             }
 
