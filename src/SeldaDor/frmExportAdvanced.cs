@@ -179,40 +179,40 @@ namespace SeldaDor
                 this.m_FrmFilter = new frmFilterData();
                 //departamentos
                 DataTable table = BaseDados.ExecuteDataTable("SELECT d.NOME FROM DEPARTAMENTOS d ORDER BY d.NOME ASC");
-                string[] values1 = new string[table.Rows.Count];
-                for (int i = 0; i < values1.Length; i++)
+                string[] departamentos = new string[table.Rows.Count];
+                for (int i = 0; i < departamentos.Length; i++)
                 {
-                    values1[i] = Convert.ToString(table.Rows[i][0]);
+                    departamentos[i] = Convert.ToString(table.Rows[i][0]);
                 }
                 //pis de usuários
                 table = BaseDados.ExecuteDataTable("SELECT u.PIS FROM USUARIOS u WHERE u.ID IS NOT NULL ORDER BY u.PIS ASC");
-                string[] values2 = new string[table.Rows.Count];
-                for (int i = 0; i < values2.Length; i++)
+                string[] pisUsuarios = new string[table.Rows.Count];
+                for (int i = 0; i < pisUsuarios.Length; i++)
                 {
-                    values2[i] = table.Rows[i][0].ToString();
+                    pisUsuarios[i] = table.Rows[i][0].ToString();
                 }
                 //nomes de usuários
                 table = BaseDados.ExecuteDataTable("SELECT u.NOME FROM USUARIOS u WHERE u.ID IS NOT NULL ORDER BY u.NOME ASC");
-                string[] values3 = new string[table.Rows.Count];
-                for (int i = 0; i < values3.Length; i++)
+                string[] nomesUsuarios = new string[table.Rows.Count];
+                for (int i = 0; i < nomesUsuarios.Length; i++)
                 {
-                    values3[i] = Convert.ToString(table.Rows[i][0]);
+                    nomesUsuarios[i] = Convert.ToString(table.Rows[i][0]);
                 }
                 //equipamentos
                 table = BaseDados.ExecuteDataTable("SELECT DISTINCT e.NOME,e.CODIGO FROM APONTAMENTOS a LEFT JOIN EQUIPAMENTOS e ON a.EQUIPAMENTO=e.CODIGO WHERE a.TIPO_REG=3 AND e.NOME IS NOT NULL ORDER BY e.NOME ASC");
-                string[] values4 = new string[table.Rows.Count];
-                int[] values5 = new int[table.Rows.Count];
-                for (int i = 0; i < values4.Length; i++)
+                string[] nomesEquip = new string[table.Rows.Count];
+                int[] codigosEquip = new int[table.Rows.Count];
+                for (int i = 0; i < nomesEquip.Length; i++)
                 {
                     DataRow row = table.Rows[i];
-                    values4[i] = Convert.ToString(row["NOME"]);
-                    values5[i] = Convert.ToInt32(row["CODIGO"]);
+                    nomesEquip[i] = Convert.ToString(row["NOME"]);
+                    codigosEquip[i] = Convert.ToInt32(row["CODIGO"]);
                 }
                 //add filtros
-                this.m_FrmFilter.AddStringFilter("Departamento", "d.NOME", values1, frmFilterData.FilterData.Categoria.UsuarioDepartamento);
-                this.m_FrmFilter.AddStringFilter("PIS Usuário", "u.PIS", values2, frmFilterData.FilterData.Categoria.UsuarioDepartamento);
-                this.m_FrmFilter.AddStringFilter("Usuário", "u.NOME", values3, frmFilterData.FilterData.Categoria.UsuarioDepartamento);
-                this.m_FrmFilter.AddNumericFilter("Equipamento", "a.EQUIPAMENTO", values4, values5, frmFilterData.FilterData.Categoria.ApontamentosEquipamento);
+                this.m_FrmFilter.AddStringFilter("Departamento", "d.NOME", departamentos, frmFilterData.FilterData.Categoria.UsuarioDepartamento);
+                this.m_FrmFilter.AddStringFilter("PIS Usuário", "u.PIS", pisUsuarios, frmFilterData.FilterData.Categoria.UsuarioDepartamento);
+                this.m_FrmFilter.AddStringFilter("Usuário", "u.NOME", nomesUsuarios, frmFilterData.FilterData.Categoria.UsuarioDepartamento);
+                this.m_FrmFilter.AddNumericFilter("Equipamento", "a.EQUIPAMENTO", nomesEquip, codigosEquip, frmFilterData.FilterData.Categoria.ApontamentosEquipamento);
                 Cursor = Cursors.Default;
             }
             if (this.m_FrmFilter.ShowDialog() == DialogResult.OK)
