@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
@@ -213,19 +212,19 @@ namespace SeldaDor
                 MessageBox.Show("Arquivo de usuários não existe!", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
-            bool t = false, f = false;
+            bool algumMapeia = false, algumNaoMapeia = false;
             // se todas combinações de "mapear usuários usb" forem consistentes, o usuário não precisa confirmar:
             for (int i = 0; i < m_MapearUsuariosUsb.Length; ++i)
             {
                 if (m_MapearUsuariosUsb[i])
-                    t = true;
+                    algumMapeia = true;
                 else
-                    f = true;
-                if (t && f)
+                    algumNaoMapeia = true;
+                if (algumMapeia && algumNaoMapeia)
                     break;
             }
-            if (t) // se já "sabemos" de alguma maneira qual pin é o ID e qual 2 pin é o pin2 (mapearUsuariosUsb é true no modelo), então mostrar a seleção pro usuário!
-                if (f && MessageBox.Show("Por favor confirme que os dados a serem importados são de fato do equipamento:\r\n\r\n" + cmbDev.Text + "\r\n\r\nSe a seleção estiver errada, os dados poderão ser carregados incorretamente. Neste caso, pressione Cancelar e corrija o equipamento selecionado.", "Confirmar seleção do equipamento", MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1) != DialogResult.OK)
+            if (algumMapeia) // se já "sabemos" de alguma maneira qual pin é o ID e qual 2 pin é o pin2 (mapearUsuariosUsb é true no modelo), então mostrar a seleção pro usuário!
+                if (algumNaoMapeia && MessageBox.Show("Por favor confirme que os dados a serem importados são de fato do equipamento:\r\n\r\n" + cmbDev.Text + "\r\n\r\nSe a seleção estiver errada, os dados poderão ser carregados incorretamente. Neste caso, pressione Cancelar e corrija o equipamento selecionado.", "Confirmar seleção do equipamento", MessageBoxButtons.OKCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1) != DialogResult.OK)
                     return;
 
             cmbDev.Enabled = cmbDrive.Enabled = txtAttFileName.Enabled = btnBrowseAtt.Enabled = btnImport.Enabled = false;
@@ -284,8 +283,8 @@ namespace SeldaDor
             {
                 UdiskDataBW.UDisk usbUdisk = new UdiskDataBW.UDisk();
                 byte[] buffer = null;
-                int num;
-                int num2;
+                int numRegistros;
+                int pos;
                 int iLength;
 
                 int iPIN = 0;
@@ -296,11 +295,10 @@ namespace SeldaDor
                 int nCard = 0;
                 int nGrp = 0;
                 int nPri = 0;
-                new Hashtable();
                 fs = new FileStream(txtUsrFileName.Text, FileMode.OpenOrCreate, FileAccess.Read);
                 buffer = File.ReadAllBytes(txtUsrFileName.Text);
                 iLength = Convert.ToInt32(fs.Length);
-                byte[] buffer2;
+                byte[] registro;
                 // The users file is a sequence of fixed 28-byte records. Any other length rejects
                 // the whole file and returns null, so no PIN translation happens. Example: 2800
                 // bytes gives 100 records.
@@ -309,18 +307,18 @@ namespace SeldaDor
                     MessageBox.Show("Arquivo de usuários inválido!", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return null;
                 }
-                num = iLength / 28;
-                for (int i = 0; i < num; i++)
+                numRegistros = iLength / 28;
+                for (int i = 0; i < numRegistros; i++)
                 {
                     try
                     {
-                        buffer2 = new byte[28];
-                        for (num2 = 0; num2 < 28; num2++)
+                        registro = new byte[28];
+                        for (pos = 0; pos < 28; pos++)
                         {
-                            buffer2[num2] = buffer[(i * 28) + num2];
+                            registro[pos] = buffer[(i * 28) + pos];
                         }
 
-                        usbUdisk.GetUserInfoFromDat(buffer2, out iPIN, out iPIN2, out sTMP, out sName, out nPwd, out nCard, out nPri, out nGrp);
+                        usbUdisk.GetUserInfoFromDat(registro, out iPIN, out iPIN2, out sTMP, out sName, out nPwd, out nCard, out nPri, out nGrp);
                         // The first record for a given PIN wins, and later records with the same
                         // PIN are ignored. A record that fails to parse is skipped by the inner
                         // catch.
@@ -414,7 +412,7 @@ namespace SeldaDor
 
                 int lineNr = 0;
                 int errLines = 0;
-                char[] flines = { '\t' };
+                char[] separators = { '\t' };
                 string tmpStr;
                 while ((tmpStr = reader.ReadLine()) != null)
                 {
@@ -439,7 +437,7 @@ namespace SeldaDor
                         continue; // linha de checksum
                     try
                     {
-                        string[] st = tmpStr.Split(flines);
+                        string[] st = tmpStr.Split(separators);
                         if (st.Length < 4)
                         {
                             ++errLines;
@@ -547,7 +545,7 @@ namespace SeldaDor
                 ddata.Mutex.ReleaseMutex();
 
                 // Fase 4: lista com que ficou no usbdev, exceto pelas repetidas:
-                int t = 0;
+                int processed = 0;
                 int j = 0;
                 List<Apontamento> toAdd = new List<Apontamento>();
                 for (int i = 0; i < nuevo.Count; ++i)
@@ -562,7 +560,7 @@ namespace SeldaDor
                         this.Invoke(new UsbDownloaderFinishedDeleg(UsbDownloaderFinished));
                         return;
                     }
-                    Apontamento n = (Apontamento)nuevo[i];
+                    Apontamento n = nuevo[i];
                     // Merge walk over two lists that are both ascending by date: the punches
                     // sorted in phase 2 and the rows ordered by DATA in the query. j only moves
                     // forward, so each stored row is stepped past at most once. A punch earlier
@@ -599,14 +597,14 @@ namespace SeldaDor
                                 if (u == n.Pin && tp == n.Type && d == n.Date)
                                 {
                                     found = true;
-                                    ++t;
+                                    ++processed;
                                     ddata.Mutex.WaitOne();
-                                    // t counts punches already stored. Phase 5 adds each inserted
-                                    // one to t, so at the end t equals nuevo.Count and progress
-                                    // reaches 1. Example: 200 punches with 50 already stored gives
+                                    // processed counts punches already stored. Phase 5 adds each
+                                    // inserted one to it, so at the end it equals nuevo.Count and
+                                    // progress reaches 1. Example: 200 punches with 50 already stored gives
                                     // 0.3 + 0.7 * 50/200 = 0.475 here, then 1.0 after the 150
                                     // inserts.
-                                    ddata.Progress = 0.3F + 0.7F * ((float)t / nuevo.Count);
+                                    ddata.Progress = 0.3F + 0.7F * ((float)processed / nuevo.Count);
                                     ddata.Mutex.ReleaseMutex();
                                     break;
                                 }
@@ -647,16 +645,16 @@ namespace SeldaDor
                     // batches already sent stay in the database, and count reports how many.
                     for (end = i; end < i + 50 && end < toAdd.Count; ++end)
                     {
-                        Apontamento n = (Apontamento)toAdd[end];
+                        Apontamento n = toAdd[end];
                         builder.AppendFormat("INSERT INTO APONTAMENTOS(USUARIO,DATA,TIPO,EQUIPAMENTO)VALUES({0},'{1}',{2},{3});", n.Pin, n.Date.ToString("yyyy-MM-dd HH:mm:ss"), n.Type, devCod);
                         ++count;
-                        ++t;
+                        ++processed;
                     }
                     builder.Append("END;");
                     BaseDados.ExecuteNonQuery(builder.ToString());
                     i = end;
                     ddata.Mutex.WaitOne();
-                    ddata.Progress = 0.3F + 0.7F * ((float)t / nuevo.Count);
+                    ddata.Progress = 0.3F + 0.7F * ((float)processed / nuevo.Count);
                     ddata.Mutex.ReleaseMutex();
                 }
 
@@ -729,12 +727,12 @@ namespace SeldaDor
             tssStatus.Text = m_UsbDownloaderData.Result;
             // Progress is a fraction from 0 to 1, scaled to the bar's range and clamped. Example:
             // 0.475 with Maximum 100 gives 47.
-            int v = (int)(m_UsbDownloaderData.Progress * tssProg.Maximum);
-            if (v < 0)
-                v = 0;
-            else if (v > tssProg.Maximum)
-                v = tssProg.Maximum;
-            tssProg.Value = v;
+            int progress = (int)(m_UsbDownloaderData.Progress * tssProg.Maximum);
+            if (progress < 0)
+                progress = 0;
+            else if (progress > tssProg.Maximum)
+                progress = tssProg.Maximum;
+            tssProg.Value = progress;
             m_UsbDownloaderData.Mutex.ReleaseMutex();
         }
 
