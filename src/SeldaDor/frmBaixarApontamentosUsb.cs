@@ -600,8 +600,8 @@ namespace SeldaDor
                                     ++processed;
                                     ddata.Mutex.WaitOne();
                                     // processed counts punches already stored. Phase 5 adds each
-                                    // inserted one to it, so at the end it equals nuevo.Count and
-                                    // progress reaches 1. Example: 200 punches with 50 already stored gives
+                                    // inserted one to it, so at the end it equals nuevo.Count and progress
+                                    // reaches 1. Example: 200 punches with 50 already stored gives
                                     // 0.3 + 0.7 * 50/200 = 0.475 here, then 1.0 after the 150
                                     // inserts.
                                     ddata.Progress = 0.3F + 0.7F * ((float)processed / nuevo.Count);
