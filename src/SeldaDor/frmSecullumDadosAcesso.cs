@@ -147,24 +147,24 @@ namespace SeldaDor
 
         private bool ConfirmCancel()
         {
-            bool flag = true;
+            bool dadosValidos = true;
             int codigo;
             if (int.TryParse(this.txtCodigo.Text, out codigo))
             {
-                flag = false;
+                dadosValidos = false;
             }
             if (this.txtAcSenha.Text != this.txtAcConfSenha.Text)
             {
-                flag = false;
+                dadosValidos = false;
             }
             else
             {
-                int num = 0;
+                int valorSenha = 0;
                 if (this.txtAcSenha.Text.Length != 0)
                 {
-                    if (!int.TryParse(this.txtAcSenha.Text, out num) || num < 0)
+                    if (!int.TryParse(this.txtAcSenha.Text, out valorSenha) || valorSenha < 0)
                     {
-                        flag = false;
+                        dadosValidos = false;
                     }
                     else
                     {
@@ -173,7 +173,7 @@ namespace SeldaDor
                 }
             }
             int privilegio = this.cmbPriv.SelectedIndex;
-            if (flag && this.m_User.Senha == this.txtAcSenha.Text && this.m_User.Privilegio == privilegio && this.m_User.Barras == this.txtAcCartao.Text && this.m_User.Rfid.ToString() == this.txtRFID.Text && this.m_User.Codigo.ToString() == this.txtCodigo.Text)
+            if (dadosValidos && this.m_User.Senha == this.txtAcSenha.Text && this.m_User.Privilegio == privilegio && this.m_User.Barras == this.txtAcCartao.Text && this.m_User.Rfid.ToString() == this.txtRFID.Text && this.m_User.Codigo.ToString() == this.txtCodigo.Text)
             {
                 return true;
             }
@@ -233,7 +233,7 @@ namespace SeldaDor
                 MessageBox.Show("As senhas não conferem. Por favor, digite-as novamente.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return false;
             }
-            int num = 0;
+            int valorSenha = 0;
             if (this.txtAcSenha.Text.Length != 0)
             {
                 if (codigo <= 0)
@@ -243,7 +243,7 @@ namespace SeldaDor
                 }
                 // A password needs at most 6 characters and a non-negative integer value. For
                 // example, "0012" is accepted and "-1" is rejected.
-                if (this.txtAcSenha.Text.Length > 6 || !int.TryParse(this.txtAcSenha.Text, out num) || num < 0)
+                if (this.txtAcSenha.Text.Length > 6 || !int.TryParse(this.txtAcSenha.Text, out valorSenha) || valorSenha < 0)
                 {
                     MessageBox.Show("A senha deve ser um número não-negativo com até 6 algarismos.", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return false;
@@ -301,7 +301,7 @@ namespace SeldaDor
             {
                 return;
             }
-            string str = "";
+            string mensagem = "";
             string sql = "SELECT EQUIPAMENTO FROM USEREQUIP WHERE ID=" + this.m_User.PIN.ToString();
             DataTable dataTable = BaseDados.ExecuteDataTable(sql);
             // Without a linked device there is nothing to send.
@@ -312,85 +312,70 @@ namespace SeldaDor
             }
             foreach (DataRow dataRow in dataTable.Rows)
             {
-                Equipamento byCod = Equipamento.GetByCod((int)dataRow[0]);
+                Equipamento equipamento = Equipamento.GetByCod((int)dataRow[0]);
                 try
                 {
                     Briledex.RepCid.ErrosRep erro;
-                    if (!byCod.Connect(false, out erro))
+                    if (!equipamento.Connect(false, out erro))
                     {
                         if (erro == Briledex.RepCid.ErrosRep.PortaOcupada)
                         {
-                            str += string.Format("Erro na conexão com '{0}'. O REP não está ocioso.\r\n", byCod.Name);
+                            mensagem += string.Format("Erro na conexão com '{0}'. O REP não está ocioso.\r\n", equipamento.Name);
                         }
                         else if (erro == Briledex.RepCid.ErrosRep.FalhaDaAutenticacao)
                         {
-                            str += string.Format("Falha na autenticação com '{0}'. Verifique a chave de comunicação.\r\n", byCod.Name);
+                            mensagem += string.Format("Falha na autenticação com '{0}'. Verifique a chave de comunicação.\r\n", equipamento.Name);
                         }
                         else
                         {
-                            str += string.Format("Falha na conexão com '{0}', verifique os parâmetros e tente novamente.\r\n", byCod.Name);
+                            mensagem += string.Format("Falha na conexão com '{0}', verifique os parâmetros e tente novamente.\r\n", equipamento.Name);
                         }
                     }
                     else
                     {
-                        Briledex.RepCid repCid = byCod.RepCid;
-                        bool flag;
+                        Briledex.RepCid repCid = equipamento.RepCid;
+                        bool ok;
                         // This uses the data of the last save (User), not the current text fields,
                         // so unsaved edits are not sent. The RFID is cast to uint before it is
                         // written.
-                        repCid.GravarUsuario(this.User.PIS, this.User.Nome, this.User.Codigo, this.User.Senha, this.User.Barras, (uint)this.User.Rfid, this.User.Privilegio, out flag);
-                        if (!flag)
+                        repCid.GravarUsuario(this.User.PIS, this.User.Nome, this.User.Codigo, this.User.Senha, this.User.Barras, (uint)this.User.Rfid, this.User.Privilegio, out ok);
+                        if (!ok)
                         {
-                            str += string.Format("Equipamento {0}: Erro exportando dados.\r\n", byCod.Name);
-                            byCod.Disconnect();
+                            mensagem += string.Format("Equipamento {0}: Erro exportando dados.\r\n", equipamento.Name);
+                            equipamento.Disconnect();
                         }
                         else
                         {
-                            str += string.Format("Equipamento {0}: Dados exportados com sucesso.\r\n", byCod.Name);
+                            mensagem += string.Format("Equipamento {0}: Dados exportados com sucesso.\r\n", equipamento.Name);
                             UserFingerprints userFingerprints = new UserFingerprints();
                             userFingerprints.LoadUser(this.User.PIN);
                             // Existing templates are erased before the stored ones are written, so
                             // the device ends up with exactly the local set. A user with no stored
                             // fingerprints ends up with none on the device.
-                            repCid.ApagarTemplatesUsuario(this.User.PIS, out flag);
+                            repCid.ApagarTemplatesUsuario(this.User.PIS, out ok);
                             foreach (Fingerprint fingerprint in userFingerprints)
                             {
-                                repCid.GravarTemplateUsuario(this.User.PIS, Convert.FromBase64String(fingerprint.Template), out flag);
-                                if (!flag)
+                                repCid.GravarTemplateUsuario(this.User.PIS, Convert.FromBase64String(fingerprint.Template), out ok);
+                                if (!ok)
                                 {
-                                    str += string.Format("Equipamento {0}: Erro gravando digital.\r\n", byCod.Name);
+                                    mensagem += string.Format("Equipamento {0}: Erro gravando digital.\r\n", equipamento.Name);
                                 }
                             }
                             // Deleting before inserting keeps a single USEREQUIP row for this user
                             // and device pair.
-                            string[] arg = new string[]
-                            {
-                                "DELETE FROM USEREQUIP WHERE ID=",
-                                this.User.PIN.ToString(),
-                                " AND EQUIPAMENTO=",
-                                byCod.Codigo.ToString()
-                            };
-                            BaseDados.ExecuteNonQuery(string.Concat(arg));
-                            string[] arg2 = new string[]
-                            {
-                                "INSERT INTO USEREQUIP (ID, EQUIPAMENTO) values (",
-                                this.User.PIN.ToString(),
-                                ", ",
-                                byCod.Codigo.ToString(),
-                                ")"
-                            };
-                            BaseDados.ExecuteNonQuery(string.Concat(arg2));
-                            byCod.Disconnect();
+                            BaseDados.ExecuteNonQuery("DELETE FROM USEREQUIP WHERE ID=" + this.User.PIN.ToString() + " AND EQUIPAMENTO=" + equipamento.Codigo.ToString());
+                            BaseDados.ExecuteNonQuery("INSERT INTO USEREQUIP (ID, EQUIPAMENTO) values (" + this.User.PIN.ToString() + ", " + equipamento.Codigo.ToString() + ")");
+                            equipamento.Disconnect();
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    str += string.Format("Erro inesperado transferindo dados para equipamento {0}: {1}", byCod.Name, ex.ToString());
-                    byCod.Disconnect();
+                    mensagem += string.Format("Erro inesperado transferindo dados para equipamento {0}: {1}", equipamento.Name, ex.ToString());
+                    equipamento.Disconnect();
                 }
             }
-            MessageBox.Show(str, "Enviar funcionário", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show(mensagem, "Enviar funcionário", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
 
         private void btnCadastrarUsb_Click(object sender, EventArgs e)
@@ -426,12 +411,12 @@ namespace SeldaDor
                     return;
                 }
             }
-            frmBindUserDev frmBindUserDev = new frmBindUserDev();
-            frmBindUserDev.User = this.m_User;
-            frmBindUserDev.ShowDialog();
+            frmBindUserDev frmBind = new frmBindUserDev();
+            frmBind.User = this.m_User;
+            frmBind.ShowDialog();
             // A form shown with ShowDialog is not disposed when it closes, so it is disposed
             // explicitly here.
-            frmBindUserDev.Dispose();
+            frmBind.Dispose();
         }
 
         protected override void Dispose(bool disposing)
