@@ -67,7 +67,7 @@ namespace SeldaDor
 			InitializeComponent();
 		}
 
-		private void PCEquip_Load(object sender, EventArgs e)
+		private void frmUploadUsers_Load(object sender, EventArgs e)
 		{
 			status.Text = "";
 			dgvUsers.Columns.Add("ID", "ID");
@@ -87,10 +87,10 @@ namespace SeldaDor
 			dgvUsers.Columns["DEPARTAMENTO"].ValueType = typeof(string);
 			dgvUsers.Columns["NDIGITAIS"].ValueType = typeof(int);
 			dgvUsers.Columns["MATRICULA"].ValueType = typeof(Int64);
-			Boolean u = true;
+			Boolean mapeamento = true;
 			// Defaults to true, so MATRICULA is hidden only when the setting is present and false.
-			CidConfig.Global.TryGetBool("usuarios.mapeamento", ref u);
-			if (!u)
+			CidConfig.Global.TryGetBool("usuarios.mapeamento", ref mapeamento);
+			if (!mapeamento)
 			{
 				dgvUsers.Columns["MATRICULA"].Visible = false;
 			}
@@ -103,7 +103,7 @@ namespace SeldaDor
 			chkShowPis_CheckedChanged(null, null);
 		}
 
-		private void PCEquip_Shown(object sender, EventArgs e)
+		private void frmUploadUsers_Shown(object sender, EventArgs e)
 		{
 			Cursor = Cursors.WaitCursor;
 			// Lets the wait cursor show before the blocking database loads.
@@ -155,14 +155,14 @@ namespace SeldaDor
 			dgvUsers.Rows.Clear();
 			foreach (DataRow user in userTbl.Rows)
 			{
-				String nomeUser = user["SENHA"].ToString();
+				String temSenha = user["SENHA"].ToString();
 				// The grid shows only whether a password exists, never the password itself.
-				if (nomeUser == "") nomeUser = "Não";
-				else nomeUser = "Sim";
+				if (temSenha == "") temSenha = "Não";
+				else temSenha = "Sim";
 				
 				String strNome = user["NOME"].ToString();
 				String privStr = BriledexUtil.privilegioStr(Convert.ToInt32(user["PRIVILEGIO"]));
-				dgvUsers.Rows.Add(false,Convert.ToInt32(user["ID"]),Convert.ToInt64(user["PIS"]),strNome,nomeUser, privStr, user["DEPARTAMENTO"].ToString(), user["NDIGITAIS"].ToString(), user["MATRICULA"].ToString());
+				dgvUsers.Rows.Add(false,Convert.ToInt32(user["ID"]),Convert.ToInt64(user["PIS"]),strNome,temSenha, privStr, user["DEPARTAMENTO"].ToString(), user["NDIGITAIS"].ToString(), user["MATRICULA"].ToString());
 			}
 			dgvUsers.ReadOnly = false;
 			dgvUsers.Columns[0].ReadOnly = false;
@@ -244,7 +244,7 @@ namespace SeldaDor
 
 			List<int> cods = new List<int>();
 			List<int> pins = new List<int>();
-            List<long> RealPins = new List<long>();
+            List<long> pisList = new List<long>();
 			int i;
 			for (i = 0; i < dgvDevs.Rows.Count; i++)
 			{
@@ -260,7 +260,7 @@ namespace SeldaDor
 					// Cells[1] is the hidden ID column, because column 0 is the checkbox column
 					// created in InitializeComponent.
 					pins.Add(Convert.ToInt32(dgvUsers.Rows[i].Cells[1].Value));
-                    RealPins.Add(Convert.ToInt64(dgvUsers.Rows[i].Cells["PIS"].Value));
+                    pisList.Add(Convert.ToInt64(dgvUsers.Rows[i].Cells["PIS"].Value));
 				}
 			}
 
@@ -938,8 +938,8 @@ namespace SeldaDor
 			StartPosition = FormStartPosition.CenterParent;
 			Text = "Usuários do PC para o equipamento";
 			FormClosing += new FormClosingEventHandler(frmUploadUsers_FormClosing);
-			Load += new EventHandler(PCEquip_Load);
-			Shown += new EventHandler(PCEquip_Shown);
+			Load += new EventHandler(frmUploadUsers_Load);
+			Shown += new EventHandler(frmUploadUsers_Shown);
 			groupBox1.ResumeLayout(false);
 			groupBox1.PerformLayout();
 			((ISupportInitialize)dgvUsers).EndInit();
