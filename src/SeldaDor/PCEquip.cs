@@ -511,7 +511,6 @@ namespace SeldaDor
 					string nomecurto = "";
 					string senha = "";
 					int p = 0;
-					p = 0;
 					int equipamento = BriledexUtil.CodEquipamento(row.Cells[1].Value.ToString());
                     // A device the current manager may not connect to is skipped with a message,
                     // and the rest still proceed.

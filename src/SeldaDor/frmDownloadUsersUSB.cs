@@ -296,7 +296,6 @@ namespace SeldaDor
 
             int erroUsers = 0;
             int erroDigitais = 0;
-            bool retorno = true;
             System.IO.BinaryReader fileUsers = null;
             System.IO.BinaryReader fileTemplates = null;
             try
@@ -492,7 +491,7 @@ namespace SeldaDor
                 }
 
                 // Per-user errors still return true, so the dialog closes after the warning.
-                return retorno;
+                return true;
             }
             catch (Exception ex)
             {
