@@ -125,7 +125,7 @@ namespace SeldaDor
         /// twice restarts it. Setting false destroys it. ChangeExit reads sentinelaBobina to decide
         /// the exit mode.
         /// </summary>
-        public static bool m_verificarBobina
+        public static bool VerificarBobina
         {
             set
             {
@@ -422,7 +422,7 @@ namespace SeldaDor
             LoadPreferredFormat();
 
             // The sentinel is started only after the database is open.
-            m_verificarBobina = SeldaDor.Properties.Settings.Default.sentinelaBobina;
+            VerificarBobina = SeldaDor.Properties.Settings.Default.sentinelaBobina;
             this.Activate();
         }
 

@@ -44,7 +44,7 @@ namespace SeldaDor
             Properties.Settings.Default.bobinaTempo = (int)numTempo.Value;
             Properties.Settings.Default.bobinaTamanho = (int)numTamanho.Value;
             Properties.Settings.Default.Save();
-            Principal.m_verificarBobina = Properties.Settings.Default.sentinelaBobina;
+            Principal.VerificarBobina = Properties.Settings.Default.sentinelaBobina;
             this.DialogResult = DialogResult.OK;
             this.Close();
         }
