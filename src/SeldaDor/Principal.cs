@@ -320,15 +320,15 @@ namespace SeldaDor
                     {
                         using (StreamReader sr = new StreamReader(fs))
                         {
-                            bool basedadespadrao = sr.ReadLine() == "P";
-                            bool basedadesremotas = (sr.ReadLine() == "R");
+                            bool basedadospadrao = sr.ReadLine() == "P";
+                            bool basedadosremotos = (sr.ReadLine() == "R");
                             string servidor = sr.ReadLine();
                             string caminho = sr.ReadLine();
                             bool mapeamento = (sr.ReadLine() == "M");
                             bool cadastrousb = (sr.ReadLine() == "S");
                             
-                            CidConfig.Global.TrySetNodeValue("basedados.padrao", basedadespadrao);
-                            CidConfig.Global.TrySetNodeValue("basedados.remoto", basedadesremotas);
+                            CidConfig.Global.TrySetNodeValue("basedados.padrao", basedadospadrao);
+                            CidConfig.Global.TrySetNodeValue("basedados.remoto", basedadosremotos);
                             CidConfig.Global.TrySetNodeValue("basedados.servidor", servidor);
                             CidConfig.Global.TrySetNodeValue("basedados.caminho", caminho);
                             CidConfig.Global.TrySetNodeValue("usuarios.mapeamento", mapeamento);
@@ -432,8 +432,8 @@ namespace SeldaDor
         /// </summary>
         private void LoadPreferredFormat()
         {
-            string str = "";
-            if (!CidConfig.Global.TryGetString("apontamentos.padrao", ref str) || (str.ToUpper() != "TXT"))
+            string formato = "";
+            if (!CidConfig.Global.TryGetString("apontamentos.padrao", ref formato) || (formato.ToUpper() != "TXT"))
             {
                 mnuPrefAfd_Click(null,null);
                 return;
@@ -698,9 +698,9 @@ namespace SeldaDor
 
             if (m_ColetaAutoNew.IsEnabled) frmStopColetaAuto.EnsureStopped(this);
 
-            Users U = new Users();
-            U.ShowDialog(this);
-            U.Dispose();
+            Users us = new Users();
+            us.ShowDialog(this);
+            us.Dispose();
             m_ColetaAutoNew.Start();
         }
 
@@ -948,8 +948,8 @@ namespace SeldaDor
             if (!m_Manager.AllowAppointmentsDownload) return;
 
             int cod = BriledexUtil.CodEquipamento(Equip1.SelectedItems[0].Text);
-            string str = "";
-            if (!CidConfig.Global.TryGetString("apontamentos.padrao", ref str) || (str.ToUpper() != "TXT"))
+            string formato = "";
+            if (!CidConfig.Global.TryGetString("apontamentos.padrao", ref formato) || (formato.ToUpper() != "TXT"))
             {
                 this.BaixarEGravarAFDs(new int[] { cod }, ((ToolStripItem)sender).Name == this.mnuDevDownloadFull.Name);
                 return;
@@ -1051,12 +1051,12 @@ namespace SeldaDor
 
             if (!BaseDados.HandleEnterCriticalSection()) return;
 
-            OpenFileDialog sfd = new OpenFileDialog();
-            sfd.DefaultExt = "Arquivos Backup BrileDex|*.cid";
-            sfd.Filter = "Arquivos Backup BrileDex|*.cid";
-            sfd.Title = "Selecionar arquivo de backup para restaurar dados";
+            OpenFileDialog ofd = new OpenFileDialog();
+            ofd.DefaultExt = "Arquivos Backup BrileDex|*.cid";
+            ofd.Filter = "Arquivos Backup BrileDex|*.cid";
+            ofd.Title = "Selecionar arquivo de backup para restaurar dados";
 
-            if (sfd.ShowDialog() == DialogResult.OK)
+            if (ofd.ShowDialog() == DialogResult.OK)
             {
                 BaseDados.Fecha();
                 Thread.Sleep(500);
@@ -1066,12 +1066,12 @@ namespace SeldaDor
                 string restorefile = PathsHelper.GetEditableFilePath("briledex_restore.fdb");
                 if(restorefile != null)
                     File.Delete(restorefile);
-                File.Copy(sfd.FileName, PathsHelper.CreateFilePath("briledex_restore.fdb"));
+                File.Copy(ofd.FileName, PathsHelper.CreateFilePath("briledex_restore.fdb"));
 
                 MessageBox.Show("Para completar a operação é preciso reiniciar o programa. Ele agora será fechado. Por favor execute-o novamente em seguida.", "Reiniciar programa", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 Application.Exit();
             }
-            sfd.Dispose();
+            ofd.Dispose();
             BaseDados.LeaveCriticalSection();
         }
 
@@ -1326,24 +1326,24 @@ namespace SeldaDor
 
             SizeF textsize = e.Graphics.MeasureString(e.Item.Text, Equip1.Font, e.Bounds.Width, sf);
 
-            SolidBrush br1=null, br2=null;
+            SolidBrush textBrush=null, backBrush=null;
             if ((e.State & ListViewItemStates.Selected) != 0)
             {
-                SolidBrush sbr0 = new SolidBrush(Color.FromArgb(128, SystemColors.Highlight));
-                e.Graphics.FillRectangle(sbr0, imgrect);
+                SolidBrush highlightBrush = new SolidBrush(Color.FromArgb(128, SystemColors.Highlight));
+                e.Graphics.FillRectangle(highlightBrush, imgrect);
 
-                br1 = new SolidBrush(SystemColors.HighlightText);
-                br2 = new SolidBrush(SystemColors.Highlight);
+                textBrush = new SolidBrush(SystemColors.HighlightText);
+                backBrush = new SolidBrush(SystemColors.Highlight);
             }
             else
             {
-                br1 = new SolidBrush(Equip1.ForeColor);
-                br2 = new SolidBrush(Equip1.BackColor);
+                textBrush = new SolidBrush(Equip1.ForeColor);
+                backBrush = new SolidBrush(Equip1.BackColor);
             }
 
             RectangleF textrect = new RectangleF((e.Bounds.Width-textsize.Width)/2+e.Bounds.Left, e.Bounds.Bottom-textsize.Height, textsize.Width, textsize.Height);
-            e.Graphics.FillRectangle(br2, textrect);
-            e.Graphics.DrawString(e.Item.Text, Equip1.Font, br1, textrect, sf);
+            e.Graphics.FillRectangle(backBrush, textrect);
+            e.Graphics.DrawString(e.Item.Text, Equip1.Font, textBrush, textrect, sf);
 
             Icon statusIcon = null;
             switch (StatusEquipamentos.GetStatus((int)e.Item.Tag))
@@ -1696,7 +1696,7 @@ namespace SeldaDor
                                     .Replace("<ss>", dt.ToString("ss"));
 
                     List<GerenciadorOrientado.Business.Equipamento> ldeqp = GerenciadorOrientado.Business.Equipamento.GetAll();
-                    int sucess = 0;
+                    int exportados = 0;
                     foreach (GerenciadorOrientado.Business.Equipamento deqp in ldeqp)
                     {
                         string sfname = fname;
@@ -1709,7 +1709,7 @@ namespace SeldaDor
                         try
                         {
                             // If the template produces a path that Path.Combine rejects, the
-                            // device is skipped and is not counted in sucess.
+                            // device is skipped and is not counted in exportados.
                             spath = Path.Combine(path, sfname);
                         }
                         catch
@@ -1734,14 +1734,14 @@ namespace SeldaDor
                             }
                         }
 
-                        // -2 short-circuits the export: the device is counted in sucess but
+                        // -2 short-circuits the export: the device is counted in exportados but
                         // ExportAfd is not called and no file is written. When
                         // naoincluirjaexportados is false, minnsr stays -1 for every device.
-                        if (minnsr == -2 || deqp.ExportAfd(spath, minnsr, false)) sucess++;
+                        if (minnsr == -2 || deqp.ExportAfd(spath, minnsr, false)) exportados++;
                     }
                     // Reports exported over total devices, e.g. "AFD exportado de 3/4
                     // equipamentos.".
-                    this.status.Text = string.Format("AFD exportado de {0}/{1} equipamentos.", sucess, ldeqp.Count);
+                    this.status.Text = string.Format("AFD exportado de {0}/{1} equipamentos.", exportados, ldeqp.Count);
                 }
                 MessageBox.Show("Operação concluída!", "Concluído", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
@@ -1758,10 +1758,10 @@ namespace SeldaDor
         /// </summary>
         private void DownloadFullAFD(object prm)
         {
-            object[] params2 = (object[])prm;
+            object[] parametros = (object[])prm;
 
             ErrosRep er;
-            GerenciadorOrientado.Business.Equipamento deqp = GerenciadorOrientado.Business.Equipamento.GetByCod((int)params2[0]);
+            GerenciadorOrientado.Business.Equipamento deqp = GerenciadorOrientado.Business.Equipamento.GetByCod((int)parametros[0]);
             // Models 27 and 28 take the isFacial path of ObterCompletoAFD.
             bool isFacial = deqp.Model == 27 || deqp.Model == 28;
             // This runs on the worker thread, so the progress form is updated on the UI thread,
@@ -1772,8 +1772,8 @@ namespace SeldaDor
             {
                 if (er == ErrosRep.CMD_EXECUTADO)
                 {
-                    string path = (string)params2[1];
-                    string fname = (string)params2[2];
+                    string path = (string)parametros[1];
+                    string fname = (string)parametros[2];
 
                     fname = fname.Replace("<sn>", deqp.SerialNumber);
                     fname = fname.Replace("<e>", deqp.Name);
@@ -1818,9 +1818,9 @@ namespace SeldaDor
             if (!BaseDados.HandleEnterCriticalSection()) return;
             if (m_ColetaAutoNew.IsEnabled) frmStopColetaAuto.EnsureStopped(this);
 
-            frmImportPonto4 frm2 = new frmImportPonto4();
-            frm2.ShowDialog();
-            frm2.Dispose();
+            frmImportPonto4 frm = new frmImportPonto4();
+            frm.ShowDialog();
+            frm.Dispose();
 
             BaseDados.LeaveCriticalSection();
             m_ColetaAutoNew.Start();
@@ -1890,8 +1890,8 @@ namespace SeldaDor
 
         private void formatoPreferidoToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
         {
-            string str = "";
-            if (!CidConfig.Global.TryGetString("apontamentos.padrao", ref str) || (str.ToUpper() != "TXT"))
+            string formato = "";
+            if (!CidConfig.Global.TryGetString("apontamentos.padrao", ref formato) || (formato.ToUpper() != "TXT"))
             {
                 mnuPrefAfd.Checked = true;
                 mnuPrefTxt.Checked = false;
@@ -1950,9 +1950,9 @@ namespace SeldaDor
 
         private void mnuBobinas_Click(object sender, EventArgs e)
         {
-            frmConfigBobina bbb = new frmConfigBobina();
-            bbb.ShowDialog();
-            bbb.Dispose();
+            frmConfigBobina fcb = new frmConfigBobina();
+            fcb.ShowDialog();
+            fcb.Dispose();
         }
 
         private void mnuIntegracaoSecullum_Click(object sender, EventArgs e)
