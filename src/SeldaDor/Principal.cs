@@ -1210,14 +1210,14 @@ namespace SeldaDor
             fc.Dispose();
         }
 
+        private bool m_ShownHandled = false;
+
         /// <summary>
         /// A first argument other than "-nowdt" runs in command mode: the form stays hidden through
         /// login, the command runs, and the form closes. Supported commands are /i, /f, /e
         /// &lt;code&gt; and /a. An unknown first argument shows the form and keeps the application
         /// running. An exception is reported, and the form still closes.
         /// </summary>
-        private bool m_ShownHandled = false;
-
         private void Principal_Shown(object sender, EventArgs e)
         {
             // Mono raises Shown again when the form hidden below is shown (-local, unknown argument).
