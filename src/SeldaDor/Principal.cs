@@ -1763,7 +1763,7 @@ namespace SeldaDor
             ErrosRep er;
             GerenciadorOrientado.Business.Equipamento deqp = GerenciadorOrientado.Business.Equipamento.GetByCod((int)parametros[0]);
             // Models 27 and 28 take the isFacial path of ObterCompletoAFD.
-            bool isFacial = deqp.Model == 27 || deqp.Model == 28;
+            bool isFacial = deqp.Model == Equipamento.EquipModels.IdClassFacialLite || deqp.Model == Equipamento.EquipModels.IdClassFacial;
             // This runs on the worker thread, so the progress form is updated on the UI thread,
             // which keeps pumping messages while it waits.
             m_frmProgress.Invoke(new MethodInvoker(delegate { m_frmProgress.CurStep = deqp.Name; }));
