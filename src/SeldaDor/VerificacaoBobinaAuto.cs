@@ -21,7 +21,7 @@ namespace SeldaDor
         {
             try
             {
-                int pesBobina = 0;
+                int qtdPoucaBobina = 0;
                 string listaBobina = "";
                 String ip;
                 int porta;
@@ -44,9 +44,8 @@ namespace SeldaDor
                                 if (Rep.iDClass_Conectar(ip, equip.iDClassLogin, equip.iDClassSenha, 443) == Briledex.RepCid.ErrosRep.Sucesso)
                                 {
                                     uint numFuncionarios, espacoBobina, nsr;
-                                    uint string1;
 
-                                    if (!Rep.LerInfo(out _, out numFuncionarios, out espacoBobina, out _, out nsr, out _, out string1))
+                                    if (!Rep.LerInfo(out _, out numFuncionarios, out espacoBobina, out _, out nsr, out _, out _))
                                     {
                                         Rep.Desconectar();
                                         continue;
@@ -57,7 +56,7 @@ namespace SeldaDor
                                     // below that threshold is counted.
                                     if (espacoBobina <= Properties.Settings.Default.bobinaTamanho * 10)
                                     {
-                                        pesBobina += 1;
+                                        qtdPoucaBobina += 1;
                                         listaBobina = listaBobina + "\r\n - " + equip.Name;
                                     }
 
@@ -69,9 +68,8 @@ namespace SeldaDor
                                 if (Rep.Conectar(ip, porta, 0) == Briledex.RepCid.ErrosRep.Sucesso)
                                 {
                                     uint numFuncionarios, espacoBobina, nsr;
-                                    uint string1;
 
-                                    if (!Rep.LerInfo(out _, out numFuncionarios, out espacoBobina, out _, out nsr, out _, out string1))
+                                    if (!Rep.LerInfo(out _, out numFuncionarios, out espacoBobina, out _, out nsr, out _, out _))
                                     {
                                         Rep.Desconectar();
                                         continue;
@@ -79,7 +77,7 @@ namespace SeldaDor
 
                                     if (espacoBobina <= Properties.Settings.Default.bobinaTamanho * 10)
                                     {
-                                        pesBobina += 1;
+                                        qtdPoucaBobina += 1;
                                         listaBobina = listaBobina + "\r\n - " + equip.Name;
                                     }
 
@@ -98,13 +96,13 @@ namespace SeldaDor
                     }
                 }
 
-                if (pesBobina > 0)
+                if (qtdPoucaBobina > 0)
                 {
                     // The timer is stopped while the modal box is open so ticks do not pile up
                     // more warnings before the user answers; the next interval starts after it
                     // closes.
                     msgTimer.Stop();
-                    MessageBox.Show("Há " + pesBobina.ToString() + " equipamento's com pouca bobina" + listaBobina, "Bobina de papel", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show("Há " + qtdPoucaBobina.ToString() + " equipamento's com pouca bobina" + listaBobina, "Bobina de papel", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     msgTimer.Start();
                 }
             }
