@@ -104,10 +104,7 @@ namespace SeldaDor
 
         public static string AppDataFile(string filename)
         {
-            string completepath;
-            completepath = Path.Combine(AppDataPath(), filename);
-
-            return completepath;
+            return Path.Combine(AppDataPath(), filename);
         }
 
         /// <summary> Retorna o caminho completo de <paramref name="filename"/>
