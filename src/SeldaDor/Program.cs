@@ -556,19 +556,19 @@ namespace SeldaDor
         /// </summary>
         public static bool HasAdministrativeRights()
         {
-            bool sec;
+            bool isAdmin;
             if (System.Environment.OSVersion.Version.Major <= 5) // XP or lower
             {
-                sec = true;
+                isAdmin = true;
             }
             else // Vista or oher
             {
                 System.Security.Principal.WindowsIdentity id = System.Security.Principal.WindowsIdentity.GetCurrent();
                 System.Security.Principal.WindowsPrincipal p = new System.Security.Principal.WindowsPrincipal(id);
-                sec = p.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator);
+                isAdmin = p.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator);
             }
 
-            return sec;
+            return isAdmin;
         }
     }
 }
