@@ -5,6 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using GerenciadorOrientado.Business;
 
 namespace SeldaDor
 {
@@ -156,7 +157,7 @@ namespace SeldaDor
 								conexao.iDClassPort = porta;
 								conexao.iDClassLogin = dadosEquip["LOGIN"].ToString() == "" ? "admin" : dadosEquip["LOGIN"].ToString();
 								conexao.iDClassPassword = dadosEquip["SENHA"].ToString() == "" ? "admin" : dadosEquip["SENHA"].ToString();
-								isIdClassVerao = (modelo == 27 || modelo == 28);
+								isIdClassVerao = (modelo == Equipamento.EquipModels.IdClassFacialLite || modelo == Equipamento.EquipModels.IdClassFacial);
 							}
 							res = conexao.Conectar(strIp, porta, Convert.ToUInt32(dadosEquip["CHAVECOM"]));
                         }
