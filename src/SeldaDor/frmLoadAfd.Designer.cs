@@ -151,8 +151,8 @@ namespace SeldaDor
       this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
       this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
       this.Text = "Carregar AFD";
-      this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmBaixarApontamentosUsb_FormClosing);
-      this.Shown += new System.EventHandler(this.frmBaixarApontamentosUsb_Shown);
+      this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmLoadAfd_FormClosing);
+      this.Shown += new System.EventHandler(this.frmLoadAfd_Shown);
       this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.Pendrive_KeyUp);
       this.statusStrip1.ResumeLayout(false);
       this.statusStrip1.PerformLayout();

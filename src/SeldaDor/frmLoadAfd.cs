@@ -114,7 +114,7 @@ namespace SeldaDor
     /// <summary>
     /// DoEvents lets the form paint before the drive scan runs.
     /// </summary>
-    private void frmBaixarApontamentosUsb_Shown(object sender, EventArgs e)
+    private void frmLoadAfd_Shown(object sender, EventArgs e)
     {
       Application.DoEvents();
       FillUsbDevs();
@@ -1132,7 +1132,7 @@ namespace SeldaDor
         Close();
     }
 
-    private void frmBaixarApontamentosUsb_FormClosing(object sender, FormClosingEventArgs e)
+    private void frmLoadAfd_FormClosing(object sender, FormClosingEventArgs e)
     {
       // Closing is refused while the worker runs, because the worker invokes back into this form
       // when it ends.
