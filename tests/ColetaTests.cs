@@ -319,11 +319,11 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
             libera.WaitOne(10000);
         };
 
-        // frmStopColetaAuto finds the collector through the main window (SeldaDor.Program.p.ColetaAuto).
+        // frmStopColetaAuto finds the collector through the main window (SeldaDor.Program.FormPrincipal.ColetaAuto).
         object anterior = CampoColeta.GetValue(null);
         Principal principal = (Principal)FormatterServices.GetUninitializedObject(typeof(Principal));
         GC.SuppressFinalize(principal);
-        SeldaDor.Program.p = principal;
+        SeldaDor.Program.FormPrincipal = principal;
         CampoColeta.SetValue(null, coleta);
         try
         {
@@ -349,7 +349,7 @@ public class ColetaTests : IClassFixture<TestDb>, IDisposable
         {
             libera.Set();
             coleta.Dispose();
-            SeldaDor.Program.p = null;
+            SeldaDor.Program.FormPrincipal = null;
             CampoColeta.SetValue(null, anterior);
         }
     }

@@ -58,7 +58,7 @@ namespace SeldaDor
         /// Ponto de entrada principal para o aplicativo.
         /// </summary>
 
-        public static Principal p = null;
+        public static Principal FormPrincipal = null;
         [STAThread]
         public static void Main(string[] args)
         {
@@ -407,13 +407,13 @@ namespace SeldaDor
                     }
                 }
 
-                p = new Principal(args);
+                FormPrincipal = new Principal(args);
 
 
-                p.ResetPasswd = resetPasswd;
+                FormPrincipal.ResetPasswd = resetPasswd;
 
                 Application.ThreadException += Application_ThreadException;
-                Application.Run(p);
+                Application.Run(FormPrincipal);
 
                 try
                 {

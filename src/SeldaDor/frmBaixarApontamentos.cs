@@ -63,7 +63,7 @@ namespace SeldaDor
             }
 
             // The automatic collection must not use the clocks at the same time.
-            ColetaAutoNew coleta = (Program.p != null) ? Program.p.ColetaAuto : null;
+            ColetaAutoNew coleta = (Program.FormPrincipal != null) ? Program.FormPrincipal.ColetaAuto : null;
             if (coleta != null && coleta.IsEnabled) frmStopColetaAuto.EnsureStopped(this);
 
             this.Cursor = Cursors.WaitCursor;

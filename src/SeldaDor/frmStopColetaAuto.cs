@@ -38,8 +38,8 @@ namespace SeldaDor
             Principal p = owner as Principal;
             if (p != null)
                 coleta = p.ColetaAuto;
-            if (coleta == null && Program.p != null)
-                coleta = Program.p.ColetaAuto;
+            if (coleta == null && Program.FormPrincipal != null)
+                coleta = Program.FormPrincipal.ColetaAuto;
             if (coleta == null)
                 return;
 
